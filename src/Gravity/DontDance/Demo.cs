@@ -1,0 +1,12 @@
+using Gravity;
+using Gravity.ExcelSerializer;
+
+namespace Gravity.DontDance
+{
+	public class Demo
+	{
+		public Demo()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Gravity.DontDance
+{
+    public class KPIContainer
+    {
+        public List<KPIConfig> Configs;
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Gravity.ExcelSerializer;
+
+namespace Gravity.DontDance
+{
+    public class LevelDataContainer
+    {
+        public List<ClueData> Clues;
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Gravity.ExcelSerializer;
+
+namespace Gravity.DontDance
+{
+    public class MissionContainer
+    {
+        public List<DailyMissionData> DailyMissions;
+        public List<AchievementMissionData> AchievementMissions;
+    }
+}

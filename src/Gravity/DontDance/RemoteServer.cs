@@ -1,0 +1,22 @@
+namespace Gravity.DontDance {
+    /// <summary>Network経由で接続するサーバー</summary>
+	public class RemoteServer : IServer {
+
+        private NetworkCore networkClient;
+        private ServerServiceProxy serverServiceProxy;
+
+		public void Init() {
+            networkClient = NetworkCore.Instance;
+            serverServiceProxy = new ServerServiceProxy(networkClient.Client);
+            ClientService.Instance.ServerService = serverServiceProxy;
+		}
+
+		public void Update() {
+            networkClient.GetMessage();
+		}
+
+        public void Shutdown() {
+            networkClient.Shutdown();
+        }
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace Gravity.Platform
+{
+	public class DummyUtility : ISystemUtility
+    {
+		public void SetClipboard(string text)
+		{
+		}
+
+		public void GetClipboard(Action<string> callback)
+		{
+			callback(string.Empty);
+		}
+
+		public string GetChannelID()
+		{
+			return "Test";
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace Gravity.Platform
+{
+    public class JavaMessage
+    {
+        public string method;
+        public string args;
+    }
+}

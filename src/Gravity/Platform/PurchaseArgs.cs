@@ -1,0 +1,8 @@
+namespace Gravity.Platform
+{
+    public class PurchaseArgs
+    {
+        public string productID;
+        public string expireTime;
+    }
+}
