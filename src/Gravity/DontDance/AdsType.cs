@@ -1,0 +1,20 @@
+// Ad enums shared by the game and the ad service (global: MenuAd and SplashAdController name them with no Gravity using).
+
+public enum AdsType
+{
+    None,
+    BannerAds,
+    InterstitialAds,
+    NativeAd,
+    RewardedVideo,
+}
+
+/// <summary>
+/// What an ad show reports back to its caller.
+/// </summary>
+public enum AdsResult
+{
+    Success = 0,
+    NotReady,
+    NetworkNotReachable,
+}
