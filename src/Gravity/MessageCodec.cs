@@ -83,7 +83,7 @@ namespace Gravity
 
             byte[] data = netBuffer.Data;
             int length = netBuffer.LengthBytes;
-            EnsureBufferSize(ref compressedBuffer, length);
+            EnsureBufferSize(ref compressedBuffer, LZ4Codec.MaximumOutputLength(length));
             int compressedLength = LZ4Codec.Encode(data, 0, length, compressedBuffer, 0, compressedBuffer.Length);
 
             // Check for threshold

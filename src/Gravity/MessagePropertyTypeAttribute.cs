@@ -1,12 +1,12 @@
 /*
- * Property-level marker carrying a Type that is fixed at construction and read back through
+ * Property- or field-level marker carrying a Type that is fixed at construction and read back through
  * PropertyType.
  */
 using System;
 
 namespace Gravity
 {
-	[AttributeUsage(AttributeTargets.Property)]
+	[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
 	public class MessagePropertyTypeAttribute : Attribute
 	{
 		private Type propertyType;
