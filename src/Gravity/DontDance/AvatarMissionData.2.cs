@@ -7,7 +7,7 @@ namespace Gravity.DontDance
 	/// <summary>
 	/// 头像任务数据
 	/// </summary>
-	public class AvatarMissionData
+	public partial class AvatarMissionData
 	{
 		/// <summary>
 		/// 任务ID

@@ -3,9 +3,8 @@ using Gravity.ExcelSerializer;
 
 namespace Gravity.DontDance
 {
-    public class AvatarMissionData
+    public partial class AvatarMissionData
     {
-        public int MissionID;
         [DisplayName("标题")] public string Title;
         [DisplayName("角色ID")] public string CharacterID;
         [DisplayName("任务")] public List<AvatarSubMissionData> Missions;

@@ -8,7 +8,7 @@ namespace Gravity.DontDance
 	/// <summary>
 	/// 物品数据 - 背包使用的
 	/// </summary>
-	public class PackageItemData : IItemData
+	public partial class PackageItemData : IItemData
 	{
 		/// <summary>
 		/// ItemType 不参与 Excel 打表逻辑

@@ -9,7 +9,7 @@ namespace Gravity.DontDance
 	/// 由于复活功能存在三个不同物品类型并且复活次数有限制，并且我们结账方法不区分任何类型，
 	/// 所以创造复活账户数据，在账户接口直接对接账户数据进行扣款和增款
 	/// </summary>
-	public class ReviveItemData
+	public partial class ReviveItemData
 	{
 		/// <summary>
 		/// 物品ID

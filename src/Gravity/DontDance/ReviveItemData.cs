@@ -6,7 +6,7 @@ namespace Gravity.DontDance
     /// <summary>
     /// 复活类型物品数据
     /// </summary>
-    public class ReviveItemData : IItemData
+    public partial class ReviveItemData : IItemData
     {
         [DisplayName("图标名")] public string IconName; // 图标名
         [DisplayName("物品名")] public string Name; // 物品名
@@ -18,7 +18,7 @@ namespace Gravity.DontDance
         [DisplayName("是否启用广告")] public bool EnableAD; // 是否启用广告
         [DisplayName("复活比率")] public float ReviveRatio; // 复活比率
         public ItemType ItemType  { get; set; }
-        public string ItemID { get; set; }
+        string IItemData.ItemID => ItemID.ToString();
     }
     public class ReviveItemContainer
     {

@@ -6,7 +6,7 @@ namespace Gravity.DontDance
 	/// <summary>
 	/// 一些特殊物品类型 - 例如特殊头像(最后一次头像)等的世界信息，没必要复杂化包装
 	/// </summary>
-	public class SpecialItemData : IItemData
+	public partial class SpecialItemData : IItemData
 	{
 		public enum Category
 		{

@@ -6,28 +6,18 @@ namespace Gravity.DontDance
     /// <summary>
     /// 点星道具物品数据
     /// </summary>
-    public class SpecialItemData : IItemData
+    public partial class SpecialItemData : IItemData
     {
-        [DisplayName("图标名")] public string IconName; // 图标名
-        [DisplayName("物品名")] public string Name; // 物品名
-        [DisplayName("描述")] public string Description; // 物品描述
         [DisplayName("拥有上限")] public int LimitCount; // 拥有上限
         [DisplayName("是否可购买")] public bool Purchaseable; // 是否可购买
         [DisplayName("价格表")] public List<Payment> Price; // 价格表
         [DisplayName("是否启用广告")] public bool EnableAD; // 是否启用广告
-        public ItemType ItemType  { get; set; }
-        public string ItemID { get; set; }
     }
 
-    public class PackageItemData : IItemData
+    public partial class PackageItemData : IItemData
     {
-        [DisplayName("图标名")] public string IconName; // 图标名
-        [DisplayName("物品名")] public string Name; // 物品名
-        [DisplayName("描述")] public string Description; // 物品描述
         [DisplayName("是否可购买")] public bool Purchaseable; // 是否可购买
         [DisplayName("价格表")] public FloatPayment Price; // 价格表
-        public ItemType ItemType  { get; set; }
-        public string ItemID { get; set; }
     }
     public class SpecialItemContainer
     {
