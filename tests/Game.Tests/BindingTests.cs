@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using Gravity;
+using Gravity.DataBinding;
+using Lidgren.Network;
+using UnityEngine;
+using Xunit;
+
+public class BindingTests
+{
+    public class PanelModel : BindableObject
+    {
+        string title;
+        public string Title { get { return title; } set { SetProperty(ref title, value); } }
+    }
+
+    public class MenuModel : BindableObject
+    {
+        PanelModel panel;
+        public PanelModel Panel { get { return panel; } set { SetProperty(ref panel, value); } }
+    }
+
+    public class Label
+    {
+        public int Writes;
+        string text = "unset";
+        public string Text { get { return text; } set { text = value; Writes++; } }
+    }
+
+    public class StepTask : MonoBehaviour, ITask
+    {
+        public List<string> started;
+        public float Progress { get; set; }
+        public bool IsDone { get; set; }
+        public void StartTask() { started.Add(name); }
+    }
+
+    static void ResetEngine()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH",
+            System.IO.Path.Combine(System.IO.Path.GetTempPath(), "BindingTests-" + Guid.NewGuid()));
+        EngineLoop.Reset();
+    }
+
+    [Fact]
+    public void Binding_FollowsDottedPathAndResetsTargetOnRemoveSource()
+    {
+        ResetEngine();
+        var label = new Label();
+        var binding = new Binding("Panel.Title", label, "Text") { Flags = Binding.ControlFlags.ResetTargetValue };
+        var context = new GameObject("Panel").AddComponent<DataContext>();
+        context.sourcePath = "BindingTestMenu";
+        var child = new GameObject("Title");
+        child.transform.SetParent(context.transform);
+        EngineLoop.Step();
+        IDataContext found;
+        BindingUtility.AddBinding(binding, child.transform, out found);
+        Assert.Same(context, found);
+        Assert.False(binding.IsBound);
+
+        var menu = new MenuModel { Panel = new PanelModel { Title = "first" } };
+        BindUtility.AddSource(menu, "BindingTestMenu");
+        Assert.True(binding.IsBound);
+        Assert.Equal("first", label.Text);
+
+        menu.Panel.Title = "second";
+        Assert.Equal("second", label.Text);
+        var old = menu.Panel;
+        menu.Panel = new PanelModel { Title = "third" };
+        Assert.Equal("third", label.Text);
+        int writes = label.Writes;
+        old.Title = "stale";
+        Assert.Equal(writes, label.Writes);
+
+        BindUtility.RemoveSource(menu);
+        Assert.False(binding.IsBound);
+        Assert.Null(label.Text);
+    }
+
+    [Fact]
+    public void ObservableDictionary_RaisesFromDictionaryDeltaRead()
+    {
+        var oldState = new Dictionary<int, int> { { 1, 10 }, { 2, 20 } };
+        var newState = new Dictionary<int, int> { { 2, 20 }, { 3, 30 } };
+        var dictionary = new ObservableDictionary<int, int>();
+        foreach (var pair in oldState)
+            dictionary.Add(pair.Key, pair.Value);
+        var buffer = new NetBuffer();
+        buffer.WritePrimitiveDictionaryDelta(newState, oldState);
+        buffer.Position = 0;
+        var events = new List<string>();
+        dictionary.CollectionChanged += (sender, args) =>
+        {
+            Assert.Same(dictionary, sender);
+            foreach (KeyValuePair<int, int> pair in args.NewItems ?? new object[0])
+                events.Add(args.Action + " " + pair.Key + "=" + pair.Value);
+            foreach (KeyValuePair<int, int> pair in args.OldItems ?? new object[0])
+                events.Add(args.Action + " " + pair.Key + "=" + pair.Value);
+        };
+        buffer.ReadPrimitiveDictionaryDelta(dictionary);
+
+        Assert.Equal(new[] { "Remove 1=10", "Add 3=30" }, events);
+        Assert.Equal(newState, new Dictionary<int, int>(dictionary));
+    }
+
+    [Fact]
+    public void StartupController_RunsTasksInOrderWithWeightedProgress()
+    {
+        ResetEngine();
+        var started = new List<string>();
+        StepTask first = null, second = null;
+        EngineLoop.BuildScene(() =>
+        {
+            first = new GameObject("First").AddComponent<StepTask>();
+            second = new GameObject("Second").AddComponent<StepTask>();
+            first.started = second.started = started;
+            var controller = new GameObject("Startup").AddComponent<StartupController>();
+            controller.configs = new List<StartupController.TaskConfig>
+            {
+                new StartupController.TaskConfig { worker = first.gameObject, weight = 1 },
+                new StartupController.TaskConfig { worker = second.gameObject, weight = 3 },
+            };
+        });
+        Func<object> progress = () => BindingUtility.ResolvePath(BindingManager.Instance, "Startup.Progress");
+
+        EngineLoop.Step();
+        Assert.Equal(new[] { "First" }, started);
+        first.Progress = 0.5f;
+        EngineLoop.Step();
+        Assert.Equal(0.125f, progress());
+        first.IsDone = true;
+        EngineLoop.Step();
+        Assert.Equal(new[] { "First", "Second" }, started);
+        Assert.Equal(0.25f, progress());
+        second.Progress = 0.5f;
+        EngineLoop.Step();
+        Assert.Equal(0.625f, progress());
+        second.IsDone = true;
+        EngineLoop.Step();
+        Assert.Equal(1f, progress());
+    }
+}
