@@ -64,7 +64,7 @@ namespace UnityEngine
         {
             Engine.building = 0;
             Engine.deferred.Clear();
-            foreach (var g in Engine.objects.ToArray()) if (g.transform.parent == null) Object.Destroy(g);
+            foreach (var g in Engine.objects.ToArray()) if (g.transform.parentT is null) Object.Destroy(g);
             Engine.FlushDestroy();
             Engine.objects.Clear();
             Engine.coroutines.Clear();
@@ -106,7 +106,7 @@ namespace UnityEngine
         internal static int building;
         internal static Action PhysicsStep, EndFrame, OnReset;
 
-        internal static int RootIndex(GameObject g) => objects.Where(o => o.transform.parent == null).ToList().IndexOf(g);
+        internal static int RootIndex(GameObject g) => objects.Where(o => o.transform.parentT is null).ToList().IndexOf(g);
 
         internal static IEnumerable<object> FindAll(Type type)
         {
@@ -307,7 +307,7 @@ namespace UnityEngine
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             var src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null) return original.ShallowCopy();
+            if (src is null) return original.ShallowCopy();
             var map = new Dictionary<Object, Object>();
             var root = CloneTree(src, null, map);
             root.name = src.name + "(Clone)";

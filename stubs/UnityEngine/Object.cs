@@ -17,8 +17,8 @@ namespace UnityEngine
         string nm;
         public string name
         {
-            get => this is Component c && c.go != null ? c.go.nm : nm;
-            set { if (this is Component c && c.go != null) c.go.nm = value; else nm = value; }
+            get => this is Component c && c.go is not null ? c.go.nm : nm;
+            set { if (this is Component c && c.go is not null) c.go.nm = value; else nm = value; }
         }
 
         public int GetInstanceID() => id;
@@ -91,7 +91,7 @@ namespace UnityEngine
         }
 
         public bool activeSelf => self;
-        public bool activeInHierarchy => self && !isAsset && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => self && !isAsset && !destroyed && (transform.parentT is null || transform.parentT.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
@@ -147,8 +147,8 @@ namespace UnityEngine
             {
                 if (g.destroyed || !g.activeInHierarchy || g.name != parts[parts.Length - 1]) continue;
                 var t = g.transform; int i = parts.Length - 2;
-                for (; i >= 0 && t.parent != null && t.parent.name == parts[i]; i--) t = t.parent;
-                if (i < 0 || (i == 0 && parts[0] == "" && t.parent == null)) return g;
+                for (; i >= 0 && t.parentT is not null && t.parentT.name == parts[i]; i--) t = t.parentT;
+                if (i < 0 || (i == 0 && parts[0] == "" && t.parentT is null)) return g;
             }
             return null;
         }
@@ -176,7 +176,7 @@ namespace UnityEngine
         internal GameObject go;
         internal bool awoken;
         public GameObject gameObject { get => go; internal set => go = value; }
-        internal override bool Gone => destroyed || go == null || go.destroyed;
+        internal override bool Gone => destroyed || go is null || go.destroyed;
         public Transform transform => go.transform;
         public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string t) => go.CompareTag(t);

@@ -102,7 +102,7 @@ namespace UnityEngine.SceneManagement
         {
             int i = scenes.FindIndex(s => s.name == sceneName);
             if (i < 0) Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been registered; loading an empty scene.");
-            foreach (var g in Engine.objects.ToArray()) if (g.transform.parent == null && !g.keep) Object.Destroy(g);
+            foreach (var g in Engine.objects.ToArray()) if (g.transform.parentT is null && !g.keep) Object.Destroy(g);
             Engine.FlushDestroy();
             active = new Scene { name = sceneName, buildIndex = i };
             if (i >= 0) EngineLoop.BuildScene(scenes[i].build);

@@ -18,25 +18,25 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => parentT == null ? lp : parentT.TransformPoint(lp);
-            set => lp = parentT == null ? value : parentT.InverseTransformPoint(value);
+            get => parentT is null ? lp : parentT.TransformPoint(lp);
+            set => lp = parentT is null ? value : parentT.InverseTransformPoint(value);
         }
         public Quaternion rotation
         {
-            get => parentT == null ? lr : parentT.rotation * lr;
-            set => lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
+            get => parentT is null ? lr : parentT.rotation * lr;
+            set => lr = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
+        public Vector3 lossyScale => parentT is null ? ls : Vector3.Scale(parentT.lossyScale, ls);
 
         public Vector3 TransformPoint(Vector3 p)
         {
             var v = lp + lr * Vector3.Scale(ls, p);
-            return parentT == null ? v : parentT.TransformPoint(v);
+            return parentT is null ? v : parentT.TransformPoint(v);
         }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            if (parentT != null) p = parentT.InverseTransformPoint(p);
+            if (parentT is not null) p = parentT.InverseTransformPoint(p);
             var v = Quaternion.Inverse(lr) * (p - lp);
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
@@ -44,16 +44,16 @@ namespace UnityEngine
         public Vector3 TransformVector(Vector3 v)
         {
             v = lr * Vector3.Scale(ls, v);
-            return parentT == null ? v : parentT.TransformVector(v);
+            return parentT is null ? v : parentT.TransformVector(v);
         }
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
-        public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
+        public Transform root { get { var t = this; while (t.parentT is not null) t = t.parentT; return t; } }
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            if (p == parentT) return;
-            for (var t = p; t != null; t = t.parentT) if (t == this) return;
+            if (ReferenceEquals(p, parentT)) return;
+            for (var t = p; t is not null; t = t.parentT) if (t == this) return;
             bool was = gameObject.activeInHierarchy;
             Vector3 wp = position, sc = lossyScale; Quaternion wr = rotation;
             parentT?.children.Remove(this);
@@ -62,7 +62,7 @@ namespace UnityEngine
             if (worldPositionStays)
             {
                 position = wp; rotation = wr;
-                var ps = p == null ? Vector3.one : p.lossyScale;
+                var ps = p is null ? Vector3.one : p.lossyScale;
                 ls = new Vector3(Div(sc.x, ps.x), Div(sc.y, ps.y), Div(sc.z, ps.z));
             }
             Engine.ActiveChanged(gameObject, was);
@@ -72,7 +72,7 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
-        List<Transform> Siblings => parentT != null ? parentT.children : null;
+        List<Transform> Siblings => parentT is not null ? parentT.children : null;
         public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? Engine.RootIndex(gameObject);
         public void SetSiblingIndex(int index)
         {
