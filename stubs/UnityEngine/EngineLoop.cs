@@ -17,24 +17,25 @@ namespace UnityEngine
         /// <summary>Raised once per frame after LateUpdate (tweens hook it).</summary>
         public static event Action Tick;
 
-        /// <summary>One frame: scene loads, Start, FixedUpdate, Update, coroutines, 2D triggers, LateUpdate, Tick,
+        /// <summary>One frame: scene loads, messages posted from the Java side, Start, FixedUpdate, Update, coroutines, 2D triggers, LateUpdate, Tick,
         /// destruction of objects destroyed in the frame, then the one-frame input is cleared.</summary>
         public static void Step()
         {
             Time.Advance();
             Engine.DelayedDestroy();
             SceneManager.ProcessAsync();
+            Engine.RunPosted();
             var mbs = Engine.Behaviours();
             foreach (var b in mbs)
                 if (!b.started && b.enabledCalled && b) { b.started = true; Engine.Call(b, "Start"); }
             Engine.CallAll(mbs, "FixedUpdate");
             Engine.CallAll(mbs, "Update");
             Engine.StepCoroutines();
-            Engine.PhysicsStep?.Invoke();
+            Physics2D.Step();
             Engine.CallAll(Engine.Behaviours(), "LateUpdate");
             try { Tick?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
             Engine.FlushDestroy();
-            Engine.EndFrame?.Invoke();
+            Input.EndFrame();
         }
 
         /// <summary>Steps frames until that much unscaled time has passed or quit was requested.</summary>
@@ -69,7 +70,9 @@ namespace UnityEngine
             Engine.objects.Clear();
             Engine.coroutines.Clear();
             Engine.delayedDestroy.Clear();
-            Engine.OnReset?.Invoke();
+            Engine.posted.Clear();
+            Input.Reset();
+            Physics2D.Reset();
             SceneManager.Reset();
             Resources.Reset();
             Random.Reset();
@@ -104,7 +107,16 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Component> deferred = new List<Component>();
         internal static int building;
-        internal static Action PhysicsStep, EndFrame, OnReset;
+        internal static readonly Queue<Action> posted = new Queue<Action>();
+        /// <summary>Runs an action at the start of the next frame (messages from the Java side arrive so).</summary>
+        internal static void Post(Action a) { lock (posted) posted.Enqueue(a); }
+
+        internal static void RunPosted()
+        {
+            Action[] list;
+            lock (posted) { list = posted.ToArray(); posted.Clear(); }
+            foreach (var a in list) try { a(); } catch (Exception e) { Debug.LogException(e); }
+        }
 
         internal static int RootIndex(GameObject g) => objects.Where(o => o.transform.parentT is null).ToList().IndexOf(g);
 
