@@ -204,5 +204,6 @@ namespace UnityEngine.Timeline
     public interface ITimelineClipAsset { ClipCaps clipCaps { get; } }
 }
 
-namespace VikingCrew.Tidy { }
-namespace AssetBundles { }
+// A namespace reaches other assemblies only through a type in it: each holds one internal marker.
+namespace VikingCrew.Tidy { internal static class NamespaceMarker { } }
+namespace AssetBundles { internal static class NamespaceMarker { } }
