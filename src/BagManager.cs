@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Gravity.DataBinding;
 using Gravity.DontDance;
-using Gravity.Localization;
 using Lidgren.Network;
 using UnityEngine;
 

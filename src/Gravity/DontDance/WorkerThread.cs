@@ -34,6 +34,7 @@ namespace Gravity.DontDance {
 				Debug.Log("Stop BackgroundWorker");
 			}
 			quitEvent.Set();
+			workThread.Join();
 		}
 
 		public void DoWork() {
@@ -51,8 +52,10 @@ namespace Gravity.DontDance {
 			};
 
 			while(true) {
-				WaitHandle.WaitAny(hs);
-				if(quitEvent.WaitOne(0)) {
+				// Work queued before Stop still runs once before the thread ends.
+				bool run = WaitHandle.WaitAny(hs) == 0 || runEvent.WaitOne(0);
+				bool quit = quitEvent.WaitOne(0);
+				if(!run) {
 					break;
 				}
 
@@ -60,6 +63,9 @@ namespace Gravity.DontDance {
 					action();
 				} catch(Exception e) {
 					Debug.LogError(e);
+				}
+				if(quit) {
+					break;
 				}
 			}
 
