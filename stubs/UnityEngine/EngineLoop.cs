@@ -16,6 +16,8 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         /// <summary>Raised once per frame after LateUpdate (tweens hook it).</summary>
         public static event Action Tick;
+        /// <summary>Raised by Reset (the tween stand-in drops its tweens).</summary>
+        public static event Action Resetting;
 
         /// <summary>One frame: scene loads, messages posted from the Java side, Start, FixedUpdate, Update, coroutines, 2D triggers, LateUpdate, Tick,
         /// destruction of objects destroyed in the frame, then the one-frame input is cleared.</summary>
@@ -73,6 +75,7 @@ namespace UnityEngine
             Engine.posted.Clear();
             Input.Reset();
             Physics2D.Reset();
+            Resetting?.Invoke();
             SceneManager.Reset();
             Resources.Reset();
             Random.Reset();
