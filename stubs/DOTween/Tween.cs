@@ -164,14 +164,15 @@ namespace DG.Tweening
         static readonly List<Tween> running = new List<Tween>();
         static readonly List<Tween> fresh = new List<Tween>();   // created this frame: they play from the next one
 
+        static DOTween()
+        {
+            EngineLoop.Tick += Update;
+            EngineLoop.Resetting += () => { running.Clear(); fresh.Clear(); };
+        }
+
         public static Sequence Sequence() => new Sequence();
 
-        internal static void Add(Tween t)
-        {
-            EngineLoop.Tick -= Update;
-            EngineLoop.Tick += Update;
-            fresh.Add(t);
-        }
+        internal static void Add(Tween t) => fresh.Add(t);
 
         internal static void Remove(Tween t)
         {
