@@ -39,11 +39,11 @@ namespace Gravity.DontDance {
 		public void Init(string serverHost, int port) {
 			var ipAddress = GetIPAddress(serverHost);
 			if(ipAddress.AddressFamily == AddressFamily.InterNetworkV6) {
-				config.EnableIPv6 = true;
+				config.LocalAddress = IPAddress.IPv6Any;
 			}
 			this.serverEndPoint = new IPEndPoint(ipAddress, port);
 			
-			logger.Info("NetworkCore initialized, server={0}, ipv6={1}", serverEndPoint, config.EnableIPv6);
+			logger.Info("NetworkCore initialized, server={0}, ipv6={1}", serverEndPoint, config.LocalAddress.AddressFamily == AddressFamily.InterNetworkV6);
 			
 			client = new NetClient(config);
 			messageDecoder = new MessageCodec(client);
