@@ -24,7 +24,6 @@ namespace UnityEngine
         public static void Step()
         {
             Time.Advance();
-            Engine.DelayedDestroy();
             SceneManager.ProcessAsync();
             Engine.RunPosted();
             var mbs = Engine.Behaviours();
@@ -71,7 +70,6 @@ namespace UnityEngine
             Engine.FlushDestroy();
             Engine.objects.Clear();
             Engine.coroutines.Clear();
-            Engine.delayedDestroy.Clear();
             Engine.posted.Clear();
             Input.Reset();
             Physics2D.Reset();
@@ -106,7 +104,6 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
-        internal static readonly List<(float at, Object obj)> delayedDestroy = new List<(float, Object)>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Component> deferred = new List<Component>();
         internal static int building;
@@ -183,12 +180,6 @@ namespace UnityEngine
                     if (c is Behaviour b) Disable(b);
                     if (c is MonoBehaviour m) m.StopAllCoroutines();
                 }
-        }
-
-        internal static void DelayedDestroy()
-        {
-            foreach (var d in delayedDestroy.ToArray())
-                if (Time.time >= d.at - 1e-4f) { delayedDestroy.Remove(d); Object.Destroy(d.obj); }
         }
 
         internal static void FlushDestroy()

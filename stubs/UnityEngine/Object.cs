@@ -42,11 +42,6 @@ namespace UnityEngine
             else obj.destroyed = true;
             Engine.pendingDestroy.Add(obj);
         }
-        public static void Destroy(Object obj, float t)
-        {
-            if (t <= 0) { Destroy(obj); return; }
-            Engine.delayedDestroy.Add((Time.time + t, obj));
-        }
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
