@@ -104,7 +104,7 @@ namespace DG.Tweening
             t.alive = false;
             DOTween.Remove(t);
             (t as Sequence)?.KillNested();
-            t.onKill?.Invoke();
+            Tween.Fire(t.onKill);
         }
 
         public static T Pause<T>(this T t) where T : Tween { if (t != null) t.playing = false; return t; }

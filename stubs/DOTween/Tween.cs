@@ -46,12 +46,19 @@ namespace DG.Tweening
             }
             float inLoop = duration > 0 ? Math.Min(p - loop * duration, duration) : 0;
             if (inLoop > pos) { Apply(pos, inLoop); pos = inLoop; }
-            onUpdate?.Invoke();
+            Fire(onUpdate);
             if (p >= total && !completed)
             {
                 completed = true;
-                onComplete?.Invoke();
+                Fire(onComplete);
             }
+        }
+
+        // An error in a callback is logged and the tween goes on (as DOTween's safe mode does).
+        internal static void Fire(TweenCallback callback)
+        {
+            try { callback?.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
         }
 
         internal static float Evaluate(Ease e, float t)
@@ -134,7 +141,7 @@ namespace DG.Tweening
                 if (!alive) return;
                 if (i.tween == null)
                 {
-                    if (from < i.at && i.at <= to) i.callback?.Invoke();
+                    if (from < i.at && i.at <= to) Fire(i.callback);
                 }
                 else if (to >= i.at && from < i.at + i.tween.FullDuration && !i.tween.completed)
                     i.tween.Goto(to - i.at);
@@ -154,7 +161,7 @@ namespace DG.Tweening
                 {
                     i.tween.alive = false;
                     (i.tween as Sequence)?.KillNested();
-                    i.tween.onKill?.Invoke();
+                    Fire(i.tween.onKill);
                 }
         }
     }
