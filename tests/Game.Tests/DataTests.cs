@@ -58,6 +58,27 @@ public class DataTests
     }
 
     [Fact]
+    public void PlayerAndInventoryBuffers_AreWhatTheClientMessagesRead()
+    {
+        StartScene(out _);
+        if (NetworkCore.Instance.Client == null)
+            NetworkCore.Instance.Init();
+        var db = Start();
+        db.Load();
+        db.Shutdown();
+        db.FindPlayer().Diamond = 9;
+        db.FindInventory().AddCollectItem(3);
+
+        var player = new PlayerMessage();
+        player.Deserialize(db.FindPlayer().GetMessageBuffer());
+        var inventory = new InventoryMessage();
+        inventory.Deserialize(db.FindInventory().GetMessageBuffer());
+        Assert.Equal((9L, "Avatar_1", 2), (player.Diamond, player.SelectedCharacter, player.AdsGachaboxCount));
+        Assert.Equal((3, true), (inventory.CollectItems["3"].ItemID, inventory.CollectItems["3"].IsNewFlag));
+        Assert.Equal(new[] { "Avatar_1" }, inventory.CharacterItems.Keys);
+    }
+
+    [Fact]
     public void TamperedSave_FallsBackToItsBackup_ThenToNewUserData()
     {
         StartScene(out var dir);
