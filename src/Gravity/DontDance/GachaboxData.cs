@@ -65,9 +65,11 @@ namespace Gravity.DontDance
         }
         public AdGachaboxEntry DrawNormalItem(int frequency)
         {
+            int sum = 0; // entries are shared with another box, so their TotalWeight may be that box's
             foreach(var entry in entryList)
             {
-                if(frequency < entry.TotalWeight)
+                sum += entry.Weight;
+                if(frequency < sum)
                 {
                     return entry;
                 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Gravity.Platform;
 using UnityEngine;
-using Utility = Gravity.DontDance.Utility;
+using Utility = Gravity.Utility;
 
 namespace Gravity.DontDance
 {
@@ -292,6 +292,7 @@ namespace Gravity.DontDance
                 this.DailyReset();
             }
             player.LastLogin = now;
+            this.DailyResetCountdownTask();
 
             this.BeginMission();
             this.BeginInitAd();
@@ -970,7 +971,7 @@ namespace Gravity.DontDance
             var pRefCategory = pdata.itemRef.category;
             switch (pRefCategory)
             {
-                case ProductDataRef.Category.Item:
+                case ProductDataRef.Category.ShopItem:
                     this.LocalAddShopItem(pdata.itemRef.itemID);
                     break;
                 case ProductDataRef.Category.Avatar:
@@ -994,7 +995,7 @@ namespace Gravity.DontDance
             var pRefCategory = pdata.itemRef.category;
             switch (pRefCategory)
             {
-                case ProductDataRef.Category.Item:
+                case ProductDataRef.Category.ShopItem:
                     clientService.RaiseReplyBuyShopItemEvent(InventoryResult.PurchaseFailed, pdata.itemRef.itemID, error);
                     break;
                 case ProductDataRef.Category.Avatar:
@@ -1018,7 +1019,7 @@ namespace Gravity.DontDance
             var pRefCategory = pdata.itemRef.category;
             switch (pRefCategory)
             {
-                case ProductDataRef.Category.Item:
+                case ProductDataRef.Category.ShopItem:
                     this.LocalAddShopItem(pdata.itemRef.itemID);
                     clientService.RaiseReplyBuyShopItemEvent(InventoryResult.Success, pdata.itemRef.itemID, "");
                     break;
@@ -1945,7 +1946,7 @@ namespace Gravity.DontDance
                 MissionMessage missionMsg = kvp.Value;
                 DailyMissionData missionData = this.gameData.GetDailyMissionData(missionMsg.MissionID);
                 KPIConfig kpiData = gameData.GetKPIConfig(missionData.Type);
-                if (missionMsg.State == MissionState.Pending)
+                if (missionMsg.State == MissionState.Uncompleted)
                 {
                     Mission mission = new Mission(missionMsg, kpiData.Type, kpiData.Operation, kpiData.Function,
                         missionData.TargetValue);
@@ -2050,7 +2051,7 @@ namespace Gravity.DontDance
 
                 KPIConfig kpiData = gameData.GetKPIConfig(missionData.Type);
                 //过滤已完成任务
-                if (missionMsg.Level < missionData.MaxLevel || missionMsg.State == MissionState.Pending)
+                if (missionMsg.Level < missionData.MaxLevel || missionMsg.State == MissionState.Uncompleted)
                 {
                     if (kpiData == null)
                     {
@@ -2113,7 +2114,7 @@ namespace Gravity.DontDance
                 PlayerMissionData missionData = gameData.GetPlayerMissionData(missionMsg.MissionID);
                 KPIConfig kpiData = gameData.GetKPIConfig(missionData.Type);
                 //过滤已完成任务
-                if (missionMsg.State == MissionState.Pending)
+                if (missionMsg.State == MissionState.Uncompleted)
                 {
                     Mission mission = new Mission(missionMsg, kpiData.Type, kpiData.Operation,
                         kpiData.Function,
@@ -2195,7 +2196,7 @@ namespace Gravity.DontDance
                 return;
             }
 
-            if (msg.State == MissionState.Pending)
+            if (msg.State == MissionState.Uncompleted)
             {
                 clientService.RaiseReplyClaimDailyMissionEvent(MissionResult.UncompletedMission);
                 return;

@@ -76,7 +76,7 @@ namespace Gravity.DontDance
 				return;
 			
 			switch (valueOperation) {
-			case KPIValueOperation.AddAlways: 
+			case KPIValueOperation.Add: 
 				CurrentValue += value;
 				break;
 			case KPIValueOperation.Overwrite:
@@ -96,7 +96,7 @@ namespace Gravity.DontDance
 
 		public void OnComplete()
 		{
-			if (this.State != MissionState.NotStarted)
+			if (this.State != MissionState.Uncompleted)
 				logger.Warn("Invalid mission state {0}" , this.State);
 			this.State = MissionState.Completed;
 			if (MissionCompleted != null)
