@@ -99,6 +99,8 @@ namespace UnityEngine
         }
     }
 
+    public class BoxCollider2D : Collider2D { }
+
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
