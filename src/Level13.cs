@@ -18,7 +18,7 @@ public class Level13 : LevelFrame
     protected override void OnAwake()
     {
         base.OnAwake();
-        currentLevel = 4;
+        currentLevel = 13;
     }
 
     public override void ClickInteract(GameObject obj)
