@@ -63,6 +63,10 @@ namespace UnityEngine
             public bool CheckAdIsReady(string adPositionName) => false;
             public bool CheckIsAdOpen(string adPositionName) => false;
             public int GetVideoLimitOpenNum() => 0;
+            static string clipboard = "";
+            public void SetClipboard(string text) => clipboard = text ?? "";
+            public string GetClipboard() => clipboard;
+            public string GetChannelID() => "StandIn";
         }
     }
 }
