@@ -202,7 +202,7 @@ public class MessageBoxManager : MonoBehaviour
 
         Action<MessageBoxResult> resultCallback = boxItem.resultCallback;
         boxItem.resultCallback = null;
-        ScreenManagerEx.Instance.ClosePanel(boxItem.panel.name);
+        ClosePending(boxItem.panel.name, false);
         resultCallback(result);
     }
 
@@ -252,7 +252,7 @@ public class MessageBoxManager : MonoBehaviour
         messageBoxPendingList.Add(new MessageBoxPendingItem(messageBoxName, args, priority));
     }
 
-    public void Open(string messageBoxName, MessageBoxArgs args)
+    public void Open(string messageBoxName, MessageBoxArgs args = null)
     { 
         MessageBoxItem msgBoxItem = GetMessageBoxItem(messageBoxName);
         if (msgBoxItem == null)
