@@ -4,6 +4,7 @@ using Gravity;
 using Gravity.DataBinding;
 using Lidgren.Network;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class BindingTests
@@ -35,11 +36,61 @@ public class BindingTests
         public void StartTask() { started.Add(name); }
     }
 
+    // Like LevelPanelViewModel: registers first, then assigns its command without notification.
+    public class ReturnPanelViewModel : BindableMonoBehaviour
+    {
+        public bool allowed = true;
+        public int returns;
+        public ICommand ReturnCommand { get; private set; }
+
+        void Start()
+        {
+            BindUtility.AddSource(this, "ReturnPanelViewModel");
+            ReturnCommand = new RelayCommand(() => returns++, () => allowed);
+        }
+
+        void OnDestroy() { BindUtility.RemoveSource(this); }
+    }
+
     static void ResetEngine()
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH",
             System.IO.Path.Combine(System.IO.Path.GetTempPath(), "BindingTests-" + Guid.NewGuid()));
         EngineLoop.Reset();
+    }
+
+    [Fact]
+    public void ButtonBinder_ExecutesBoundCommandAndFollowsCanExecute()
+    {
+        ResetEngine();
+        Button button = null;
+        ReturnPanelViewModel viewModel = null;
+        EngineLoop.BuildScene(() =>
+        {
+            var panel = new GameObject("ChooseLevel");
+            panel.AddComponent<DataContext>().sourcePath = "ReturnPanelViewModel";
+            var child = new GameObject("ReturnButton");
+            child.transform.SetParent(panel.transform);
+            button = child.AddComponent<Button>();
+            child.AddComponent<ButtonBinder>().path = "ReturnCommand";
+            viewModel = new GameObject("ViewModel").AddComponent<ReturnPanelViewModel>();
+        });
+
+        EngineLoop.Step();
+        button.Click();
+        Assert.Equal(1, viewModel.returns);
+
+        viewModel.allowed = false;
+        EngineLoop.Step();
+        Assert.False(button.interactable);
+        button.onClick.Invoke();
+        Assert.Equal(1, viewModel.returns);
+
+        viewModel.allowed = true;
+        EngineLoop.Step();
+        Assert.True(button.interactable);
+        button.Click();
+        Assert.Equal(2, viewModel.returns);
     }
 
     [Fact]
