@@ -260,7 +260,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
         // 发送退出游戏广告
         OpenExitGameAd();
         ServiceProviderManager.Instance.ExitGame();
-        pressEscapeKey = false;
+        pressEscapeKey = true;
     }
 
     private void OnGameExitComplete(bool isExit)

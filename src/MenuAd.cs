@@ -54,6 +54,12 @@ public class MenuAd: MonoBehaviour
 
     void Update()
     {
+        // The back key first serves the open message box or goes back one screen; only then does it exit.
+        bool boxOpen = Input.GetKeyDown(KeyCode.Escape) && MessageBoxManager.Instance.MsgboxNameStack.Count > 0;
+        if (Input.GetKeyDown(KeyCode.Escape) && (ScreenManagerEx.Instance.OnExecutePhysicExit() || boxOpen))
+        {
+            return;
+        }
         if (Input.GetKeyDown(KeyCode.Escape) && pressEscapeKey == false)
         {
             GameExit();
@@ -74,6 +80,6 @@ public class MenuAd: MonoBehaviour
     void GameExit()
     {
         Gravity.Platform.ServiceProviderManager.Instance.ExitGame();
-        pressEscapeKey = false;
+        pressEscapeKey = true;
     }
 }
