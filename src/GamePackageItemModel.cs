@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using UnityEngine;
 using Gravity.DataBinding;
-using DontDance.UI;
 using Gravity.DontDance;
 
 public class GamePackageItemModel : ShopItemModel

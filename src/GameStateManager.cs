@@ -301,21 +301,21 @@ public class GameStateManager
         {
             if (bestClueNodeId == totalCount)
             {//全部通关
-                item.SetStateMsg(DanceLevelUnlockState.Finish);
+                item.SetStateMsg(LevelUnlockState.Finish);
             }
             else
             {
                 if (item.Index <= bestClueNodeId)
                 {
-                    item.SetStateMsg(DanceLevelUnlockState.Finish);
+                    item.SetStateMsg(LevelUnlockState.Finish);
                 }
                 if (item.Index == bestClueNodeId + 1)
                 {
-                    item.SetStateMsg(DanceLevelUnlockState.Unlock);
+                    item.SetStateMsg(LevelUnlockState.Unlock);
                 }
                 if (item.Index - 1 > bestClueNodeId)
                 {
-                    item.SetStateMsg(DanceLevelUnlockState.Lock);
+                    item.SetStateMsg(LevelUnlockState.Lock);
                 }
             }
         }

@@ -5,7 +5,7 @@ public class LevelNodeModel : BindableObject
 {
     private string levelId;
     private int index;
-    private DanceLevelUnlockState curLevelUnlockState;
+    private LevelUnlockState curLevelUnlockState;
     private bool isSelected = false;
 
     //关卡代号
@@ -30,7 +30,7 @@ public class LevelNodeModel : BindableObject
     }
     
     //当前关卡解锁状态
-    public DanceLevelUnlockState CurLevelUnlockState
+    public LevelUnlockState CurLevelUnlockState
     {
         get
         {
@@ -67,7 +67,7 @@ public class LevelNodeModel : BindableObject
 
 
     //设置状态信息
-    public void SetStateMsg(DanceLevelUnlockState levelUnlockState)
+    public void SetStateMsg(LevelUnlockState levelUnlockState)
     {
         curLevelUnlockState = levelUnlockState;
         NotifyPropertyChanged("CurLevelUnlockState");

@@ -174,7 +174,7 @@ public class LevelPanelViewModel : BindableMonoBehaviour
     void OnClickLevelNodeModel(LevelNodeModel levelNodeModel)
     {
         // Locked nodes ignore clicks and play no sound.
-        if (levelNodeModel.CurLevelUnlockState == LevelNodeModel.LevelUnlockState.lockState) { return; }
+        if (levelNodeModel.CurLevelUnlockState == LevelUnlockState.Lock) { return; }
 
         PlayAudio("Button");
         
