@@ -7,7 +7,6 @@ using Gravity.DataBinding;
 
 using Gravity.DontDance;
 
-using Gravity.Log;
 
 public class LevelItemModel : BindableObject
 
