@@ -155,7 +155,7 @@ public class AdvertisementViewModel : BindableMonoBehaviour
         {
             return;
         }
-        else if (result == ViewAdResult.Success)
+        else if (result == ViewAdResult.Finished)
         {
             ViewAdMissionSuccess(replyMsg.Category);
         }

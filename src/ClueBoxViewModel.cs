@@ -175,7 +175,7 @@ public class ClueBoxViewModel : BindableMonoBehaviour
 
     private void OnReplyViewAdEvent(ViewAdResult result, ViewAdReplyMessage replyMsg)
     {
-        if (result == ViewAdResult.Success)
+        if (result == ViewAdResult.Finished)
         {
             if (replyMsg.Category == AdCategory.GetClue)
             {

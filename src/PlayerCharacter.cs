@@ -232,7 +232,7 @@ public class PlayerCharacter : BindableObject
     {
         switch (type)
         {
-            case CurrencyType.Gold:
+            case CurrencyType.Coin:
                 return "Icon_jinbi";
             case CurrencyType.Diamond:
                 return "ICON_Store_Dia_02";
