@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Reflection;
+using Gravity.DontDance;
+using Gravity.Platform;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -13,7 +16,23 @@ public static class Scenes
 
     static void BuildStart()
     {
+        Serialize(new GameObject("ServerManager").AddComponent<ServerManager>(), "serverMode", ServerMode.LocalServer);
+        var encryption = new GameObject("EncryptionService").AddComponent<EncryptionService>();
+        encryption.password = "start-scene-password";
+        encryption.passwordSalt = "start-scene-salt";
+        encryption.ivPassword = "start-scene-iv";
+        encryption.ivSalt = "start-scene-iv-salt";
+        encryption.uidSalt = "start-scene-uid-salt";
+        encryption.keySize = 32;
+        encryption.ivSize = 16;
+        new GameObject("ServiceProviderManager").AddComponent<ServiceProviderManager>();
         var startup = new GameObject("StartupController").AddComponent<StartupController>();
         startup.configs = new List<StartupController.TaskConfig>();
+    }
+
+    // A private serialized field, set as the scene file sets it.
+    public static void Serialize(object component, string field, object value)
+    {
+        component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(component, value);
     }
 }
