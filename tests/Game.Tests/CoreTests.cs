@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Gravity;
+using Gravity.DontDance;
 using Lidgren.Network;
 using Xunit;
 
@@ -58,5 +59,37 @@ public class CoreTests
         var im = Receive(Encode(sender, 1, new byte[1000], "x"));
 
         Assert.ThrowsAny<Exception>(() => new MessageCodec(peer).DecodeMessage(im));
+    }
+
+    static NetBuffer Sent(IMessage message)
+    {
+        var buffer = new NetBuffer();
+        message.Serialize(buffer);
+        buffer.Position = 0;
+        return buffer;
+    }
+
+    [Fact]
+    public void StateMessage_ReadsTheServersDictionaryDeltas_AndRefusesAnUpdateForAKeyItNeverGot()
+    {
+        var server = new StateMessageEx();
+        var client = new StateMessage();
+        server.DailyMissions[1] = new MissionMessage { MissionID = 1, CurrentValue = 2 };
+        server.DailyMissions[2] = new MissionMessage { MissionID = 2 };
+        server.AdItemStates["Ad"] = new AdvertisementItemState { ItemID = "Ad", ViewCount = 1 };
+        client.Deserialize(Sent(server));
+
+        server.DailyMissions[1].CurrentValue = 5;
+        server.DailyMissions.Remove(2);
+        server.DailyMissions[3] = new MissionMessage { MissionID = 3, State = MissionState.Completed };
+        var delta = Sent(server);
+        client.Deserialize(delta);
+
+        Assert.Equal(new[] { 1, 3 }, client.DailyMissions.Keys.OrderBy(x => x));
+        Assert.Equal((1, 5), (client.DailyMissions[1].MissionID, client.DailyMissions[1].CurrentValue));
+        Assert.Equal((3, MissionState.Completed), (client.DailyMissions[3].MissionID, client.DailyMissions[3].State));
+        Assert.Equal(1, client.AdItemStates["Ad"].ViewCount);
+        delta.Position = 0;
+        Assert.Equal("Invalid key 1", Assert.Throws<ArgumentException>(() => new StateMessage().Deserialize(delta)).Message);
     }
 }
