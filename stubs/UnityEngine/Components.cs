@@ -42,11 +42,19 @@ namespace UnityEngine
         public bool ignoreListenerPause { get; set; }
         public float time { get; set; }
         public int timeSamples { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; time = 0; }
-        public void Stop() { isPlaying = false; time = 0; }
-        public void Pause() => isPlaying = false;
-        public void UnPause() => isPlaying = true;
+        bool playing;
+        float end;
+        /// <summary>A play without loop ends after its clip's length (a source with no clip plays until stopped).</summary>
+        public bool isPlaying => playing && (loop || clip == null || Time.realtimeSinceStartup < end);
+        /// <summary>Also logs "audio: play Name" (the stand-in's speaker).</summary>
+        public void Play()
+        {
+            playing = true; time = 0; end = Time.realtimeSinceStartup + (clip != null ? clip.length : 0);
+            Debug.Log("audio: play " + name + (mute ? " (muted)" : ""));
+        }
+        public void Stop() { playing = false; time = 0; }
+        public void Pause() => playing = false;
+        public void UnPause() => playing = true;
         public void PlayOneShot(AudioClip clip) { }
     }
 
