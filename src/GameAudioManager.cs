@@ -706,6 +706,14 @@ public class GameAudioManager : BindableMonoBehaviour
         }
     }
 
+    /// <summary>
+    /// 播放点击音效
+    /// </summary>
+    public void PlayTouchClip()
+    {
+        PlaySingleAudio("Button");
+    }
+
     public static void SingleAudio(string dest)
     {
         if (Instance)
@@ -740,8 +748,8 @@ public class GameAudioManager : BindableMonoBehaviour
             easedPercentComplete1 = percentComplete * a1StartVolume;
             easedPercentComplete2 = percentComplete * (startMaxMusicVolume - a2StartVolume);
 
-            a1.volume = Mathf.Clamp(0, (a1StartVolume - easedPercentComplete1) * multiplier, originalVolume);
-            a2.volume = Mathf.Clamp(0, (easedPercentComplete2 + a2StartVolume) * multiplier, originalVolume);
+            a1.volume = Mathf.Clamp((a1StartVolume - easedPercentComplete1) * multiplier, 0, originalVolume);
+            a2.volume = Mathf.Clamp((easedPercentComplete2 + a2StartVolume) * multiplier, 0, originalVolume);
 
             yield return null;
         }
