@@ -52,7 +52,7 @@ public class TreasureViewModel : BindableMonoBehaviour
 
     private void OnReplyOpenGachaboxEvent(GachaboxResult result, GachaboxReplyMessage replyMsg)
     {
-        if (result != GachaboxResult.OK)
+        if (result != GachaboxResult.Success)
         {
             return;
         }
