@@ -57,6 +57,7 @@ namespace Gravity.Platform
 
 	        products = new ProductDataCollection();
 	        currentSP = CreateServiceProvider();
+	        Init();
 	    }
 
 	    private IServiceProvider CreateServiceProvider()
