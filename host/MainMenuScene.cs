@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Linq;
+using Gravity.DataBinding;
+using UnityEngine;
+using UnityEngine.UI.Extensions;
+
+// The main menu scene ("MainMenu", loaded by SceneLoadingTask and LevelOverViewModel) as its scene file would hold it:
+// ScreenManagerEx with the screens' panels in named states, the message boxes (panels too, listed in MessageBoxManager,
+// each with a DataContext for its MessageBoxViewModel), and each view model on its own root object. A panel's
+// DataContext takes its view model by source name; its MenuPanelItem names the command the back key runs.
+public static class MainMenuScene
+{
+    public static void Build()
+    {
+        var canvas = new GameObject("Canvas");
+        var mainMenu = Panel(canvas, "MainMenuPanel", "MainMenuPanelViewModel", null);
+        var chooseLevel = Panel(canvas, "ChooseLevelPanel", "LevelPanelViewModel", "ReturnCommand");
+        var propShow = Panel(canvas, "PropShowPanel", "PropShowViewModel", "CloseCommand");
+        var boxes = new[]
+        {
+            Box(canvas, "SettingMessagebox", "GameSettingViewModel", "CloseCommand"),
+            Box(canvas, "QuitMessagebox", "QuitMessageViewModel", "CancelCommand"),
+            Box(canvas, "BookMessagebox", null, "NoCommand"),
+        };
+
+        var screens = new GameObject("ScreenManagerEx").AddComponent<ScreenManagerEx>();
+        screens.startState = ScreenStates.MainMenu;
+        screens.panels = new[] { mainMenu, chooseLevel, propShow }.Concat(boxes).ToArray();
+        screens.screenStates = new[]
+        {
+            State(ScreenStates.MainMenu, mainMenu),
+            State(ScreenStates.ChooseLevel, chooseLevel),
+            State(ScreenStates.PropShow, propShow),
+        };
+        new GameObject("MessageBoxManager").AddComponent<MessageBoxManager>().messageBoxList = boxes;
+
+        var scrollSnap = Child(chooseLevel, "ScrollSnap");
+        scrollSnap.AddComponent<HorizontalScrollSnap>();
+        scrollSnap.AddComponent<PaginationManager>();
+        new GameObject("MainMenuPanelViewModel").AddComponent<MainMenuPanelViewModel>();
+        new GameObject("GameSettingViewModel").AddComponent<GameSettingViewModel>();
+        new GameObject("QuitMessageViewModel").AddComponent<QuitMessageViewModel>();
+        new GameObject("ServiceProviderManager").AddComponent<Gravity.Platform.ServiceProviderManager>();
+        new GameObject("MenuAd").AddComponent<MenuAd>();
+        new GameObject("ToastController").AddComponent<ToastController>();
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go;
+    }
+
+    static GameObject Panel(GameObject canvas, string name, string source, string exitCommand)
+    {
+        var panel = Child(canvas, name);
+        panel.AddComponent<DataContext>().sourcePath = source;
+        if (exitCommand != null)
+        {
+            var exit = panel.AddComponent<MenuPanelItem>();
+            exit.supportPhysicExit = true;
+            exit.exitCommandPath = exitCommand;
+        }
+        return panel;
+    }
+
+    // The box's own DataContext gets its MessageBoxViewModel from MessageBoxManager; a box with its own view model
+    // binds its content to that source.
+    static GameObject Box(GameObject canvas, string name, string source, string exitCommand)
+    {
+        var box = Child(canvas, name);
+        box.AddComponent<DataContext>();
+        var exit = box.AddComponent<MenuPanelItem>();
+        exit.supportPhysicExit = true;
+        exit.exitCommandPath = exitCommand;
+        if (source != null)
+        {
+            var content = Child(box, "Content");
+            content.AddComponent<DataContext>().sourcePath = source;
+            exit.contextPoint = content.transform;
+        }
+        return box;
+    }
+
+    static ScreenManagerEx.ScreenState State(string name, params GameObject[] panels)
+    {
+        return new ScreenManagerEx.ScreenState { name = name, tag = ScreenManagerEx.ScreenStateTag.Storable, panels = new List<GameObject>(panels) };
+    }
+}
