@@ -12,6 +12,7 @@ public static class Scenes
     public static void Register()
     {
         SceneManager.RegisterScene("Start", BuildStart);
+        SceneManager.RegisterScene("MainMenu", MainMenuScene.Build);
     }
 
     static void BuildStart()
