@@ -1,13 +1,15 @@
 /*
  * The stage, step and condition keys of the tutorial guide (TutorialGuideManager, TutorialItemBinder)
  * and the interface of a guided UI item. Stages run in order from None; the forced guide is on up
- * to Buff and ends at MaxCount. Condition stages are bit flags saved together as one uint.
+ * to Buff and ends at MaxCount, the highest stage the server saves (3). Condition stages are bit flags
+ * saved together as one uint.
  */
 using Gravity.DontDance;
 
 public enum GuideStageType
 {
     None,
+    Basic,
     Buff,
     MaxCount,
 }
