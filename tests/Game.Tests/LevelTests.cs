@@ -1,0 +1,179 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using Gravity.DataBinding;
+using Gravity.DontDance;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The puzzle levels, played as the host plays them: the start, then the chosen level's "GameScene". Each
+/// case runs on fresh copies of the assemblies, since the server and the save keep their state in statics.</summary>
+public class LevelTests
+{
+    [Theory]
+    [InlineData(nameof(Level1_BambooOnTheLoudspeaker_WinsAndUnlocksTheNextLevel))]
+    [InlineData(nameof(LoudspeakerClickedTooEarly_FailsWithXiaoMingBeaten))]
+    [InlineData(nameof(FullBag_RefusesThePickup))]
+    [InlineData(nameof(Level19_BambooAndLineCombineIntoTheFishingRod))]
+    [InlineData(nameof(NextLevel_AfterAWin_LoadsLevel2))]
+    [InlineData(nameof(ClueBox_ShowsTheLevelsClues))]
+    [InlineData(nameof(LensShift_MovesTheCameraAndTheWinBringsItBack))]
+    public void Level(string job)
+    {
+        var asm = new Fresh().LoadFromAssemblyPath(typeof(LevelTests).Assembly.Location);
+        try { asm.GetType(nameof(LevelTests)).GetMethod(job).Invoke(null, null); }
+        catch (TargetInvocationException e) { throw new Exception(e.InnerException.ToString()); }
+    }
+
+    class Fresh : AssemblyLoadContext
+    {
+        protected override Assembly Load(AssemblyName name)
+        {
+            var path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+            return File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+        }
+    }
+
+    static void Play(int level)
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "LevelTests-" + Guid.NewGuid()));
+        EngineLoop.Reset();
+        Scenes.Register();
+        SceneManager.RegisterScene("GameScene", GameSceneBuilder.Build);
+        SceneManager.LoadScene("Start");
+        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "MainMenu"; i++) EngineLoop.Step();
+        if (SceneManager.GetActiveScene().name != "MainMenu")
+        {
+            // The host's start scene does not run its tasks yet: log in as its StartLogin task would.
+            new GameObject("StartLogin").AddComponent<StartLogin>().StartTask();
+        }
+        EngineLoop.Run(0.5f);
+        GameController.Instance.selectedLevelData.levelId = level;
+        SceneManager.LoadScene("GameScene");
+        EngineLoop.Run(1.5f);
+    }
+
+    static T Source<T>(string name) => (T)BindingManager.Instance.GetSource(name);
+
+    static void Tap(string sourceAndPath) => Commands.Execute("tap " + sourceAndPath);
+
+    static string[] Bag => ItemManager.Instance.grids.Where(g => g.childCount > 0).Select(g => g.GetChild(0).name).ToArray();
+
+    static string State => ScreenManagerEx.Instance.GetPeekStateName();
+
+    static void WinLevel1()
+    {
+        GameSceneBuilder.Click("bamboo");
+        GameSceneBuilder.Drag("bamboo", "loudspeaker");
+        EngineLoop.Run(3f);
+    }
+
+    public static void Level1_BambooOnTheLoudspeaker_WinsAndUnlocksTheNextLevel()
+    {
+        Play(1);
+        Assert.True(GameAudioManager.Instance.loopBgm.isPlaying);
+        GameSceneBuilder.Click("bamboo");
+        Assert.False(GameObject.Find("Bamboo"));
+        Assert.Equal(new[] { "BambooItem" }, Bag);
+        Assert.Equal("ItemMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
+
+        GameSceneBuilder.Drag("bamboo", "loudspeaker");
+        Assert.Empty(Bag);
+        Assert.Equal(ScreenStates.GamePlay, State);
+        EngineLoop.Run(3f);
+
+        Assert.Equal(ScreenStates.GameOver, State);
+        Assert.True(Source<LevelOverViewModel>("LevelOverViewModel").IsSuccess);
+        Assert.Equal(1, PlayerCharacter.Instance.CurLevel);
+        Assert.Contains("SetTrigger CloseSound", GameObject.Find("XiaoMing1").GetComponent<Animator>().Calls);
+        EngineLoop.Run(1f);
+        Assert.False(GameAudioManager.Instance.loopBgm.isPlaying);
+    }
+
+    public static void LoudspeakerClickedTooEarly_FailsWithXiaoMingBeaten()
+    {
+        Play(1);
+        GameSceneBuilder.Click("loudspeaker");
+        Assert.True(GameController.Instance.IsEnd());
+        Assert.Equal(ScreenStates.GamePlay, State);
+        EngineLoop.Run(2.5f);
+
+        Assert.Equal(ScreenStates.GameOver, State);
+        var over = Source<LevelOverViewModel>("LevelOverViewModel");
+        Assert.False(over.IsSuccess);
+        Assert.Equal(FailResult.CoverFace, over.CurFailResult);
+        Assert.Contains("SetTrigger Hurt", GameObject.Find("XiaoMing0").GetComponent<Animator>().Calls);
+        Assert.Equal(0, PlayerCharacter.Instance.CurLevel);
+    }
+
+    public static void FullBag_RefusesThePickup()
+    {
+        Play(1);
+        for (int i = 0; i < GameSceneBuilder.BagSize; i++) LevelFrame.Instance.PopItemMessageBox("Coin");
+        GameSceneBuilder.Click("bamboo");
+
+        Assert.True(GameObject.Find("Bamboo"));
+        Assert.Equal(0, LevelFrame.Instance.currentStep);
+        Assert.DoesNotContain("BambooItem", Bag);
+        Assert.Equal("FullMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
+    }
+
+    public static void Level19_BambooAndLineCombineIntoTheFishingRod()
+    {
+        Play(19);
+        GameSceneBuilder.Click("clothesShop");
+        Assert.Equal(new[] { "BambooItem" }, Bag);
+        GameSceneBuilder.Click("kite");
+        Assert.Equal(new[] { "FishingrodItem" }, Bag);
+
+        GameSceneBuilder.Drag("Fishingrod", "key");
+        EngineLoop.Run(1.5f);
+        Assert.Equal(new[] { "KeyItem" }, Bag);
+        Assert.Equal(3, LevelFrame.Instance.currentStep);
+    }
+
+    public static void NextLevel_AfterAWin_LoadsLevel2()
+    {
+        Play(1);
+        WinLevel1();
+        Tap("LevelOverViewModel.NextLevelCommand");
+
+        Assert.Equal(2, GameController.Instance.selectedLevelData.levelId);
+        Assert.IsType<Level2>(LevelFrame.Instance);
+        Assert.Equal(2, LevelFrame.Instance.currentLevel);
+        Assert.False(GameController.Instance.IsEnd());
+        Assert.Equal(ScreenStates.GamePlay, State);
+    }
+
+    public static void ClueBox_ShowsTheLevelsClues()
+    {
+        Play(13);
+        Tap("InGameViewModel.ClueCommand");
+        Assert.Equal("ClueMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
+
+        var clues = Source<ClueBoxViewModel>("ClueBoxViewModel");
+        var data = GameDataSet.Instance.GetClueDataByLevel(13);
+        Assert.Equal(new[] { data.firstClue, data.secondClue, data.thirdClue }, new[] { clues.Clue1, clues.Clue2, clues.Clue3 });
+        Assert.False(clues.IsShowClue1);
+        Tap("ClueBoxViewModel.ShowClue1Command");
+        Assert.True(clues.IsShowClue1);
+        Assert.Equal(13, LevelFrame.Instance.currentLevel);
+    }
+
+    public static void LensShift_MovesTheCameraAndTheWinBringsItBack()
+    {
+        Play(6);
+        Tap("InGameViewModel.ToLeftSwitchCommand");
+        EngineLoop.Run(1f);
+        Assert.Equal(-11f, Camera.main.transform.position.x, 3);
+        Assert.True(Source<InGameViewModel>("InGameViewModel").IsFarLeft);
+
+        GameSceneBuilder.Click("pot");
+        GameSceneBuilder.Click("button_G");
+        EngineLoop.Run(1f);
+        Assert.Equal(0f, Camera.main.transform.position.x, 3);
+    }
+}
