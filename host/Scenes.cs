@@ -4,21 +4,26 @@ using Gravity.DontDance;
 using Gravity.Platform;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 // The scene builders: engine scenes are not written, so each builder creates the root objects that the
 // code looks up, with the serialized values that the code needs, as the scene file would hold them.
 public static class Scenes
 {
+    public const string MainMenu = "MainMenu";
+
     public static void Register()
     {
         SceneManager.RegisterScene("Start", BuildStart);
-        SceneManager.RegisterScene("MainMenu", MainMenuScene.Build);
+        SceneManager.RegisterScene(MainMenu, MainMenuScene.Build);
     }
 
-    static void BuildStart()
+    // The first scene: the server, the save's encryption, the store, the tutorial (kept across loads) and the
+    // start-up tasks: check the save's version, log in to the server, load the main menu.
+    public static void BuildStart()
     {
-        Serialize(new GameObject("ServerManager").AddComponent<ServerManager>(), "serverMode", ServerMode.LocalServer);
-        var encryption = new GameObject("EncryptionService").AddComponent<EncryptionService>();
+        Serialize(Add<ServerManager>("ServerManager"), "serverMode", ServerMode.LocalServer);
+        var encryption = Add<EncryptionService>("EncryptionService");
         encryption.password = "start-scene-password";
         encryption.passwordSalt = "start-scene-salt";
         encryption.ivPassword = "start-scene-iv";
@@ -26,9 +31,43 @@ public static class Scenes
         encryption.uidSalt = "start-scene-uid-salt";
         encryption.keySize = 32;
         encryption.ivSize = 16;
-        new GameObject("ServiceProviderManager").AddComponent<ServiceProviderManager>();
-        var startup = new GameObject("StartupController").AddComponent<StartupController>();
+        Add<ServiceProviderManager>("ServiceProviderManager");
+
+        var tutorial = Add<TutorialGuideManager>("TutorialGuideManager");
+        tutorial.renderRoot = tutorial.transform;
+        tutorial.mask = Add<Image>("Mask", tutorial.transform);
+        tutorial.hand = new GameObject("Hand").transform;
+        tutorial.hand.SetParent(tutorial.transform);
+        tutorial.contentText = Add<Text>("Content", tutorial.transform);
+        tutorial.contentPanel = tutorial.contentText.gameObject;
+        tutorial.tutorialConfigData = new List<TutorialGuideManager.TutorialStageState>();
+        tutorial.unlockSystemData = new List<TutorialGuideManager.UnlockSystemConfig>();
+        tutorial.conditionTutorialConfig = new List<TutorialGuideManager.ConditionTutorialStageState>();
+        tutorial.overriderConfig = new List<TutorialGuideManager.TutorialStepOverrider>();
+        tutorial.conditionOverriderConfig = new List<TutorialGuideManager.ConditionTutorialOverrider>();
+
+        var startup = Add<StartupController>("StartupController");
         startup.configs = new List<StartupController.TaskConfig>();
+        Add<VerifyGameDoc>(Worker(startup, "VerifyGameDoc")).messageBoxName = "VersionMessagebox";
+        Add<StartLogin>(Worker(startup, "StartLogin"));
+        Add<SceneLoadingTask>(Worker(startup, "SceneLoadingTask")).sceneName = MainMenu;
+    }
+
+    static GameObject Worker(StartupController startup, string name)
+    {
+        var worker = new GameObject(name);
+        worker.transform.SetParent(startup.transform);
+        startup.configs.Add(new StartupController.TaskConfig { worker = worker });
+        return worker;
+    }
+
+    static T Add<T>(GameObject go) where T : Component => go.AddComponent<T>();
+
+    static T Add<T>(string name, Transform parent = null) where T : Component
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent);
+        return go.AddComponent<T>();
     }
 
     // A private serialized field, set as the scene file sets it.
