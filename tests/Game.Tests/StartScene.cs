@@ -11,11 +11,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-/// <summary>The "Start" scene as the scene file holds it, for the start tests; the main menu scene is left empty.</summary>
+/// <summary>The start tests' program start: the host's "Start" scene; the main menu scene is left empty.</summary>
 public static class StartScene
 {
     public const string MainMenu = "MainMenu";
-    static ITask[] tasks;
 
     /// <summary>One program start in its own load context, so the game's singletons begin empty as in a new process:
     /// runs <see cref="Start"/> there and returns what it read.</summary>
@@ -42,9 +41,10 @@ public static class StartScene
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
         EngineLoop.Reset();
-        SceneManager.RegisterScene("Start", Build);
+        SceneManager.RegisterScene("Start", Scenes.BuildStart);
         SceneManager.RegisterScene(MainMenu, () => { });
         SceneManager.LoadScene("Start");
+        var tasks = new ITask[] { UnityEngine.Object.FindObjectOfType<VerifyGameDoc>(), UnityEngine.Object.FindObjectOfType<StartLogin>(), UnityEngine.Object.FindObjectOfType<SceneLoadingTask>() };
         for (int i = 0; i < 100 && SceneManager.GetActiveScene().name != MainMenu; i++) EngineLoop.Step();
         EngineLoop.Run(0.5f);
 
@@ -82,44 +82,5 @@ public static class StartScene
         Application.Quit();
         EngineLoop.Step();
         return read;
-    }
-
-    static T Add<T>(string name, Transform parent = null) where T : Component
-    {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent);
-        return go.AddComponent<T>();
-    }
-
-    static void Build()
-    {
-        var server = Add<ServerManager>("ServerManager");
-        typeof(ServerManager).GetField("serverMode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(server, ServerMode.LocalServer);
-        var encryption = Add<EncryptionService>("EncryptionService");
-        (encryption.password, encryption.passwordSalt, encryption.ivPassword, encryption.ivSalt, encryption.uidSalt, encryption.keySize, encryption.ivSize)
-            = ("start-password", "start-salt", "start-iv", "start-iv-salt", "start-uid-salt", 32, 16);
-        Add<ServiceProviderManager>("ServiceProviderManager");
-
-        var tutorial = Add<TutorialGuideManager>("TutorialGuideManager");
-        tutorial.renderRoot = tutorial.transform;
-        tutorial.mask = Add<Image>("Mask", tutorial.transform);
-        tutorial.hand = new GameObject("Hand").transform;
-        tutorial.hand.SetParent(tutorial.transform);
-        tutorial.contentText = Add<Text>("Content", tutorial.transform);
-        tutorial.contentPanel = tutorial.contentText.gameObject;
-        tutorial.tutorialConfigData = new List<TutorialGuideManager.TutorialStageState>();
-        tutorial.unlockSystemData = new List<TutorialGuideManager.UnlockSystemConfig>();
-        tutorial.conditionTutorialConfig = new List<TutorialGuideManager.ConditionTutorialStageState>();
-        tutorial.overriderConfig = new List<TutorialGuideManager.TutorialStepOverrider>();
-        tutorial.conditionOverriderConfig = new List<TutorialGuideManager.ConditionTutorialOverrider>();
-
-        var startup = Add<StartupController>("StartupController");
-        var verify = Add<VerifyGameDoc>("VerifyGameDoc", startup.transform);
-        verify.messageBoxName = "VersionMessagebox";
-        var login = Add<StartLogin>("StartLogin", startup.transform);
-        var loading = Add<SceneLoadingTask>("SceneLoadingTask", startup.transform);
-        loading.sceneName = MainMenu;
-        tasks = new ITask[] { verify, login, loading };
-        startup.configs = tasks.Select(t => new StartupController.TaskConfig { worker = ((Component)t).gameObject }).ToList();
     }
 }
