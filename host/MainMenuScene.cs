@@ -32,12 +32,19 @@ public static class MainMenuScene
             State(ScreenStates.ChooseLevel, chooseLevel),
             State(ScreenStates.PropShow, propShow),
         };
+        screens.gameObject.AddComponent<ScreenManagerInitState>();
         new GameObject("MessageBoxManager").AddComponent<MessageBoxManager>().messageBoxList = boxes;
+        new GameObject("InstanceManager").AddComponent<InstanceManager>().isMainMenu = true;
+        AudioScene.Create(AudioUsage.MainMenuAudio);
 
         var scrollSnap = Child(chooseLevel, "ScrollSnap");
         scrollSnap.AddComponent<HorizontalScrollSnap>();
         scrollSnap.AddComponent<PaginationManager>();
         new GameObject("MainMenuPanelViewModel").AddComponent<MainMenuPanelViewModel>();
+        var levelPanel = new GameObject("LevelPanelViewModel").AddComponent<LevelPanelViewModel>();
+        levelPanel.horizontalScrollSnap = scrollSnap.GetComponent<HorizontalScrollSnap>();
+        levelPanel.pageManager = scrollSnap.GetComponent<PaginationManager>();
+        new GameObject("PropShowViewModel").AddComponent<PropShowViewModel>();
         new GameObject("GameSettingViewModel").AddComponent<GameSettingViewModel>();
         new GameObject("QuitMessageViewModel").AddComponent<QuitMessageViewModel>();
         new GameObject("ServiceProviderManager").AddComponent<Gravity.Platform.ServiceProviderManager>();
