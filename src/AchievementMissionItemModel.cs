@@ -89,8 +89,8 @@ public class AchievementMissionItemModel : BindableObject, IMissionItemModel, IC
 
     public bool IsDone
     {
-        // True for any state other than Proceed, including Claimed.
-        get { return nestMissionMsg.State != MissionState.Proceed; }
+        // True for any state other than Uncompleted, including Claimed.
+        get { return nestMissionMsg.State != MissionState.Uncompleted; }
     }
 
     public bool IsGetAward

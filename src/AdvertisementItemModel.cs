@@ -69,11 +69,7 @@ public class AdvertisementItemModel : BindableObject
         }
         set
         {
-            // FormatDescription is notified only when SetProperty reports that the value actually
-            // changed.
-            if (SetProperty(ref countDownFormat, value)) {
-                NotifyPropertyChanged("FormatDescription");
-            }
+            SetProperty(ref countDownFormat, value);
         }
     }
 
@@ -166,7 +162,6 @@ public class AdvertisementItemModel : BindableObject
         {
             NotifyPropertyChanged("CanViewAd");
             NotifyPropertyChanged("IsCountDown");
-            NotifyPropertyChanged("CanClaim");
             return;
         }
     }

@@ -171,7 +171,7 @@ public class DailyRewardViewModel : BindableMonoBehaviour
             NotifyPropertyChanged("SignInComplete");
             if (selectedItemModel != null)
             {
-                selectedItemModel.GoldFlyTrigger(true);
+                selectedItemModel.GoldFlyTrigger.Invoke(true);
             }
         }
         else if (result == DailyRewardResult.AlreadyClaimed)

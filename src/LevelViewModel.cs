@@ -139,7 +139,7 @@ public class LevelViewModel : BindableMonoBehaviour
             return;
         }
 
-        if (levelNode.ItemUnlockState == UnlockState.Lock)
+        if (levelNode.ItemUnlockState == LevelUnlockState.Lock)
         {
             return;
         }

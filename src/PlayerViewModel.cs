@@ -199,7 +199,7 @@ public class PlayerViewModel : BindableMonoBehaviour
         }
         StartCoroutine(DelayCloseMessagebox());
 
-        if (result != MissionResult.OK)
+        if (result != MissionResult.Success)
             return;
 
         GameSettingViewModel.PlayerPrefsSetBool(NeedPopLadderRewardKey, false);

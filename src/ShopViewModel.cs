@@ -112,14 +112,14 @@ public class ShopViewModel : BindableMonoBehaviour
         {
             if(item.ItemCategory == PackageCategoryFlag.ExemptAD)
                 this.removeAdsIteModel = item;
-            else if (item.ItemShopType == ShopType.Normal && (playerMsg.PaymentState.PackageFlag & item.NestPackageItemData.ItemCategory) == 0)
+            else if (item.ItemShopType == ShopType.NormalShop && (playerMsg.PaymentState.PackageFlag & item.NestPackageItemData.ItemCategory) == 0)
                 this.shopItemList.Add(item);
         }
 
         GameDataSet gameDataSet = GameDataSet.Instance;
         foreach (System.Collections.Generic.KeyValuePair<string, ShopItemData> pair in gameDataSet.shopItemDataDictionary)
         {
-            if (pair.Value.Type != ShopType.Normal) continue;
+            if (pair.Value.Type != ShopType.NormalShop) continue;
             switch (pair.Value.Category)
             {
                 case ItemType.Currency:

@@ -29,7 +29,7 @@ public class SystemUnlocker : MonoBehaviour {
                 animator.Play(stateName);
             }
 
-            ParticleHelper.PlayFx(fx);
+            ParticleSystemPlayHelper.PlayFx(fx, true);
 
             if (enableTarget && owner) {
                 owner.EnableTarget(true);

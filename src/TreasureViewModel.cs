@@ -66,11 +66,11 @@ public class TreasureViewModel : BindableMonoBehaviour
         }
         else if (replyMsg.ItemType == ItemType.Road)
         {
-            RoadItemModel roadModel = BagManager.Instance.RoadItemDic[replyMsg.ItemID];
+            AvatarItemModel roadModel = BagManager.Instance.RoadItemDic[replyMsg.ItemID];
         }
         else if (replyMsg.ItemType == ItemType.Trail)
         {
-            TrailItemModel trailModel = BagManager.Instance.TailItemDic[replyMsg.ItemID];
+            AvatarItemModel trailModel = BagManager.Instance.TailItemDic[replyMsg.ItemID];
         }
         else
         {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using Framework.UI;
 using UnityEngine;
-using VikingCrew.Tidy;
 public class UIItemFlyManager : MonoBehaviour
 {
     public Transform flyItemParent;

@@ -1,0 +1,7 @@
+// The tabs of the avatar panel: avatars, trails and roads.
+public enum AvatarPanelTabType
+{
+    Avatar,
+    Trail,
+    Road,
+}
