@@ -47,7 +47,6 @@ public static class MainMenuScene
         new GameObject("PropShowViewModel").AddComponent<PropShowViewModel>();
         new GameObject("GameSettingViewModel").AddComponent<GameSettingViewModel>();
         new GameObject("QuitMessageViewModel").AddComponent<QuitMessageViewModel>();
-        new GameObject("ServiceProviderManager").AddComponent<Gravity.Platform.ServiceProviderManager>();
         new GameObject("MenuAd").AddComponent<MenuAd>();
         new GameObject("ToastController").AddComponent<ToastController>();
     }

@@ -22,7 +22,11 @@ public static class Scenes
     // start-up tasks: check the save's version, log in to the server, load the main menu.
     public static void BuildStart()
     {
-        Serialize(Add<ServerManager>("ServerManager"), "serverMode", ServerMode.LocalServer);
+        // The store sits on the server's object, which the server keeps across loads, so the local server's
+        // purchase handlers stay subscribed to the one store the menus use.
+        var server = Add<ServerManager>("ServerManager");
+        Serialize(server, "serverMode", ServerMode.LocalServer);
+        Add<ServiceProviderManager>(server.gameObject);
         var encryption = Add<EncryptionService>("EncryptionService");
         encryption.password = "start-scene-password";
         encryption.passwordSalt = "start-scene-salt";
@@ -31,7 +35,6 @@ public static class Scenes
         encryption.uidSalt = "start-scene-uid-salt";
         encryption.keySize = 32;
         encryption.ivSize = 16;
-        Add<ServiceProviderManager>("ServiceProviderManager");
 
         var tutorial = Add<TutorialGuideManager>("TutorialGuideManager");
         tutorial.renderRoot = tutorial.transform;

@@ -15,6 +15,8 @@ public class ScreenTests
         EngineLoop.Reset();
         SceneManager.RegisterScene("MainMenu", MainMenuScene.Build);
         SceneManager.RegisterScene("GameScene", () => { });
+        // The store that the Start scene keeps across loads.
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("ServerManager").AddComponent<Gravity.Platform.ServiceProviderManager>().gameObject);
         SceneManager.LoadScene("MainMenu");
         EngineLoop.Step();
         EngineLoop.Step();
