@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Gravity;
 using Gravity.DataBinding;
+using Gravity.DontDance;
 using Lidgren.Network;
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,6 +51,12 @@ public class BindingTests
         }
 
         void OnDestroy() { BindUtility.RemoveSource(this); }
+    }
+
+    public class IconModel : BindableObject
+    {
+        Component icon;
+        public Component Icon { get { return icon; } set { SetProperty(ref icon, value); } }
     }
 
     static void ResetEngine()
@@ -189,5 +196,57 @@ public class BindingTests
         second.IsDone = true;
         EngineLoop.Step();
         Assert.Equal(1f, progress());
+    }
+
+    [Fact]
+    public void BoolSelector_FollowsListIndexAndNotifyAll()
+    {
+        ResetEngine();
+        var page = new PropPageModel();
+        page.PropItemModelList.AddRange(new[] { new PropItemModel(new ItemData { itemID = 5 }), new PropItemModel(new ItemData { itemID = 6 }) });
+        var unlocked = new GameObject("Unlocked");
+        var mask = new GameObject("LockMask");
+        var selector = new GameObject("Selector").AddComponent<BoolSelector>();
+        selector.path = "GalleryPage.PropItemModelList.1.IsUnlock";
+        selector.targets = new[] { unlocked };
+        selector.inverseTargets = new[] { mask };
+        EngineLoop.Step();
+        Assert.True(unlocked.activeSelf && mask.activeSelf);
+
+        BindUtility.AddSource(page, "GalleryPage");
+        Assert.False(unlocked.activeSelf);
+        Assert.True(mask.activeSelf);
+        page.PropItemModelList[1].SetStateMsg(new CollectItem { ItemID = 6 });
+        Assert.True(unlocked.activeSelf);
+        Assert.False(mask.activeSelf);
+        Assert.Equal(true, BindingUtility.ResolvePath(BindingManager.Instance, "GalleryPage.PropItemModelList.1.IsUnlock"));
+
+        page.PropItemModelList.Insert(0, new PropItemModel(new ItemData { itemID = 7 }));
+        Assert.False(unlocked.activeSelf);
+        Assert.True(mask.activeSelf);
+        Assert.Null(BindingUtility.ResolvePath(BindingManager.Instance, "GalleryPage.PropItemModelList.3.IsUnlock"));
+        BindUtility.RemoveSource(page);
+    }
+
+    [Fact]
+    public void ComponentGetter_PublishesTargetAndClearsItWhenDestroyed()
+    {
+        ResetEngine();
+        var model = new IconModel();
+        var box = new GameObject("Box").AddComponent<DataContext>();
+        var icon = new GameObject("Icon");
+        icon.transform.SetParent(box.transform);
+        var image = icon.AddComponent<Image>();
+        var getter = icon.AddComponent<ComponentGetter>();
+        getter.path = "Icon";
+        getter.target = image;
+        EngineLoop.Step();
+        Assert.Null(model.Icon);
+
+        box.Source = model;
+        Assert.Same(image, model.Icon);
+        UnityEngine.Object.Destroy(icon);
+        EngineLoop.Step();
+        Assert.Null(model.Icon);
     }
 }
