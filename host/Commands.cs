@@ -20,10 +20,10 @@ public static class Commands
                 Console.WriteLine(words[1] + " = " + Format(Resolve(words[1])));
                 return true;
             case "click":
-                Console.WriteLine("host: the level is not in the build yet");
+                GameSceneBuilder.Click(words[1]);
                 break;
             case "drag":
-                Console.WriteLine("host: the level is not in the build yet");
+                GameSceneBuilder.Drag(words[1], words[2]);
                 break;
             case "key":
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));

@@ -16,6 +16,7 @@ public static class Scenes
     {
         SceneManager.RegisterScene("Start", BuildStart);
         SceneManager.RegisterScene(MainMenu, MainMenuScene.Build);
+        SceneManager.RegisterScene("GameScene", GameSceneBuilder.Build);
     }
 
     // The first scene: the server, the save's encryption, the store, the tutorial (kept across loads) and the
