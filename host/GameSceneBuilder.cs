@@ -49,6 +49,8 @@ public static class GameSceneBuilder
         new GameObject("EventSystem").AddComponent<EventSystem>();
         new GameObject("ParticalPool");
         new GameObject("RaycastDetection").AddComponent<RaycastDetection>();
+        // Before the sounds, whose objects are named like some level objects (Coin, Grass, Sword ...).
+        BuildLevel(level);
 
         var bag = new GameObject("ItemManager");
         bag.transform.SetParent(camera.transform, false);
@@ -71,7 +73,6 @@ public static class GameSceneBuilder
 
         AudioScene.Create(AudioUsage.InGameAudio, "Band");
         BuildScreens();
-        BuildLevel(level);
     }
 
     static void BuildLevel(int level)
@@ -145,13 +146,15 @@ public static class GameSceneBuilder
         return go;
     }
 
-    static void Parent(GameObject go, bool colliderOff)
+    static void Parent(GameObject go, bool collider)
     {
         var parent = new GameObject(go.name + "Parent");
         parent.transform.position = go.transform.position;
-        var box = parent.AddComponent<Collider2D>();
-        box.size = new Vector2(0.1f, 0.1f);
-        box.enabled = !colliderOff;
+        if (collider)
+        {
+            // Enabled by the level once the child is taken.
+            parent.AddComponent<Collider2D>().enabled = false;
+        }
         go.transform.SetParent(parent.transform, true);
     }
 

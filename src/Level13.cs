@@ -109,12 +109,11 @@ public class Level13 : LevelFrame
         {
             itemComponent.IsDeath = true;
             bubble.SetActive(true);
-            var startTime = System.DateTime.Now;
+            var startTime = Time.time;
             bubbleTweener = bubble.transform.DOScale(new Vector3(1, 1, 1), 5f).SetEase(Ease.OutQuad).OnUpdate(() =>
             {
                 if (canGainBubble) return;
-                var currentTime = System.DateTime.Now;
-                var timeSpanSeconds = Mathf.FloorToInt((float) (currentTime.TimeOfDay.TotalSeconds - startTime.TimeOfDay.TotalSeconds));
+                var timeSpanSeconds = Mathf.FloorToInt(Time.time - startTime);
                 if (timeSpanSeconds == 2)
                 {
                     canGainBubble = true;
