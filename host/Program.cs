@@ -10,7 +10,7 @@ public static class Program
     {
         Scenes.Register();
         SceneManager.LoadScene("Start");
-        EngineLoop.Run(3f);
+        EngineLoop.Step();
         string line;
         while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
         {
