@@ -39,6 +39,7 @@
             private ClientNetworkService()
             {
                 handlers = new NetworkMessageHandlers();
+                RegisterHandlers();
             }
         
             private void RegisterHandler(ushort msgType, NetworkMessageDelegate handler)

@@ -579,6 +579,7 @@ namespace Gravity.DontDance
         private ClientService()
         {
             handlers = new NetworkMessageHandlers();
+            RegisterHandlers();
         }
         
 

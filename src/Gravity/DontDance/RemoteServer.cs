@@ -9,6 +9,8 @@ namespace Gravity.DontDance {
             networkClient = NetworkCore.Instance;
             serverServiceProxy = new ServerServiceProxy(networkClient.Client);
             ClientService.Instance.ServerService = serverServiceProxy;
+            networkClient.Handlers.ClearHandler();
+            networkClient.Handlers.AddHandlers(ClientService.Instance.handlers);
 		}
 
 		public void Update() {
