@@ -18,6 +18,7 @@ namespace Gravity.DontDance
     public enum CloudStorageResult
     {
         Success = 0,
+        Failed,
     }
 
     public enum DailyRewardResult
@@ -155,41 +156,4 @@ namespace Gravity.DontDance
     public class GetCharacterAvater { public string itemID; }
     public class GetTailAvater { public string itemID; }
     public class GetRoadAvater { public string itemID; }
-}
-
-namespace Gravity.DontDance
-{
-    /// <summary>
-    /// The request codes under the names ServerNetworkServiceProxy writes; each is the code of the
-    /// same request in ServerNetworkServiceMsgType.
-    /// </summary>
-    public enum MessageCode
-    {
-        CreateAccount = ServerNetworkServiceMsgType.CreateAccount,
-        Login = ServerNetworkServiceMsgType.Login,
-        Logout = ServerNetworkServiceMsgType.Logout,
-        Reconnect = ServerNetworkServiceMsgType.Reconnect,
-        GetServerVersion = ServerNetworkServiceMsgType.GetServerVersion,
-        SetUsername = ServerNetworkServiceMsgType.SetUsername,
-        SetUserIcon = ServerNetworkServiceMsgType.SetUserIcon,
-        SetPlayerLevel = ServerNetworkServiceMsgType.SetPlayerLevel,
-        SetDeviceToken = ServerNetworkServiceMsgType.SetDeviceToken,
-        SendPlatformInfo = ServerNetworkServiceMsgType.SetPlatformInfo,
-        GetAccount = ServerNetworkServiceMsgType.GetAccountData,
-        GetGameState = ServerNetworkServiceMsgType.GetGameStateData,
-        GetMailbox = ServerNetworkServiceMsgType.GetMailboxData,
-        GetSocial = ServerNetworkServiceMsgType.GetSocialData,
-        ReadMail = ServerNetworkServiceMsgType.ReadMail,
-        ClaimRewardMail = ServerNetworkServiceMsgType.ClaimMailReward,
-        StartLadder = ServerNetworkServiceMsgType.StartLadderTournament,
-        GetLadderRank = ServerNetworkServiceMsgType.GetLadderRank,
-        GetLadderLeaderboard = ServerNetworkServiceMsgType.GetLadderLeaderboard,
-        GetNoticeboard = ServerNetworkServiceMsgType.GetNoticeboard,
-        RedeemCode = ServerNetworkServiceMsgType.RedeemGift,
-        SendServiceMail = ServerNetworkServiceMsgType.SendServiceMail,
-        GetPopup = ServerNetworkServiceMsgType.GetPopup,
-        CloudDocumentDownload = ServerNetworkServiceMsgType.DownloadCloudDocument,
-        CloudDocumentUpload = ServerNetworkServiceMsgType.UploadCloudDocument,
-        CloudDocumentPatch = ServerNetworkServiceMsgType.SyncCloudDocument,
-    }
 }

@@ -9,6 +9,7 @@
 using Lidgren.Network;
 using Gravity;
 using System.Reflection;
+using MessageCode = Gravity.DontDance.ServerNetworkServiceMsgType;
 
 namespace Gravity.DontDance
 {
@@ -114,7 +115,7 @@ namespace Gravity.DontDance
             NetOutgoingMessage msg = CreateMessage();
             // The code is SendPlatformInfo, not a Set code, even though the method name suggests
             // one.
-            msg.Write((ushort)MessageCode.SendPlatformInfo);
+            msg.Write((ushort)MessageCode.SetPlatformInfo);
             msg.WriteObject(info);
             SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
         }
@@ -126,14 +127,14 @@ namespace Gravity.DontDance
         public void GetAccountData()
         {
             NetOutgoingMessage msg = CreateMessage();
-            msg.Write((ushort)MessageCode.GetAccount);
+            msg.Write((ushort)MessageCode.GetAccountData);
             SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
         }
 
         public void GetGameStateData()
         {
             NetOutgoingMessage msg = CreateMessage();
-            msg.Write((ushort)MessageCode.GetGameState);
+            msg.Write((ushort)MessageCode.GetGameStateData);
             SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
         }
 
@@ -143,7 +144,7 @@ namespace Gravity.DontDance
         public void GetMailboxData()
         {
             NetOutgoingMessage msg = CreateMessage();
-            msg.Write((ushort)MessageCode.GetMailbox);
+            msg.Write((ushort)MessageCode.GetMailboxData);
             SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
         }
 
@@ -153,7 +154,7 @@ namespace Gravity.DontDance
         public void GetSocialData()
         {
             NetOutgoingMessage msg = CreateMessage();
-            msg.Write((ushort)MessageCode.GetSocial);
+            msg.Write((ushort)MessageCode.GetSocialData);
             SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
         }
 
@@ -173,7 +174,7 @@ namespace Gravity.DontDance
         {
             NetOutgoingMessage msg = CreateMessage();
             // The same int layout as ReadMail, but under ClaimRewardMail.
-            msg.Write((ushort)MessageCode.ClaimRewardMail);
+            msg.Write((ushort)MessageCode.ClaimMailReward);
             msg.Write(mailID);
             SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
         }
@@ -184,7 +185,7 @@ namespace Gravity.DontDance
         public void StartLadderTournament()
         {
             NetOutgoingMessage msg = CreateMessage();
-            msg.Write((ushort)MessageCode.StartLadder);
+            msg.Write((ushort)MessageCode.StartLadderTournament);
             SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
         }
 
@@ -221,7 +222,7 @@ namespace Gravity.DontDance
         public void RedeemGift(string code)
         {
             NetOutgoingMessage msg = CreateMessage();
-            msg.Write((ushort) MessageCode.RedeemCode);
+            msg.Write((ushort) MessageCode.RedeemGift);
             // The gift code is sent as typed, as a length-prefixed string.
             msg.Write(code);
             SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
@@ -250,14 +251,14 @@ namespace Gravity.DontDance
         {
             NetOutgoingMessage msg = CreateMessage();
             // A download request has no payload; the document comes back in a separate reply.
-            msg.Write((ushort)MessageCode.CloudDocumentDownload);
+            msg.Write((ushort)MessageCode.DownloadCloudDocument);
             SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
         }
 
         public void UploadCloudDocument(CloudDocumentPackage package)
         {
             NetOutgoingMessage msg = CreateMessage();
-            msg.Write((ushort)MessageCode.CloudDocumentUpload);
+            msg.Write((ushort)MessageCode.UploadCloudDocument);
             // Upload sends the full package, while SyncCloudDocument sends only a patch package
             // under its own code.
             msg.WriteObject(package);
@@ -267,7 +268,7 @@ namespace Gravity.DontDance
         public void SyncCloudDocument(CloudPatchPackage args)
         {
             NetOutgoingMessage msg = CreateMessage();
-            msg.Write((ushort)MessageCode.CloudDocumentPatch);
+            msg.Write((ushort)MessageCode.SyncCloudDocument);
             msg.WriteObject(args);
             SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
         }
