@@ -1,5 +1,6 @@
 using Gravity.DataBinding;
 using Gravity.DontDance;
+using Lidgren.Network;
 using System.Collections;
 using UnityEngine;
 
@@ -29,8 +30,14 @@ public class StartLogin : BindableMonoBehaviour, ITask {
 
     private IEnumerator LoadingAsync() {
 
-        NetworkCore.Instance.Init();
+        ServerManager serverManager = ServerManager.Instance;
+        NetworkCore.Instance.Init(serverManager.ServerHost, serverManager.ServerPort);
+        NetworkCore.Instance.Start();
+        NetworkCore.Instance.Connect();
         yield return null;
+        while (serverManager.Mode == ServerMode.RemoteServer && NetworkCore.Instance.Client.ConnectionStatus != NetConnectionStatus.Connected) {
+            yield return null;
+        }
 
         GlobalManager manager = GlobalManager.Instance;
         yield return null;
@@ -45,7 +52,9 @@ public class StartLogin : BindableMonoBehaviour, ITask {
         server.GetStateData();
         yield return null;
 
-        LocalServerService.Instance.BeginGame();
+        if (serverManager.Mode == ServerMode.LocalServer) {
+            LocalServerService.Instance.BeginGame();
+        }
 
         done = true;
         progress = 1f;

@@ -6,6 +6,12 @@ namespace Gravity.DontDance {
 		[SerializeField]
 		private ServerMode serverMode;
 		public ServerMode Mode { get { return serverMode; } }
+		[SerializeField]
+		private string serverHost;
+		[SerializeField]
+		private int serverPort;
+		public string ServerHost { get { return serverHost; } }
+		public int ServerPort { get { return serverPort; } }
         
  		private IServer serverInstance;
 		public IServer ServerInstance { get { return serverInstance; } set { serverInstance = value; } }
