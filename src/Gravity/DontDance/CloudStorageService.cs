@@ -102,9 +102,34 @@ namespace Gravity.DontDance
             sw = new Stopwatch();
         }
 
+        private void OnEnable()
+        {
+            ClientNetworkService.Instance.ReplySyncCloudDocumentEvent += OnReplySyncCloudDocument;
+            ClientNetworkService.Instance.ReplyUploadCloudDocumentEvent += OnReplyUploadCloudDocument;
+        }
+
         private void OnDisable()
         {
             instance = null;
+            ClientNetworkService.Instance.ReplySyncCloudDocumentEvent -= OnReplySyncCloudDocument;
+            ClientNetworkService.Instance.ReplyUploadCloudDocumentEvent -= OnReplyUploadCloudDocument;
+        }
+
+        // No package is known on the server at start, so the first sync uploads the whole package.
+        private void Start()
+        {
+            Initialize(null, SyncMode.Full);
+        }
+
+        // Every syncPeriod seconds, while syncing is enabled.
+        private void Update()
+        {
+            timer.Update();
+            if (enableSync && timer.IsEnd)
+            {
+                timer.Reset();
+                Sync();
+            }
         }
 
         public void Initialize(CloudDocumentPackage serverPackage, SyncMode mode)
