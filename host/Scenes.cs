@@ -28,6 +28,9 @@ public static class Scenes
         var server = Add<ServerManager>("ServerManager");
         Serialize(server, "serverMode", ServerMode.LocalServer);
         Add<ServiceProviderManager>(server.gameObject);
+        // The game server's address from the command line; cloud saves (local mode) sit on the kept server object too.
+        if (RemoteMode.Apply(server) == ServerMode.LocalServer)
+            Add<CloudStorageService>(server.gameObject);
         var encryption = Add<EncryptionService>("EncryptionService");
         encryption.password = "start-scene-password";
         encryption.passwordSalt = "start-scene-salt";
