@@ -42,14 +42,8 @@ public class LevelTests
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "LevelTests-" + Guid.NewGuid()));
         EngineLoop.Reset();
         Scenes.Register();
-        SceneManager.RegisterScene("GameScene", GameSceneBuilder.Build);
         SceneManager.LoadScene("Start");
-        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "MainMenu"; i++) EngineLoop.Step();
-        if (SceneManager.GetActiveScene().name != "MainMenu")
-        {
-            // The host's start scene does not run its tasks yet: log in as its StartLogin task would.
-            new GameObject("StartLogin").AddComponent<StartLogin>().StartTask();
-        }
+        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != Scenes.MainMenu; i++) EngineLoop.Step();
         EngineLoop.Run(0.5f);
         GameController.Instance.selectedLevelData.levelId = level;
         SceneManager.LoadScene("GameScene");
