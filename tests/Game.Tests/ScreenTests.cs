@@ -1,25 +1,64 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
 using Gravity.DataBinding;
+using Gravity.DontDance;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The main menu scene as the host builds it: screens, message boxes and the puzzle menus, driven by their commands.
+/// <summary>The main menu scene as the host reaches it (the start, then "MainMenu"): screens, message boxes and the
+/// puzzle menus, driven by their commands. Each job runs on fresh copies of the assemblies, since the server and
+/// the client models keep their state in statics.</summary>
 public class ScreenTests
 {
-    static void LoadMainMenu(string dataPath = null)
+    [Theory]
+    [InlineData(nameof(States_PushPopChangeOpenAndCloseTheirPanels_MementoRestoresTheStack))]
+    [InlineData(nameof(MessageBox_OpensWithArgs_PendingOpenByPriority_YesNoAndCloseFreeTheQueue))]
+    [InlineData(nameof(BackKey_ClosesTheOpenBoxOrGoesBack_OnTheFirstScreenOpensTheQuitBox))]
+    [InlineData(nameof(ChooseLevel_LockedNodeIgnored_FirstTapSelects_SecondStartsTheLevel))]
+    [InlineData(nameof(Gallery_UnlockedItemOpensTheBookBoxWithItsNameAndDescription))]
+    public void Job(string job)
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH",
-            dataPath ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ScreenTests-" + Guid.NewGuid()));
+        InFreshAssemblies(job, Path.Combine(Path.GetTempPath(), "ScreenTests-" + Guid.NewGuid()));
+    }
+
+    [Fact]
+    public void Settings_SwitchesArePersistedAcrossARestart()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "ScreenTests-" + Guid.NewGuid());
+        InFreshAssemblies(nameof(Settings_SwitchOff), dir);
+        InFreshAssemblies(nameof(Settings_StillOff), dir);
+    }
+
+    static void InFreshAssemblies(string job, string dir)
+    {
+        var asm = new Fresh().LoadFromAssemblyPath(typeof(ScreenTests).Assembly.Location);
+        try { asm.GetType(nameof(ScreenTests)).GetMethod(job).Invoke(null, new object[] { dir }); }
+        catch (TargetInvocationException e) { throw new Exception(e.InnerException.ToString()); }
+    }
+
+    class Fresh : AssemblyLoadContext
+    {
+        protected override Assembly Load(AssemblyName name)
+        {
+            var path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+            return File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+        }
+    }
+
+    static void StartToMainMenu(string dir)
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
         EngineLoop.Reset();
-        SceneManager.RegisterScene("MainMenu", MainMenuScene.Build);
+        Scenes.Register();
         SceneManager.RegisterScene("GameScene", () => { });
-        // The store that the Start scene keeps across loads.
-        UnityEngine.Object.DontDestroyOnLoad(new GameObject("ServerManager").AddComponent<Gravity.Platform.ServiceProviderManager>().gameObject);
-        SceneManager.LoadScene("MainMenu");
-        EngineLoop.Step();
-        EngineLoop.Step();
+        SceneManager.LoadScene("Start");
+        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "MainMenu"; i++) EngineLoop.Step();
+        EngineLoop.Run(0.5f);
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
     }
 
     static object Show(string path)
@@ -33,15 +72,20 @@ public class ScreenTests
         EngineLoop.Step();
     }
 
+    static void Key(KeyCode key)
+    {
+        Input.PressKey(key);
+        EngineLoop.Step();
+    }
+
     static bool Active(string name)
     {
         return ScreenManagerEx.Instance.GetPanel(name).activeSelf;
     }
 
-    [Fact]
-    public void States_PushPopChangeOpenAndCloseTheirPanels_MementoRestoresTheStack()
+    public static void States_PushPopChangeOpenAndCloseTheirPanels_MementoRestoresTheStack(string dir)
     {
-        LoadMainMenu();
+        StartToMainMenu(dir);
         var screens = ScreenManagerEx.Instance;
         Assert.Equal("MainMenu", screens.GetPeekStateName());
         Assert.True(Active("MainMenuPanel"));
@@ -60,23 +104,23 @@ public class ScreenTests
         Assert.False(Active("ChooseLevelPanel"));
         screens.ChangeState("ChooseLevel");
         Assert.Equal(new[] { "ChooseLevel", "MainMenu" }, screens.GetStateMemento().stateList);
-        screens.PopState();
-        screens.PopState();
+        Tap("LevelPanelViewModel.ReturnCommand");
         Assert.Equal(1, screens.StateStackCount);
         Assert.True(Active("MainMenuPanel"));
 
-        var memento = new ScreenManagerEx.StateMemento();
-        memento.stateList.AddRange(new[] { "MainMenu", "PropShow" });
-        screens.SetStateStackMemento(memento);
-        Assert.True(Active("PropShowPanel"));
-        screens.PopState();
-        Assert.True(Active("MainMenuPanel"));
+        // A level's "other level" saves the memento MainMenu, ChooseLevel and reloads the menu, which restores it
+        // unless a forced tutorial runs (a new save's tutorial stage is None, so the scene's switch turns it off).
+        TutorialGuideManager.Instance.disableForceTutorial = true;
+        GameController.Instance.SelectOtherLevel();
+        EngineLoop.Step();
+        Assert.Equal(new[] { "ChooseLevel", "MainMenu" }, ScreenManagerEx.Instance.GetStateMemento().stateList);
+        Assert.True(Active("ChooseLevelPanel"));
+        Assert.Empty(GlobalManager.Instance.StateMementtoSave.stateList);
     }
 
-    [Fact]
-    public void MessageBox_OpensWithArgs_PendingOpenByPriority_YesNoAndCloseFreeTheQueue()
+    public static void MessageBox_OpensWithArgs_PendingOpenByPriority_YesNoAndCloseFreeTheQueue(string dir)
     {
-        LoadMainMenu();
+        StartToMainMenu(dir);
         var boxes = MessageBoxManager.Instance;
         var results = new List<string>();
         Func<string, MessageBoxManager.MessageBoxArgs> args = tag => new MessageBoxManager.MessageBoxArgs
@@ -111,11 +155,9 @@ public class ScreenTests
         Assert.Equal("", boxes.CurrentOpenMSG);
     }
 
-    [Fact]
-    public void Settings_SwitchesArePersistedAcrossARestart()
+    public static void Settings_SwitchOff(string dir)
     {
-        var dataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ScreenTests-" + Guid.NewGuid());
-        LoadMainMenu(dataPath);
+        StartToMainMenu(dir);
         Assert.Equal(true, Show("GameSettingViewModel.SoundSwitch"));
         Tap("MainMenuPanelViewModel.OpenGameSettingCommand");
         Assert.True(Active("SettingMessagebox"));
@@ -123,34 +165,80 @@ public class ScreenTests
         Tap("GameSettingViewModel.SwitchVibrationCommand");
         Tap("GameSettingViewModel.CloseCommand");
         Assert.False(Active("SettingMessagebox"));
+        Assert.Equal(false, Show("GameSettingViewModel.SoundSwitch"));
+    }
 
-        LoadMainMenu(dataPath);
+    public static void Settings_StillOff(string dir)
+    {
+        StartToMainMenu(dir);
         Assert.Equal(false, Show("GameSettingViewModel.SoundSwitch"));
         Assert.Equal(false, Show("GameSettingViewModel.EffectSwitch"));
         Assert.Equal(false, Show("GameSettingViewModel.VibrationSwitch"));
     }
 
-    [Fact]
-    public void BackKey_ClosesTheOpenBoxOrGoesBack_OnTheFirstScreenOpensTheQuitBox()
+    public static void BackKey_ClosesTheOpenBoxOrGoesBack_OnTheFirstScreenOpensTheQuitBox(string dir)
     {
-        LoadMainMenu();
+        StartToMainMenu(dir);
         Tap("MainMenuPanelViewModel.OpenGameSettingCommand");
-        Input.PressKey(KeyCode.Escape);
-        EngineLoop.Step();
+        Key(KeyCode.Escape);
         Assert.False(Active("SettingMessagebox"));
         Assert.False(Active("QuitMessagebox"));
 
-        Input.PressKey(KeyCode.Escape);
-        EngineLoop.Step();
-        Assert.True(Active("QuitMessagebox"));
-        Input.PressKey(KeyCode.Escape);
-        EngineLoop.Step();
+        Tap("MainMenuPanelViewModel.OpenPropShowCommand");
+        Key(KeyCode.Escape);
+        Assert.Equal("MainMenu", ScreenManagerEx.Instance.GetPeekStateName());
         Assert.False(Active("QuitMessagebox"));
 
-        Input.PressKey(KeyCode.Escape);
-        EngineLoop.Step();
+        Key(KeyCode.Escape);
+        Assert.True(Active("QuitMessagebox"));
+        Key(KeyCode.Escape);
+        Assert.False(Active("QuitMessagebox"));
+
+        Key(KeyCode.Escape);
         Assert.True(Active("QuitMessagebox"));
         Tap("QuitMessageViewModel.QuitCommand");
         Assert.True(EngineLoop.QuitRequested);
+    }
+
+    public static void ChooseLevel_LockedNodeIgnored_FirstTapSelects_SecondStartsTheLevel(string dir)
+    {
+        StartToMainMenu(dir);
+        Tap("MainMenuPanelViewModel.StartGameCommand");
+        Tap("LevelPanelViewModel.LevelNodeList.1.ClickCommand");
+        Assert.Equal(false, Show("LevelPanelViewModel.LevelNodeList.1.IsSelected"));
+
+        Tap("LevelPanelViewModel.LevelNodeList.0.ClickCommand");
+        Assert.Equal(true, Show("LevelPanelViewModel.LevelNodeList.0.IsSelected"));
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+
+        Tap("LevelPanelViewModel.LevelNodeList.0.ClickCommand");
+        EngineLoop.Step();
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, GameController.Instance.selectedLevelData.levelId);
+    }
+
+    public static void Gallery_UnlockedItemOpensTheBookBoxWithItsNameAndDescription(string dir)
+    {
+        StartToMainMenu(dir);
+        var items = BagManager.Instance.PropItemModelList;
+        ClientService.Instance.ServerService.UnlockPop(items[0].NestItemData.itemID);
+        EngineLoop.Run(0.2f);
+        Tap("MainMenuPanelViewModel.OpenPropShowCommand");
+        Assert.True(Active("PropShowPanel"));
+
+        Tap("PropShowViewModel.PropItemList.1.ClickCommand");
+        Assert.False(Active("BookMessagebox"));
+        Tap("PropShowViewModel.PropItemList.0.ClickCommand");
+        Assert.True(Active("BookMessagebox"));
+        Assert.True(items[0].IsSelected);
+        var book = (MessageBoxViewModel)ScreenManagerEx.Instance.GetPanel("BookMessagebox").GetComponent<IDataContext>().Source;
+        Assert.Equal(items[0].NestItemData.chineseName, book.IconObjectName);
+        Assert.Equal(items[0].NestItemData.description.Replace("\\n", "\n"), book.IconObjectDesc);
+
+        book.NoCommand.Execute();
+        Assert.False(Active("BookMessagebox"));
+        Tap("PropShowViewModel.CloseCommand");
+        Assert.Equal("MainMenu", ScreenManagerEx.Instance.GetPeekStateName());
+        Assert.False(items[0].IsSelected);
     }
 }
