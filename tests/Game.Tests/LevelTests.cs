@@ -73,6 +73,8 @@ public class LevelTests
         Assert.False(GameObject.Find("Bamboo"));
         Assert.Equal(new[] { "BambooItem" }, Bag);
         Assert.Equal("ItemMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
+        EngineLoop.Run(0.5f);
+        Assert.True(BagManager.Instance.PropItemModelDic[GameDataSet.Instance.GetItemIdByName("Bamboo")].IsUnlock);
 
         GameSceneBuilder.Drag("bamboo", "loudspeaker");
         Assert.Empty(Bag);
