@@ -16,25 +16,40 @@ public static class MainMenuScene
         var mainMenu = Panel(canvas, "MainMenuPanel", "MainMenuPanelViewModel", null);
         var chooseLevel = Panel(canvas, "ChooseLevelPanel", "LevelPanelViewModel", "ReturnCommand");
         var propShow = Panel(canvas, "PropShowPanel", "PropShowViewModel", "CloseCommand");
+        var chapterPanel = Panel(canvas, "LevelPanel", "LevelViewModel", "CloseCommand");
+        var avatarPanel = Panel(canvas, "AvatarPanel", "AvatarViewModel", "CloseCommand");
         var boxes = new[]
         {
             Box(canvas, "SettingMessagebox", "GameSettingViewModel", "CloseCommand"),
             Box(canvas, "QuitMessagebox", "QuitMessageViewModel", "CancelCommand"),
             Box(canvas, "BookMessagebox", null, "NoCommand"),
+            Box(canvas, "DailyRewardMessagebox", "DailyRewardViewModel", "CloseCommand"),
+            Box(canvas, "DailyMissionMessagebox", "DailyMissionViewModel", "CloseCommand"),
+            Box(canvas, "LevelBeginMessagebox", "LevelBeginViewModel", "CloseCommand"),
+            Box(canvas, "ShopMessagebox", "ShopViewModel", "CloseCommand"),
+            Box(canvas, "PreviewMessagebox", "PreviewViewModel", "CloseCommand"),
+            Box(canvas, "LadderMessagebox", "PlayerViewModel", "CloseInfoCommand"),
+            Box(canvas, "LadderRewardMessagebox", "PlayerViewModel", "CloseCommand"),
+            Box(canvas, "AdsGachaboxMessagebox", null, "NoCommand"),
+            Box(canvas, "MaskMessagebox", null, "NoCommand"),
         };
 
         var screens = new GameObject("ScreenManagerEx").AddComponent<ScreenManagerEx>();
         screens.startState = ScreenStates.MainMenu;
-        screens.panels = new[] { mainMenu, chooseLevel, propShow }.Concat(boxes).ToArray();
+        screens.panels = new[] { mainMenu, chooseLevel, propShow, chapterPanel, avatarPanel }.Concat(boxes).ToArray();
         screens.screenStates = new[]
         {
             State(ScreenStates.MainMenu, mainMenu),
             State(ScreenStates.ChooseLevel, chooseLevel),
             State(ScreenStates.PropShow, propShow),
+            State("MainMenuPanel", mainMenu),
+            State("LevelPanel", chapterPanel),
+            State("AvatarPanel", avatarPanel),
         };
         screens.gameObject.AddComponent<ScreenManagerInitState>();
         new GameObject("MessageBoxManager").AddComponent<MessageBoxManager>().messageBoxList = boxes;
-        new GameObject("InstanceManager").AddComponent<InstanceManager>().isMainMenu = true;
+        var instances = new GameObject("InstanceManager").AddComponent<InstanceManager>();
+        instances.isMainMenu = true;
         AudioScene.Create(AudioUsage.MainMenuAudio);
 
         var scrollSnap = Child(chooseLevel, "ScrollSnap");
@@ -49,6 +64,24 @@ public static class MainMenuScene
         new GameObject("QuitMessageViewModel").AddComponent<QuitMessageViewModel>();
         new GameObject("MenuAd").AddComponent<MenuAd>();
         new GameObject("ToastController").AddComponent<ToastController>();
+
+        // The runner menus: main menu, chapters and avatars, with the boxes' view models, the ads and the fly targets.
+        instances.mainMenu = new GameObject("MainMenuViewModel").AddComponent<MainMenuViewModel>();
+        instances.levelBegin = new GameObject("LevelBeginViewModel").AddComponent<LevelBeginViewModel>();
+        instances.preview = new GameObject("PreviewViewModel").AddComponent<PreviewViewModel>();
+        new GameObject("LevelViewModel").AddComponent<LevelViewModel>().scrollSnap = Child(chapterPanel, "ScrollSnap").AddComponent<HorizontalScrollSnap>();
+        new GameObject("AvatarViewModel").AddComponent<AvatarViewModel>();
+        new GameObject("ShopViewModel").AddComponent<ShopViewModel>();
+        new GameObject("TreasureViewModel").AddComponent<TreasureViewModel>();
+        new GameObject("DailyRewardViewModel").AddComponent<DailyRewardViewModel>();
+        new GameObject("DailyMissionViewModel").AddComponent<DailyMissionViewModel>();
+        new GameObject("PlayerViewModel").AddComponent<PlayerViewModel>();
+        new GameObject("AdvertisementViewModel").AddComponent<AdvertisementViewModel>();
+        new GameObject("ResumeAdController").AddComponent<ResumeAdController>();
+        new GameObject("LoadImageManager").AddComponent<LoadImageManager>();
+        var fly = new GameObject("UIItemFlyManager").AddComponent<UIItemFlyManager>();
+        fly.flyItemParent = Child(canvas, "FlyItems").transform;
+        fly.rewardTarget = new[] { new UIItemFlyManager.RewardTargetConfig { type = UIItemFlyManager.TargetType.Diamond, targetTransform = Child(mainMenu, "Diamond").transform } };
     }
 
     static GameObject Child(GameObject parent, string name)
