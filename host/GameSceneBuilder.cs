@@ -21,7 +21,7 @@ public static class GameSceneBuilder
     static readonly Dictionary<int, string> Hidden = new Dictionary<int, string>
     {
         [3] = "bone bone2 dog2 bang", [4] = "lollipop kid2 bang", [5] = "loudspeaker",
-        [6] = "button_R1 button_R2 button_G", [7] = "basketball basketball2 bang ending", [9] = "sword sword2 sword3 sword4",
+        [6] = "button_R1 button_R2 button_G", [7] = "basketball basketball2 bang", [9] = "sword sword2 sword3 sword4",
         [10] = "dryLand tree", [11] = "bang", [12] = "hotPot hotPotInit hotPotCooked eruption",
         [13] = "gum bubble bubbleEx bang bubbleLeakage", [14] = "button trash2", [15] = "rocket3 rocket4 gaiLun xiaoMing2 rockets",
         [17] = "scissors bamboo gaiLun soccer bang", [18] = "crevice xiaoMing2 xiaoMing3", [19] = "xiaoMing3 bang",
@@ -78,8 +78,7 @@ public static class GameSceneBuilder
     static void BuildLevel(int level)
     {
         var type = typeof(LevelFrame).Assembly.GetType("Level" + level);
-        var root = new GameObject("Level" + level);
-        var frame = (LevelFrame)root.AddComponent(type);
+        var frame = (LevelFrame)new GameObject("Level" + level).AddComponent(type);
         frame.maxStep = MaxSteps[level];
         var hidden = Hidden.TryGetValue(level, out var h) ? h.Split(' ') : new string[0];
         var off = ColliderOff.TryGetValue(level, out var o) ? o.Split(' ') : new string[0];
@@ -95,6 +94,7 @@ public static class GameSceneBuilder
         frame.loudspeaker = Make("loudspeaker");
         frame.xiaoMing0 = Make("xiaoMing0");
         frame.ending = Make("ending");
+        frame.ending.SetActive(false);
         frame.mamason = BuildMamason();
 
         foreach (var f in type.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
@@ -117,14 +117,11 @@ public static class GameSceneBuilder
             }
             else if (f.FieldType == typeof(Transform[]))
             {
-                f.SetValue(frame, Enumerable.Range(0, 4).Select(i =>
-                {
-                    var go = Make(f.Name, Capital(f.Name) + i);
-                    return go.transform;
-                }).ToArray());
+                f.SetValue(frame, Enumerable.Range(0, 4).Select(i => Make(f.Name, Capital(f.Name) + i).transform).ToArray());
             }
             else if (f.FieldType == typeof(float))
             {
+                // Level 20's appearTime: the UFO takes the loudspeaker after 10 s.
                 f.SetValue(frame, 10f);
             }
         }
@@ -209,17 +206,17 @@ public static class GameSceneBuilder
     static void BuildScreens()
     {
         var canvas = new GameObject("Canvas");
-        GameObject Panel(string name)
+        GameObject Panel(string name, string source)
         {
             var panel = new GameObject(name);
             panel.transform.SetParent(canvas.transform, false);
-            panel.AddComponent<DataContext>();
+            panel.AddComponent<DataContext>().sourcePath = source;
             return panel;
         }
-        var hud = Panel("InGamePanel");
-        var over = Panel("GameOverPanel");
+        var hud = Panel("InGamePanel", "InGameViewModel");
+        var over = Panel("GameOverPanel", "LevelOverViewModel");
         var boxes = new[] { "ItemMessagebox", "FullMessagebox", "ClueMessagebox", "HelpMessagebox", "MenuMessagebox", "SettingMessagebox" }
-            .Select(Panel).ToArray();
+            .Select(name => Panel(name, null)).ToArray();
         var screens = canvas.AddComponent<ScreenManagerEx>();
         screens.panels = new[] { hud, over }.Concat(boxes).ToArray();
         screens.screenStates = new[]
@@ -238,6 +235,7 @@ public static class GameSceneBuilder
         new GameObject("MenuBoxViewModel").AddComponent<MenuBoxViewModel>();
         new GameObject("ClueBoxViewModel").AddComponent<ClueBoxViewModel>();
         new GameObject("HelpBoxViewModel").AddComponent<HelpBoxViewModel>();
+        new GameObject("GameSettingViewModel").AddComponent<GameSettingViewModel>();
     }
 
     /// <summary>
