@@ -11,6 +11,8 @@ namespace Gravity.DontDance {
             ClientService.Instance.ServerService = serverServiceProxy;
             networkClient.Handlers.ClearHandler();
             networkClient.Handlers.AddHandlers(ClientService.Instance.handlers);
+            // The client's models read the data tables, which the local server loads in local mode.
+            GameDataSet.Instance.Init();
 		}
 
 		public void Update() {
