@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
+using System.Threading;
 using Gravity.DontDance;
+using UnityEngine;
 
 // The game server's address as settings of the Start scene's ServerManager, from the command line:
 // `--remote HOST:PORT` plays against the game server there (RemoteServer mode); `--server HOST:PORT` keeps the local
@@ -9,7 +12,17 @@ public static class RemoteMode
     public const string DefaultServer = "127.0.0.1:14242";
 
     /// <summary>Sets the ServerManager's serverMode, serverHost and serverPort from the program's arguments; returns the mode.</summary>
-    public static ServerMode Apply(ServerManager manager) => Apply(manager, Environment.GetCommandLineArgs());
+    public static ServerMode Apply(ServerManager manager)
+    {
+        var mode = Apply(manager, Environment.GetCommandLineArgs());
+        if (mode == ServerMode.RemoteServer)
+        {
+            // Against a server the frames keep pace with real time, as on the device, so replies come in the frames they would there.
+            var (clock, start) = (Stopwatch.StartNew(), Time.realtimeSinceStartup);
+            EngineLoop.Tick += () => Thread.Sleep(TimeSpan.FromSeconds(Math.Max(0, Time.realtimeSinceStartup - start - clock.Elapsed.TotalSeconds)));
+        }
+        return mode;
+    }
 
     public static ServerMode Apply(ServerManager manager, string[] args)
     {
