@@ -103,6 +103,7 @@ public static class GameServer
         codec.DecodeMessage(im);
         player = im.SenderConnection;
         var id = im.ReadUInt16();
+        Console.WriteLine("game server: " + (Enum.IsDefined(typeof(ServerServiceMsgType), (int)id) ? ((ServerServiceMsgType)id).ToString() : ((ServerNetworkServiceMsgType)id).ToString()));
         if (id == (ushort)ServerNetworkServiceMsgType.UploadCloudDocument)
         {
             Cloud = im.ReadObject<CloudDocumentPackage>();
