@@ -33,10 +33,10 @@ public class ScreenTests
         InFreshAssemblies(nameof(Settings_StillOff), dir);
     }
 
-    static void InFreshAssemblies(string job, string dir)
+    internal static void InFreshAssemblies(string job, string dir, string type = nameof(ScreenTests))
     {
         var asm = new Fresh().LoadFromAssemblyPath(typeof(ScreenTests).Assembly.Location);
-        try { asm.GetType(nameof(ScreenTests)).GetMethod(job).Invoke(null, new object[] { dir }); }
+        try { asm.GetType(type).GetMethod(job).Invoke(null, new object[] { dir }); }
         catch (TargetInvocationException e) { throw new Exception(e.InnerException.ToString()); }
     }
 
@@ -49,7 +49,7 @@ public class ScreenTests
         }
     }
 
-    static void StartToMainMenu(string dir)
+    internal static void StartToMainMenu(string dir)
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
         EngineLoop.Reset();
@@ -61,12 +61,12 @@ public class ScreenTests
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
     }
 
-    static object Show(string path)
+    internal static object Show(string path)
     {
         return BindingUtility.ResolvePath(BindingManager.Instance, path);
     }
 
-    static void Tap(string path)
+    internal static void Tap(string path)
     {
         ((ICommand)Show(path)).Execute();
         EngineLoop.Step();
@@ -78,7 +78,7 @@ public class ScreenTests
         EngineLoop.Step();
     }
 
-    static bool Active(string name)
+    internal static bool Active(string name)
     {
         return ScreenManagerEx.Instance.GetPanel(name).activeSelf;
     }
