@@ -1,0 +1,215 @@
+using System;
+using System.IO;
+using Gravity.DataBinding;
+using Gravity.DontDance;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static ScreenTests;
+
+/// <summary>The runner menus of the main menu scene (shop, avatars, treasure, daily reward and missions, ladder, ads,
+/// story levels), reached through the start as the host reaches them and driven by their view models' commands.
+/// Each job runs on fresh copies of the assemblies, as the screen tests do.</summary>
+public class MetaTests
+{
+    [Theory]
+    [InlineData(nameof(Shop_BuysAPackageWithDiamonds_AndACnyItemIsAnsweredUnpaid))]
+    [InlineData(nameof(Avatar_ACnyAvatarStaysUnpaid_OneGotByAdIsSelected_ThenAnOwnedOneIsSelectedAgain))]
+    [InlineData(nameof(Treasure_OpensAfterAStoryLevelGaveItsGrade))]
+    [InlineData(nameof(DailyReward_TodaysRewardOnce_ThenTheAlreadyClaimedToast))]
+    [InlineData(nameof(DailyMission_ACompletedMissionIsClaimed))]
+    [InlineData(nameof(Ladder_TheNewPlayerLevelsRewardPopsAndIsClaimed))]
+    [InlineData(nameof(Ad_FreeDiamondsThenACountdown))]
+    [InlineData(nameof(StoryLevel_ALockedLevelIsIgnored_TheFirstStartsFromItsBeginBox))]
+    public void Job(string job)
+    {
+        InFreshAssemblies(job, Path.Combine(Path.GetTempPath(), "MetaTests-" + Guid.NewGuid()), nameof(MetaTests));
+    }
+
+    static IServerService Server => ClientService.Instance.ServerService;
+    static long Diamond => (long)Show("PlayerInfo.Diamond");
+
+    static bool Owns(string avatar) => BagManager.Instance.AvaterItemDic[avatar].IsOwn;
+
+    // Levels played in their own scene: the server hears of each request there, then the menu scene comes back.
+    static void PlayLevels(params Action<IServerService>[] requests)
+    {
+        SceneManager.LoadScene("StoryLevel");
+        foreach (var request in requests)
+        {
+            request(Server);
+            EngineLoop.Step();
+        }
+        SceneManager.LoadScene("MainMenu");
+        EngineLoop.Run(0.5f);
+    }
+
+    static Action<IServerService> StoryLevel(int id, GachaboxType grade = GachaboxType.None) => server =>
+    {
+        server.StartStoryLevel(id);
+        EngineLoop.Step();
+        server.EndStoryLevel(new LevelEndMessage { starNumber = LevelStarNumber.One, gachaboxGrade = grade });
+    };
+
+    public static void Shop_BuysAPackageWithDiamonds_AndACnyItemIsAnsweredUnpaid(string dir)
+    {
+        StartToMainMenu(dir);
+        InventoryResult? result = null;
+        ClientService.Instance.ReplyBuyShopItemEvent += (r, id, error) => result = r;
+        DatabaseService.Instance.FindPlayer().Diamond = 60;
+        Tap("PlayerViewModel.OpenShopCommand");
+        Assert.True(Active("ShopMessagebox"));
+
+        Tap("ShopViewModel.ShopItemList.0.BuyCommand"); // the starter package: 50 diamonds for 100 and an avatar
+        EngineLoop.Step();
+        Assert.Equal(InventoryResult.Success, result);
+        Assert.Equal(110, Diamond);
+        Assert.True(Owns("Avatar_2"));
+        Assert.NotEqual("MaskMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
+
+        Tap("ShopViewModel.ShopItemList.1.BuyCommand"); // 60 diamonds for CNY
+        EngineLoop.Step();
+        Assert.Equal(InventoryResult.PurchaseFailed, result);
+        Assert.Equal(110, Diamond);
+    }
+
+    public static void Avatar_ACnyAvatarStaysUnpaid_OneGotByAdIsSelected_ThenAnOwnedOneIsSelectedAgain(string dir)
+    {
+        StartToMainMenu(dir);
+        const string avatars = "AvatarViewModel.AvatarGradeItemList.0.AvatarItemList.";
+        Tap("MainMenuViewModel.AvaterCommand");
+        Assert.True(Active("AvatarPanel"));
+
+        Tap(avatars + "3.SelectedCommand"); // Avatar_4, paid in CNY
+        Assert.True(Active("PreviewMessagebox"));
+        Assert.True((bool)Show("PreviewViewModel.EnablePaymentState"));
+        Tap("PreviewViewModel.BuyCommand");
+        EngineLoop.Step();
+        Assert.False(Owns("Avatar_4"));
+        Assert.False(Active("PreviewMessagebox"));
+
+        Tap(avatars + "3.SelectedCommand");
+        Tap("PreviewViewModel.ViewAdsCommand");
+        EngineLoop.Step();
+        Assert.True(Owns("Avatar_4"));
+        Assert.Equal("Avatar_4", PlayerCharacter.Instance.PlayerMsg.SelectedCharacter);
+        Assert.True((bool)Show(avatars + "3.IsEquiped"));
+
+        Tap(avatars + "0.SelectedCommand");
+        EngineLoop.Step();
+        Assert.Equal("Avatar_1", PlayerCharacter.Instance.PlayerMsg.SelectedCharacter);
+        Assert.True((bool)Show(avatars + "0.IsEquiped"));
+        Assert.False((bool)Show(avatars + "3.IsEquiped"));
+    }
+
+    public static void Treasure_OpensAfterAStoryLevelGaveItsGrade(string dir)
+    {
+        StartToMainMenu(dir);
+        PlayLevels(StoryLevel(1, GachaboxType.Normal));
+        Assert.Equal(1, Show("TreasureViewModel.StarIndex"));
+        Assert.True((bool)Show("TreasureViewModel.EnableTreasure"));
+        long diamond = Diamond;
+
+        Tap("TreasureViewModel.OpenTreasureCommand");
+        EngineLoop.Step();
+        Assert.Equal(0, Show("TreasureViewModel.StarIndex"));
+        Assert.False((bool)Show("TreasureViewModel.EnableTreasure"));
+        Assert.True(Diamond == diamond + 10 || Owns("Avatar_2") || BagManager.Instance.TailItemDic["Trail_2"].IsOwn);
+    }
+
+    public static void DailyReward_TodaysRewardOnce_ThenTheAlreadyClaimedToast(string dir)
+    {
+        StartToMainMenu(dir);
+        Assert.True((bool)Show("DailyRewardViewModel.CanGetAward"));
+        Assert.True((bool)Show("DailyRewardViewModel.SignInItemList.0.IsCurrentSign"));
+        bool? flown = null;
+        ((BooleanEvent)Show("DailyRewardViewModel.SignInItemList.0.GoldFlyTrigger")).AddListener(b => flown = b);
+
+        Tap("DailyRewardViewModel.SignCommand");
+        EngineLoop.Step();
+        Assert.Equal(10, Diamond);
+        Assert.Equal(1, Show("DailyRewardViewModel.SignDoneCount"));
+        Assert.True((bool)Show("DailyRewardViewModel.SignInComplete"));
+        Assert.False((bool)Show("DailyRewardViewModel.CanGetAward"));
+        Assert.True(flown);
+
+        Tap("DailyRewardViewModel.SignCommand");
+        EngineLoop.Step();
+        Assert.Equal(10, Diamond);
+        Assert.Equal("今天已经领取过了", Show("ToastController.ItemList.0.ItemText"));
+    }
+
+    public static void DailyMission_ACompletedMissionIsClaimed(string dir)
+    {
+        StartToMainMenu(dir);
+        Action<IServerService> start = server => server.StartEndlessLevel("1"), end = server => server.EndEndlessLevel(new LevelEndMessage());
+        PlayLevels(start, end, start, end, start, end); // the mission "start 3 games"
+        var missions = (ObservableList<DailyMissionsItemModel>)Show("DailyMissionViewModel.DailyMissionsItemList");
+        int index = missions.IndexOf(System.Linq.Enumerable.First(missions, m => m.NestMissionMsg.MissionID == 3));
+        string mission = "DailyMissionViewModel.DailyMissionsItemList." + index;
+        Assert.True((bool)Show(mission + ".IsDone"));
+        Assert.False((bool)Show(mission + ".IsGetAward"));
+        bool? flown = null;
+        ((RewardItemModel)Show(mission + ".AwardList.0")).FlyEvent.AddListener(b => flown = b);
+
+        Tap(mission + ".GetAwardCommand");
+        EngineLoop.Step();
+        Assert.True((bool)Show(mission + ".IsGetAward"));
+        Assert.Equal(10, Diamond);
+        Assert.True(flown);
+    }
+
+    public static void Ladder_TheNewPlayerLevelsRewardPopsAndIsClaimed(string dir)
+    {
+        StartToMainMenu(dir);
+        var score = new LevelEndMessage();
+        score.valueDictionary[KPIType.Score] = 150;
+        // Level 1 of the ladder needs 100 points and one finished level.
+        PlayLevels(server => server.StartEndlessLevel("1"), server => server.EndEndlessLevel(score), StoryLevel(1));
+        Assert.Equal(1, PlayerCharacter.Instance.CurLevel);
+        Assert.True(GameSettingViewModel.PlayerPrefsGetBool(PlayerViewModel.NeedPopLadderRewardKey));
+        Assert.Equal("LadderRewardMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
+        long diamond = Diamond;
+
+        Tap("PlayerViewModel.ClaimCommand");
+        EngineLoop.Run(0.5f);
+        Assert.Equal(diamond + 10, Diamond);
+        Assert.False(GameSettingViewModel.PlayerPrefsGetBool(PlayerViewModel.NeedPopLadderRewardKey));
+        Assert.False(Active("LadderRewardMessagebox"));
+    }
+
+    public static void Ad_FreeDiamondsThenACountdown(string dir)
+    {
+        StartToMainMenu(dir);
+        var ad = GameStateManager.Instance.AdItemModelDic["Ad_FreeDiamond"];
+        Assert.True(ad.ClaimCommand.CanExecute());
+
+        ad.ClaimCommand.Execute();
+        EngineLoop.Step();
+        EngineLoop.Step();
+        Assert.Equal(10, Diamond);
+        Assert.True(ad.IsCountDown);
+        Assert.False(ad.ClaimCommand.CanExecute());
+        EngineLoop.Run(1.5f);
+        Assert.StartsWith("00:04:5", ad.CountDownFormat);
+    }
+
+    public static void StoryLevel_ALockedLevelIsIgnored_TheFirstStartsFromItsBeginBox(string dir)
+    {
+        StartToMainMenu(dir);
+        const string levels = "LevelViewModel.LevelChapterList.0.LevelItemList.";
+        Tap("MainMenuViewModel.ChallengeModeCommand");
+        Assert.True(Active("LevelPanel"));
+
+        Tap(levels + "1.SelectCommand");
+        Assert.False(Active("LevelBeginMessagebox"));
+        Tap(levels + "0.SelectCommand");
+        Assert.True(Active("LevelBeginMessagebox"));
+        Assert.Equal(1, Show("LevelBeginViewModel.LevelIndex"));
+
+        Tap("LevelBeginViewModel.StartGameCommand");
+        EngineLoop.Step();
+        Assert.Equal("StoryLevel", SceneManager.GetActiveScene().name);
+        Assert.Equal((1, true), (GlobalManager.Instance.levelData.lastLevelID, GlobalManager.Instance.levelData.isNeedOpen));
+    }
+}
