@@ -77,6 +77,7 @@ public static class MainMenuScene
         new GameObject("DailyMissionViewModel").AddComponent<DailyMissionViewModel>();
         new GameObject("PlayerViewModel").AddComponent<PlayerViewModel>();
         new GameObject("AdvertisementViewModel").AddComponent<AdvertisementViewModel>();
+        new GameObject("BannerController").AddComponent<BannerController>();
         new GameObject("ResumeAdController").AddComponent<ResumeAdController>();
         new GameObject("LoadImageManager").AddComponent<LoadImageManager>();
         var fly = new GameObject("UIItemFlyManager").AddComponent<UIItemFlyManager>();
