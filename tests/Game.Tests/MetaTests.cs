@@ -21,6 +21,7 @@ public class MetaTests
     [InlineData(nameof(Ladder_TheNewPlayerLevelsRewardPopsAndIsClaimed))]
     [InlineData(nameof(Ad_FreeDiamondsThenACountdown))]
     [InlineData(nameof(StoryLevel_ALockedLevelIsIgnored_TheFirstStartsFromItsBeginBox))]
+    [InlineData(nameof(MainMenu_NoPromotedApps_EndlessModeLoadsTheEndlessLevel))]
     public void Job(string job)
     {
         InFreshAssemblies(job, Path.Combine(Path.GetTempPath(), "MetaTests-" + Guid.NewGuid()), nameof(MetaTests));
@@ -211,5 +212,17 @@ public class MetaTests
         EngineLoop.Step();
         Assert.Equal("StoryLevel", SceneManager.GetActiveScene().name);
         Assert.Equal((1, true), (GlobalManager.Instance.levelData.lastLevelID, GlobalManager.Instance.levelData.isNeedOpen));
+    }
+
+    public static void MainMenu_NoPromotedApps_EndlessModeLoadsTheEndlessLevel(string dir)
+    {
+        StartToMainMenu(dir);
+        Assert.Empty((ObservableList<PromoteAppItemModel>)Show("MainMenuViewModel.AppItemList"));
+        Assert.False((bool)Show("MainMenuViewModel.EnableAppItemList"));
+        Assert.True(GlobalManager.Instance.loadBannerAd); // no apps to promote: the banner shows instead
+
+        Tap("MainMenuViewModel.EndlessModeCommand");
+        EngineLoop.Step();
+        Assert.Equal("EndlessLevel", SceneManager.GetActiveScene().name);
     }
 }
