@@ -173,6 +173,8 @@ public class ServerTests : IDisposable
         Assert.Equal(InventoryResult.AlreadyBought, result);
         Send(() => server.ViewAd(AdCategory.LevelSuccess));
         Assert.Equal(ViewAdResult.Failed, ad);
+        Send(() => server.BuyShopItem("Shop_Diamond60"));
+        Assert.Equal(120, player.Diamond);
     }
 
     [Fact]

@@ -57,7 +57,6 @@ namespace Gravity.Platform
 
 	        products = new ProductDataCollection();
 	        currentSP = CreateServiceProvider();
-	        Init();
 	    }
 
 	    private IServiceProvider CreateServiceProvider()
