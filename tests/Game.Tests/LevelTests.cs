@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Loader;
 using Gravity.DataBinding;
 using Gravity.DontDance;
 using UnityEngine;
@@ -23,18 +21,7 @@ public class LevelTests
     [InlineData(nameof(LensShift_MovesTheCameraAndTheWinBringsItBack))]
     public void Level(string job)
     {
-        var asm = new Fresh().LoadFromAssemblyPath(typeof(LevelTests).Assembly.Location);
-        try { asm.GetType(nameof(LevelTests)).GetMethod(job).Invoke(null, null); }
-        catch (TargetInvocationException e) { throw new Exception(e.InnerException.ToString()); }
-    }
-
-    class Fresh : AssemblyLoadContext
-    {
-        protected override Assembly Load(AssemblyName name)
-        {
-            var path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
-            return File.Exists(path) ? LoadFromAssemblyPath(path) : null;
-        }
+        FreshAssemblies.Run(nameof(LevelTests), job);
     }
 
     static void Play(int level)

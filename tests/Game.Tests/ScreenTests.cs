@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using System.Runtime.Loader;
 using Gravity.DataBinding;
 using Gravity.DontDance;
 using UnityEngine;
@@ -35,18 +33,7 @@ public class ScreenTests
 
     internal static void InFreshAssemblies(string job, string dir, string type = nameof(ScreenTests))
     {
-        var asm = new Fresh().LoadFromAssemblyPath(typeof(ScreenTests).Assembly.Location);
-        try { asm.GetType(type).GetMethod(job).Invoke(null, new object[] { dir }); }
-        catch (TargetInvocationException e) { throw new Exception(e.InnerException.ToString()); }
-    }
-
-    class Fresh : AssemblyLoadContext
-    {
-        protected override Assembly Load(AssemblyName name)
-        {
-            var path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
-            return File.Exists(path) ? LoadFromAssemblyPath(path) : null;
-        }
+        FreshAssemblies.Run(type, job, dir);
     }
 
     internal static void StartToMainMenu(string dir)

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Loader;
 using Gravity.DataBinding;
 using Gravity.DontDance;
 using Gravity.Platform;
@@ -20,18 +18,7 @@ public static class StartScene
     /// runs <see cref="Start"/> there and returns what it read.</summary>
     public static Dictionary<string, string> InNewProcess(string dir, int endLevel = 0, int tutorialFlag = 0)
     {
-        var asm = new ProcessContext().LoadFromAssemblyPath(typeof(StartScene).Assembly.Location);
-        try { return (Dictionary<string, string>)asm.GetType(nameof(StartScene)).GetMethod(nameof(Start)).Invoke(null, new object[] { dir, endLevel, tutorialFlag }); }
-        catch (TargetInvocationException e) { throw new Exception(e.InnerException.ToString()); }
-    }
-
-    class ProcessContext : AssemblyLoadContext
-    {
-        protected override Assembly Load(AssemblyName name)
-        {
-            var path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
-            return File.Exists(path) ? LoadFromAssemblyPath(path) : null;
-        }
+        return (Dictionary<string, string>)FreshAssemblies.Run(nameof(StartScene), nameof(Start), dir, endLevel, tutorialFlag);
     }
 
     /// <summary>Loads "Start" on a save folder, steps frames until the main menu scene is up and the server's

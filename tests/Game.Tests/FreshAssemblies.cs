@@ -1,0 +1,25 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
+
+/// <summary>Runs a test job on fresh copies of the assemblies, as a new process would run it: the server, the save
+/// and the client models keep their state in statics.</summary>
+static class FreshAssemblies
+{
+    public static object Run(string type, string job, params object[] args)
+    {
+        var asm = new Context().LoadFromAssemblyPath(typeof(FreshAssemblies).Assembly.Location);
+        try { return asm.GetType(type).GetMethod(job).Invoke(null, args); }
+        catch (TargetInvocationException e) { throw new Exception(e.InnerException.ToString()); }
+    }
+
+    class Context : AssemblyLoadContext
+    {
+        protected override Assembly Load(AssemblyName name)
+        {
+            var path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+            return File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+        }
+    }
+}
