@@ -14,8 +14,9 @@ public static class RemoteMode
     /// <summary>Sets the ServerManager's serverMode, serverHost and serverPort from the program's arguments; returns the mode.</summary>
     public static ServerMode Apply(ServerManager manager)
     {
-        var mode = Apply(manager, Environment.GetCommandLineArgs());
-        if (mode == ServerMode.RemoteServer)
+        var args = Environment.GetCommandLineArgs();
+        var mode = Apply(manager, args);
+        if (Array.Exists(args, a => a == "--remote" || a == "--server"))
         {
             // Against a server the frames keep pace with real time, as on the device, so replies come in the frames they would there.
             var (clock, start) = (Stopwatch.StartNew(), Time.realtimeSinceStartup);
