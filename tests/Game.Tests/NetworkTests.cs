@@ -111,14 +111,15 @@ public class NetworkTests : IDisposable
         Func<string, object> serverDoc = name => Field(kept.GetValue(null), name);
         Func<string, object> baseline = name => Field(Field(cloud, "serverPackage"), name);
 
-        StepUntil(() => kept.GetValue(null) != null && Field(cloud, "serverPackage") != null);
+        // The saves are written by a worker thread, so a sync may be on its way: wait for the replies to catch up.
+        StepUntil(() => kept.GetValue(null) != null && Field(cloud, "serverPackage") != null
+            && Equals(Field(baseline("state"), "data"), Field(serverDoc("state"), "data")));
         Assert.Equal(CloudStorageService.SyncMode.Diff, Field(cloud, "syncMode"));
-        Assert.Equal(Field(baseline("state"), "data"), Field(serverDoc("state"), "data"));
         var uploaded = (int)Field(serverDoc("player"), "docVersion");
 
         client.ServerService.EndLevel(5);
-        StepUntil(() => (int)Field(serverDoc("player"), "docVersion") > uploaded && (int)Field(baseline("player"), "docVersion") > uploaded);
-        Assert.Equal(Field(baseline("player"), "data"), Field(serverDoc("player"), "data"));
+        StepUntil(() => (int)Field(serverDoc("player"), "docVersion") > uploaded && (int)Field(baseline("player"), "docVersion") > uploaded
+            && Equals(Field(baseline("player"), "data"), Field(serverDoc("player"), "data")));
         Assert.Equal(Field(baseline("player"), "hash"), Field(serverDoc("player"), "hash"));
         Assert.Contains("\"PlayerLevel\":5", ((string)Field(serverDoc("player"), "data")).Replace(" ", ""));
     }
