@@ -41,8 +41,9 @@ namespace DG.Tweening
             while (loop < target)
             {
                 Apply(pos, duration);
+                int next = loop + 1;
                 Rewind();
-                loop++;
+                loop = next;
             }
             float inLoop = duration > 0 ? Math.Min(p - loop * duration, duration) : 0;
             if (inLoop > pos) { Apply(pos, inLoop); pos = inLoop; }

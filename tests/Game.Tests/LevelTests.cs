@@ -19,6 +19,7 @@ public class LevelTests
     [InlineData(nameof(NextLevel_AfterAWin_LoadsLevel2))]
     [InlineData(nameof(ClueBox_ShowsTheLevelsClues))]
     [InlineData(nameof(LensShift_MovesTheCameraAndTheWinBringsItBack))]
+    [InlineData(nameof(Level25_PlaysOnPastTheFlyingCoinsLoops))]
     public void Level(string job)
     {
         FreshAssemblies.Run(nameof(LevelTests), job);
@@ -158,5 +159,37 @@ public class LevelTests
         GameSceneBuilder.Click("button_G");
         EngineLoop.Run(1f);
         Assert.Equal(0f, Camera.main.transform.position.x, 3);
+    }
+
+    // Level 25's first coin flies in a loop of 5 s for ever; the level goes on playing past its loops.
+    public static void Level25_PlaysOnPastTheFlyingCoinsLoops()
+    {
+        Play(25);
+        EngineLoop.Run(20f);
+        GameSceneBuilder.Click("CoinFly");
+        GameSceneBuilder.Click("crevice");
+        GameSceneBuilder.Click("Coin");
+        for (int i = 0; i < 3; i++)
+        {
+            GameSceneBuilder.Click("securityGuard");
+            EngineLoop.Run(0.6f);
+        }
+        EngineLoop.Run(1f);
+        GameSceneBuilder.Click("Coin");
+        GameSceneBuilder.Click("trash");
+        EngineLoop.Run(0.5f);
+        GameSceneBuilder.Click("Coin");
+        Tap("InGameViewModel.MenuCommand");
+        Tap("MenuBoxViewModel.GetCoinCommand");
+        Assert.Equal(5, Bag.Count(b => b == "CoinItem"));
+        for (int i = 0; i < 5; i++) GameSceneBuilder.Drag("Coin", "coinMachine");
+        EngineLoop.Run(1f);
+        GameSceneBuilder.Click("key");
+        GameSceneBuilder.Drag("Key", "cage");
+        GameSceneBuilder.Click("loudspeaker");
+        EngineLoop.Run(3f);
+
+        Assert.Equal(ScreenStates.GameOver, State);
+        Assert.True(Source<LevelOverViewModel>("LevelOverViewModel").IsSuccess);
     }
 }
