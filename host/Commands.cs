@@ -41,10 +41,17 @@ public static class Commands
         return true;
     }
 
-    // <Source>.<Path>: the binding source registered under that name, then the path as a Binding resolves it.
-    static object Resolve(string sourceAndPath)
+    // <Source>.<Path>: the binding source registered under that name, else the data context of the open panel of
+    // that name (a message box's view model), then the path as a Binding resolves it.
+    public static object Resolve(string sourceAndPath)
     {
-        return Gravity.DataBinding.BindingUtility.ResolvePath(Gravity.DataBinding.BindingManager.Instance, sourceAndPath);
+        var sources = Gravity.DataBinding.BindingManager.Instance;
+        int dot = sourceAndPath.IndexOf('.');
+        string name = dot < 0 ? sourceAndPath : sourceAndPath.Substring(0, dot);
+        var panel = sources.GetSource(name) == null ? GameObject.Find(name) : null;
+        var context = panel == null ? null : panel.GetComponent<Gravity.DataBinding.IDataContext>();
+        if (context == null) return Gravity.DataBinding.BindingUtility.ResolvePath(sources, sourceAndPath);
+        return dot < 0 ? context.Source : Gravity.DataBinding.BindingUtility.ResolvePath(context.Source, sourceAndPath.Substring(dot + 1));
     }
 
     static void Tap(string sourceAndPath)

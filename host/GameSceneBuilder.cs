@@ -236,6 +236,7 @@ public static class GameSceneBuilder
         new GameObject("ClueBoxViewModel").AddComponent<ClueBoxViewModel>();
         new GameObject("HelpBoxViewModel").AddComponent<HelpBoxViewModel>();
         new GameObject("GameSettingViewModel").AddComponent<GameSettingViewModel>();
+        new GameObject("AdvertisementViewModel").AddComponent<AdvertisementViewModel>();
     }
 
     /// <summary>

@@ -22,6 +22,7 @@ public static class MainMenuScene
         {
             Box(canvas, "SettingMessagebox", "GameSettingViewModel", "CloseCommand"),
             Box(canvas, "QuitMessagebox", "QuitMessageViewModel", "CancelCommand"),
+            Box(canvas, "ExitMessagebox", null, "NoCommand"),
             Box(canvas, "BookMessagebox", null, "NoCommand"),
             Box(canvas, "DailyRewardMessagebox", "DailyRewardViewModel", "CloseCommand"),
             Box(canvas, "DailyMissionMessagebox", "DailyMissionViewModel", "CloseCommand"),
@@ -123,7 +124,7 @@ public static class MainMenuScene
         return box;
     }
 
-    static ScreenManagerEx.ScreenState State(string name, params GameObject[] panels)
+    public static ScreenManagerEx.ScreenState State(string name, params GameObject[] panels)
     {
         return new ScreenManagerEx.ScreenState { name = name, tag = ScreenManagerEx.ScreenStateTag.Storable, panels = new List<GameObject>(panels) };
     }

@@ -2,14 +2,14 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// The start: does Unity's part. It registers the scene builders, loads the first scene ("Start"),
+// The start: does Unity's part. It registers the scene builders, loads the first scene ("Splash"),
 // runs the frame loop and feeds typed commands as a person would act on the device.
 public static class Program
 {
     public static int Main(string[] args)
     {
         Scenes.Register();
-        SceneManager.LoadScene("Start");
+        SceneManager.LoadScene(Scenes.Splash);
         EngineLoop.Step();
         string line;
         while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using Gravity.DataBinding;
 using Gravity.DontDance;
 using Gravity.Platform;
 using UnityEngine;
@@ -12,14 +13,34 @@ public static class Scenes
 {
     public const string MainMenu = "MainMenu";
 
+    public const string Splash = "Splash";
+
     public static void Register()
     {
+        SceneManager.RegisterScene(Splash, BuildSplash);
         SceneManager.RegisterScene("Start", BuildStart);
         SceneManager.RegisterScene(MainMenu, MainMenuScene.Build);
         SceneManager.RegisterScene("GameScene", GameSceneBuilder.Build);
+        SceneManager.RegisterScene("StoryLevel", () => BuildRunnerLevel(LevelType.StoryLevel));
+        SceneManager.RegisterScene("EndlessLevel", () => BuildRunnerLevel(LevelType.EndlessLevel));
     }
 
-    // The first scene: the server, the save's encryption, the store, the tutorial (kept across loads) and the
+    // The first scene: the splash screen for a moment, the splash ad every so many starts, then "Start".
+    public static void BuildSplash()
+    {
+        var splashPanel = new GameObject("SplashPanel");
+        var screens = Add<ScreenManagerEx>("Canvas");
+        screens.panels = new[] { splashPanel };
+        screens.screenStates = new[] { MainMenuScene.State("Blank"), MainMenuScene.State(Splash, splashPanel) };
+        screens.startState = "Blank";
+        Add<SplashController>("SplashController").actions = new[]
+        {
+            new SplashController.Action { duration = 0.5f, stringValue = Splash, function = SplashController.Function.ChangeMenu },
+        };
+        Add<SplashAdController>("SplashAdController");
+    }
+
+    // The start scene: the server, the save's encryption, the store, the tutorial (kept across loads) and the
     // start-up tasks: check the save's version, log in to the server, load the main menu.
     public static void BuildStart()
     {
@@ -47,17 +68,39 @@ public static class Scenes
         tutorial.hand.SetParent(tutorial.transform);
         tutorial.contentText = Add<Text>("Content", tutorial.transform);
         tutorial.contentPanel = tutorial.contentText.gameObject;
-        tutorial.tutorialConfigData = new List<TutorialGuideManager.TutorialStageState>();
-        tutorial.unlockSystemData = new List<TutorialGuideManager.UnlockSystemConfig>();
-        tutorial.conditionTutorialConfig = new List<TutorialGuideManager.ConditionTutorialStageState>();
+        // The scene configures no tutorial stages, so it has the forced tutorial off (Awake then empties the stage lists).
+        tutorial.disableForceTutorial = true;
         tutorial.overriderConfig = new List<TutorialGuideManager.TutorialStepOverrider>();
         tutorial.conditionOverriderConfig = new List<TutorialGuideManager.ConditionTutorialOverrider>();
+
+        // The loading screen, and the box that tells of a save of a newer version.
+        var loading = new GameObject("LoadingPanel");
+        loading.AddComponent<DataContext>().sourcePath = "Startup";
+        var versionBox = new GameObject("VersionMessagebox");
+        versionBox.AddComponent<DataContext>();
+        var screens = Add<ScreenManagerEx>("Canvas");
+        screens.panels = new[] { loading, versionBox };
+        screens.screenStates = new[] { MainMenuScene.State("Loading", loading) };
+        screens.startState = "Loading";
+        screens.gameObject.AddComponent<MessageBoxManager>().messageBoxList = new[] { versionBox };
 
         var startup = Add<StartupController>("StartupController");
         startup.configs = new List<StartupController.TaskConfig>();
         Add<VerifyGameDoc>(Worker(startup, "VerifyGameDoc")).messageBoxName = "VersionMessagebox";
         Add<StartLogin>(Worker(startup, "StartLogin"));
         Add<SceneLoadingTask>(Worker(startup, "SceneLoadingTask")).sceneName = MainMenu;
+    }
+
+    // A runner level's scene: the level's kind, and the task view that takes the level's tasks from the data tables.
+    static void BuildRunnerLevel(LevelType type)
+    {
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+        camera.AddComponent<Camera>();
+        var level = Add<LevelManager>("LevelManager");
+        level.levelType = type;
+        level.moveTransform = camera.transform;
+        Add<InGameData>("InGameData").UseExternalData = true;
+        Add<TaskViewModel>("TaskViewModel").taskModelList = new List<GameTaskModel>();
     }
 
     static GameObject Worker(StartupController startup, string name)

@@ -107,42 +107,6 @@ public class DataTests
     }
 
     [Fact]
-    public void VerifyGameDoc_RefusesANewerSave_AndQuitsOnYes()
-    {
-        var enc = StartScene(out var dir);
-        VerifyGameDoc verify = null;
-        EngineLoop.BuildScene(() =>
-        {
-            var box = new GameObject("VersionMessagebox");
-            box.AddComponent<Gravity.DataBinding.DataContext>();
-            var screens = new GameObject("ScreenManager").AddComponent<ScreenManagerEx>();
-            screens.panels = new[] { box };
-            screens.screenStates = new[] { new ScreenManagerEx.ScreenState { name = "Start", panels = new System.Collections.Generic.List<GameObject>() } };
-            screens.startState = "Start";
-            new GameObject("MessageBoxManager").AddComponent<MessageBoxManager>().messageBoxList = new[] { box };
-            verify = new GameObject("VerifyGameDoc").AddComponent<VerifyGameDoc>();
-            verify.messageBoxName = "VersionMessagebox";
-        });
-        EngineLoop.Step();
-        var converter = new StringEnumConverter();
-
-        SaveHelper.Save(new Gravity.DontDance.Version { saveVersion = "1.0.0" }, $"{dir}/Version.json", enc, converter);
-        verify.StartTask();
-        Assert.True(verify.IsDone);
-
-        SaveHelper.Save(new Gravity.DontDance.Version { saveVersion = "1.0.1" }, $"{dir}/Version.json", enc, converter);
-        verify = verify.gameObject.AddComponent<VerifyGameDoc>();
-        verify.messageBoxName = "VersionMessagebox";
-        verify.StartTask();
-        Assert.False(verify.IsDone);
-        Assert.Equal("VersionMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
-        Assert.True(MessageBoxManager.Instance.GetMessageBoxItem("VersionMessagebox").panel.activeSelf);
-        MessageBoxManager.Instance.GetMessageBoxItem("VersionMessagebox").viewModel.YesCommand.Execute();
-        Assert.True(EngineLoop.QuitRequested);
-        Assert.False(verify.IsDone);
-    }
-
-    [Fact]
     public void OlderSaveVersion_IsUpgraded()
     {
         var enc = StartScene(out var dir);

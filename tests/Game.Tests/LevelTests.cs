@@ -17,6 +17,7 @@ public class LevelTests
     [InlineData(nameof(FullBag_RefusesThePickup))]
     [InlineData(nameof(Level19_BambooAndLineCombineIntoTheFishingRod))]
     [InlineData(nameof(NextLevel_AfterAWin_LoadsLevel2))]
+    [InlineData(nameof(OtherLevel_AfterAWin_ReturnsToTheLevelChoice))]
     [InlineData(nameof(ClueBox_ShowsTheLevelsClues))]
     [InlineData(nameof(LensShift_MovesTheCameraAndTheWinBringsItBack))]
     [InlineData(nameof(Level25_PlaysOnPastTheFlyingCoinsLoops))]
@@ -30,7 +31,7 @@ public class LevelTests
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "LevelTests-" + Guid.NewGuid()));
         EngineLoop.Reset();
         Scenes.Register();
-        SceneManager.LoadScene("Start");
+        SceneManager.LoadScene(Scenes.Splash);
         for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != Scenes.MainMenu; i++) EngineLoop.Step();
         EngineLoop.Run(0.5f);
         GameController.Instance.selectedLevelData.levelId = level;
@@ -57,12 +58,17 @@ public class LevelTests
     {
         Play(1);
         Assert.True(GameAudioManager.Instance.loopBgm.isPlaying);
+        Assert.Equal("HelpMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
+        Tap("HelpBoxViewModel.ConfirmCommand");
         GameSceneBuilder.Click("bamboo");
         Assert.False(GameObject.Find("Bamboo"));
         Assert.Equal(new[] { "BambooItem" }, Bag);
-        Assert.Equal("ItemMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
+        Assert.Equal("竹竿", Commands.Resolve("ItemMessagebox.IconObjectName"));
         EngineLoop.Run(0.5f);
         Assert.True(BagManager.Instance.PropItemModelDic[GameDataSet.Instance.GetItemIdByName("Bamboo")].IsUnlock);
+        Tap("ItemMessagebox.YesCommand");
+        Assert.False(GameObject.Find("ItemMessagebox"));
+        Assert.Empty(MessageBoxManager.Instance.MsgboxNameStack);
 
         GameSceneBuilder.Drag("bamboo", "loudspeaker");
         Assert.Empty(Bag);
@@ -130,6 +136,18 @@ public class LevelTests
         Assert.Equal(2, LevelFrame.Instance.currentLevel);
         Assert.False(GameController.Instance.IsEnd());
         Assert.Equal(ScreenStates.GamePlay, State);
+    }
+
+    // The menu scene restores the level choice that the level kept.
+    public static void OtherLevel_AfterAWin_ReturnsToTheLevelChoice()
+    {
+        Play(1);
+        WinLevel1();
+        Tap("LevelOverViewModel.OtherLevelCommandSuccess");
+
+        Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().name);
+        Assert.Equal(new[] { ScreenStates.ChooseLevel, ScreenStates.MainMenu }, ScreenManagerEx.Instance.GetStateMemento().stateList);
+        Assert.Equal(LevelUnlockState.Unlock, Source<LevelPanelViewModel>("LevelPanelViewModel").LevelNodeList[1].CurLevelUnlockState);
     }
 
     public static void ClueBox_ShowsTheLevelsClues()

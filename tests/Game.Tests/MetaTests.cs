@@ -212,6 +212,9 @@ public class MetaTests
         EngineLoop.Step();
         Assert.Equal("StoryLevel", SceneManager.GetActiveScene().name);
         Assert.Equal((1, true), (GlobalManager.Instance.levelData.lastLevelID, GlobalManager.Instance.levelData.isNeedOpen));
+        var level = GameDataSet.Instance.GetLevelData(1);
+        Assert.Equal(level.LevelTaskDescription, Show("TaskViewModel.LevelTaskDescription"));
+        Assert.Equal(GameDataSet.Instance.GetLevelTaskData(level.LevelTasks[0]).TaskTargetValue, Show("TaskViewModel.OtherTaskItems.0.TargetValue"));
     }
 
     public static void MainMenu_NoPromotedApps_EndlessModeLoadsTheEndlessLevel(string dir)
@@ -224,5 +227,6 @@ public class MetaTests
         Tap("MainMenuViewModel.EndlessModeCommand");
         EngineLoop.Step();
         Assert.Equal("EndlessLevel", SceneManager.GetActiveScene().name);
+        Assert.Equal(true, Show("TaskViewModel.DisableTaskView"));
     }
 }

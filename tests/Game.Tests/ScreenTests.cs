@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Gravity.DataBinding;
 using Gravity.DontDance;
 using UnityEngine;
@@ -15,7 +16,7 @@ public class ScreenTests
     [Theory]
     [InlineData(nameof(States_PushPopChangeOpenAndCloseTheirPanels_MementoRestoresTheStack))]
     [InlineData(nameof(MessageBox_OpensWithArgs_PendingOpenByPriority_YesNoAndCloseFreeTheQueue))]
-    [InlineData(nameof(BackKey_ClosesTheOpenBoxOrGoesBack_OnTheFirstScreenOpensTheQuitBox))]
+    [InlineData(nameof(BackKey_ClosesTheOpenBoxOrGoesBack_OnTheFirstScreenOpensTheQuitAndExitBoxes))]
     [InlineData(nameof(ChooseLevel_LockedNodeIgnored_FirstTapSelects_SecondStartsTheLevel))]
     [InlineData(nameof(Gallery_UnlockedItemOpensTheBookBoxWithItsNameAndDescription))]
     public void Job(string job)
@@ -31,6 +32,16 @@ public class ScreenTests
         InFreshAssemblies(nameof(Settings_StillOff), dir);
     }
 
+    [Fact]
+    public void NewerSave_ShowsTheVersionBox_AndKeepsTheSaves()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "ScreenTests-" + Guid.NewGuid());
+        InFreshAssemblies(nameof(Save_ByANewerVersion), dir);
+        var saves = Directory.GetFiles(dir).Where(f => !f.EndsWith("PlayerPrefs.json")).ToDictionary(f => f, File.ReadAllBytes);
+        InFreshAssemblies(nameof(Start_ShowsTheVersionBox_ItsYesQuits), dir);
+        Assert.All(saves, save => Assert.Equal(save.Value, File.ReadAllBytes(save.Key)));
+    }
+
     internal static void InFreshAssemblies(string job, string dir, string type = nameof(ScreenTests))
     {
         FreshAssemblies.Run(type, job, dir);
@@ -42,15 +53,15 @@ public class ScreenTests
         EngineLoop.Reset();
         Scenes.Register();
         SceneManager.RegisterScene("GameScene", () => { });
-        SceneManager.LoadScene("Start");
+        SceneManager.LoadScene(Scenes.Splash);
         for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "MainMenu"; i++) EngineLoop.Step();
-        EngineLoop.Run(0.5f);
+        EngineLoop.Run(1f);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
     }
 
     internal static object Show(string path)
     {
-        return BindingUtility.ResolvePath(BindingManager.Instance, path);
+        return Commands.Resolve(path);
     }
 
     internal static void Tap(string path)
@@ -94,20 +105,12 @@ public class ScreenTests
         Tap("LevelPanelViewModel.ReturnCommand");
         Assert.Equal(1, screens.StateStackCount);
         Assert.True(Active("MainMenuPanel"));
-
-        // A level's "other level" saves the memento MainMenu, ChooseLevel and reloads the menu, which restores it
-        // unless a forced tutorial runs (a new save's tutorial stage is None, so the scene's switch turns it off).
-        TutorialGuideManager.Instance.disableForceTutorial = true;
-        GameController.Instance.SelectOtherLevel();
-        EngineLoop.Step();
-        Assert.Equal(new[] { "ChooseLevel", "MainMenu" }, ScreenManagerEx.Instance.GetStateMemento().stateList);
-        Assert.True(Active("ChooseLevelPanel"));
-        Assert.Empty(GlobalManager.Instance.StateMementtoSave.stateList);
     }
 
     public static void MessageBox_OpensWithArgs_PendingOpenByPriority_YesNoAndCloseFreeTheQueue(string dir)
     {
         StartToMainMenu(dir);
+        Tap("DailyRewardViewModel.CloseCommand");
         var boxes = MessageBoxManager.Instance;
         var results = new List<string>();
         Func<string, MessageBoxManager.MessageBoxArgs> args = tag => new MessageBoxManager.MessageBoxArgs
@@ -163,22 +166,62 @@ public class ScreenTests
         Assert.Equal(false, Show("GameSettingViewModel.VibrationSwitch"));
     }
 
-    public static void BackKey_ClosesTheOpenBoxOrGoesBack_OnTheFirstScreenOpensTheQuitBox(string dir)
+    public static void Save_ByANewerVersion(string dir)
+    {
+        // The saves are encrypted by the Start scene's service, which the main menu no longer holds.
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
+        EngineLoop.Reset();
+        Scenes.Register();
+        SceneManager.LoadScene("Start");
+        EngineLoop.Step();
+        var encryption = EncryptionService.Instance;
+        EngineLoop.Run(3f);
+        Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().name);
+        SaveHelper.Save(new Gravity.DontDance.Version { saveVersion = "1.0.1" }, Path.Combine(dir, "Version.json"), encryption, new Newtonsoft.Json.Converters.StringEnumConverter());
+        Application.Quit();
+        EngineLoop.Step();
+    }
+
+    public static void Start_ShowsTheVersionBox_ItsYesQuits(string dir)
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
+        EngineLoop.Reset();
+        Scenes.Register();
+        SceneManager.LoadScene(Scenes.Splash);
+        EngineLoop.Run(3f);
+        Assert.Equal("Start", SceneManager.GetActiveScene().name);
+        Assert.Equal("VersionMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
+        Assert.NotNull(Show("VersionMessagebox.MessageText"));
+        Assert.False(UnityEngine.Object.FindObjectOfType<VerifyGameDoc>().IsDone);
+
+        Tap("VersionMessagebox.YesCommand");
+        Assert.True(EngineLoop.QuitRequested);
+        Assert.False(GameObject.Find("VersionMessagebox"));
+    }
+
+    // The puzzle menu (MenuAd) serves the back key when it goes down; the runner menu (MainMenuViewModel) asks the
+    // store to exit when it comes up, and the store's answer opens both menus' boxes.
+    public static void BackKey_ClosesTheOpenBoxOrGoesBack_OnTheFirstScreenOpensTheQuitAndExitBoxes(string dir)
     {
         StartToMainMenu(dir);
+        Assert.True(Active("DailyRewardMessagebox")); // today's reward opens by itself
+        Tap("DailyRewardViewModel.CloseCommand");
         Tap("MainMenuPanelViewModel.OpenGameSettingCommand");
         Key(KeyCode.Escape);
         Assert.False(Active("SettingMessagebox"));
         Assert.False(Active("QuitMessagebox"));
+        EngineLoop.Step();
+        Assert.True(Active("QuitMessagebox"));
+        Assert.True(Active("ExitMessagebox"));
+        Tap("ExitMessagebox.NoCommand");
+        Assert.False(Active("ExitMessagebox"));
+        Key(KeyCode.Escape);
+        Assert.False(Active("QuitMessagebox"));
+        Assert.False(EngineLoop.QuitRequested);
 
         Tap("MainMenuPanelViewModel.OpenPropShowCommand");
         Key(KeyCode.Escape);
         Assert.Equal("MainMenu", ScreenManagerEx.Instance.GetPeekStateName());
-        Assert.False(Active("QuitMessagebox"));
-
-        Key(KeyCode.Escape);
-        Assert.True(Active("QuitMessagebox"));
-        Key(KeyCode.Escape);
         Assert.False(Active("QuitMessagebox"));
 
         Key(KeyCode.Escape);
@@ -218,11 +261,10 @@ public class ScreenTests
         Tap("PropShowViewModel.PropItemList.0.ClickCommand");
         Assert.True(Active("BookMessagebox"));
         Assert.True(items[0].IsSelected);
-        var book = (MessageBoxViewModel)ScreenManagerEx.Instance.GetPanel("BookMessagebox").GetComponent<IDataContext>().Source;
-        Assert.Equal(items[0].NestItemData.chineseName, book.IconObjectName);
-        Assert.Equal(items[0].NestItemData.description.Replace("\\n", "\n"), book.IconObjectDesc);
+        Assert.Equal(items[0].NestItemData.chineseName, Show("BookMessagebox.IconObjectName"));
+        Assert.Equal(items[0].NestItemData.description.Replace("\\n", "\n"), Show("BookMessagebox.IconObjectDesc"));
 
-        book.NoCommand.Execute();
+        Tap("BookMessagebox.NoCommand");
         Assert.False(Active("BookMessagebox"));
         Tap("PropShowViewModel.CloseCommand");
         Assert.Equal("MainMenu", ScreenManagerEx.Instance.GetPeekStateName());

@@ -52,7 +52,7 @@ public static class StartScene
             ["dailyMissions"] = state.DailyMissionsItemModelList.Count.ToString(),
             ["bag"] = $"{bag.AvaterItemList.Count} avatars ({bag.AvaterItemList.Count(a => a.IsOwn)} own), {bag.PackageItemList.Count} packages, {bag.PropItemModelList.Count} props in {bag.PropPageModelList.Count} pages",
             ["tutorial"] = TutorialGuideManager.Instance.CurrentStage.ToString(),
-            ["flag1Done"] = TutorialGuideManager.Instance.CheckConditionStageStateComplete((ConditionTutorialStage)1).ToString(),
+            ["tutorialFlag"] = TutorialFlag(),
         };
         if (endLevel != 0)
         {
@@ -64,10 +64,22 @@ public static class StartScene
         {
             TutorialGuideManager.Instance.SaveConditonTutorialState((ConditionTutorialStage)tutorialFlag);
             EngineLoop.Step();
-            read["flag1DoneAfterSave"] = TutorialGuideManager.Instance.CheckConditionStageStateComplete((ConditionTutorialStage)1).ToString();
+            read["tutorialFlagAfterSave"] = TutorialFlag();
         }
         Application.Quit();
         EngineLoop.Step();
         return read;
+    }
+
+    // The condition-tutorial flags that the server keeps for the player.
+    static string TutorialFlag()
+    {
+        uint flag = 0;
+        Action<uint> reply = f => flag = f;
+        ClientService.Instance.ReplyGetTutorialFlagEvent += reply;
+        ClientService.Instance.ServerService.GetTutorialFlag();
+        EngineLoop.Step();
+        ClientService.Instance.ReplyGetTutorialFlagEvent -= reply;
+        return flag.ToString();
     }
 }

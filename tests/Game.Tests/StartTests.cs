@@ -20,7 +20,7 @@ public class StartTests
         Assert.Equal("2", read["dailyMissions"]); // one per mission group
         Assert.Equal("4 avatars (1 own), 2 packages, 34 props in 4 pages", read["bag"]);
         Assert.Equal("None", read["tutorial"]);
-        Assert.Equal("False", read["flag1Done"]);
+        Assert.Equal("0", read["tutorialFlag"]);
     }
 
     [Fact]
@@ -28,11 +28,11 @@ public class StartTests
     {
         string dir = Directory.CreateTempSubdirectory("start-tests").FullName;
         var first = StartScene.InNewProcess(dir, endLevel: 1, tutorialFlag: 1);
-        Assert.Equal(("1", "True"), (first["levelAfterEnd"], first["flag1DoneAfterSave"]));
+        Assert.Equal(("1", "1"), (first["levelAfterEnd"], first["tutorialFlagAfterSave"]));
 
         var read = StartScene.InNewProcess(dir);
         Assert.Equal("游客Guest gold 0 diamond 0 level 1", read["player"]);
         Assert.StartsWith("Finish,Unlock,Lock,Lock", read["nodes"]);
-        Assert.Equal("True", read["flag1Done"]);
+        Assert.Equal("1", read["tutorialFlag"]);
     }
 }
