@@ -69,7 +69,11 @@ public class AdvertisementItemModel : BindableObject
         }
         set
         {
-            SetProperty(ref countDownFormat, value);
+            // FormatDescription is notified only when SetProperty reports that the value actually
+            // changed.
+            if (SetProperty(ref countDownFormat, value)) {
+                NotifyPropertyChanged("FormatDescription");
+            }
         }
     }
 
@@ -162,6 +166,7 @@ public class AdvertisementItemModel : BindableObject
         {
             NotifyPropertyChanged("CanViewAd");
             NotifyPropertyChanged("IsCountDown");
+            NotifyPropertyChanged("CanClaim");
             return;
         }
     }

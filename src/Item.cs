@@ -49,7 +49,7 @@ public class Item : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
-        if (collision.gameObject == targetObj)
+        if (LevelFrame.Instance.CheckObjInteract(collision.gameObject.name))
         {
             targetObj = null;
         }

@@ -60,6 +60,6 @@ public class TestScreenWidth : MonoBehaviour
         // Setup
         curLenIndex = 1;
         var pos = moveTransform.position;
-        moveTransform.position = new Vector3(-moveList[curLenIndex], pos.y, pos.z);
+        moveTransform.position = new Vector3(moveList[curLenIndex], pos.y, pos.z);
     }
 }
