@@ -1,4 +1,4 @@
-// Namespace of the framework's network GUI binders; the view models import it and use none of them.
+// Namespace of the framework's network GUI binders.
 namespace Gravity.DataBinding.NetGUI
 {
 }

@@ -27,8 +27,8 @@ namespace Gravity.DataBinding.Converter
 namespace Gravity.DataBinding
 {
     /// <summary>
-    /// The value converters of the views by name. The views in src name only icon converters,
-    /// so every name gives the resource loader.
+    /// The value converters of the views by name: every name gives the resource loader, which
+    /// turns an icon name into the loaded icon.
     /// </summary>
     public class ValueConverterProvider
     {

@@ -1,4 +1,4 @@
-// Ad enums shared by the game and the ad service (global: MenuAd and SplashAdController name them with no Gravity using).
+// Ad enums shared by the game and the ad service.
 
 public enum AdsType
 {

@@ -38,7 +38,6 @@ namespace Gravity.DontDance
         public int Amount;
         public int GachaboxItemIndex;
         public bool IsNeedShowAd;
-        internal int TotalWeight;
     }
 
     public class AdsGachabox
@@ -60,12 +59,11 @@ namespace Gravity.DontDance
             foreach(var entry in entryList)
             {
                 totalWeight += entry.Weight;
-                entry.TotalWeight = totalWeight;
             }
         }
         public AdGachaboxEntry DrawNormalItem(int frequency)
         {
-            int sum = 0; // entries are shared with another box, so their TotalWeight may be that box's
+            int sum = 0;
             foreach(var entry in entryList)
             {
                 sum += entry.Weight;

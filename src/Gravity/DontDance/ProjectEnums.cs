@@ -1,7 +1,7 @@
 /*
- * Enums the game names but did not hold, with the members its code uses. Result enums begin with
- * Success at 0, as in InventoryData.cs. Enums whose members no code names (the data or the wire
- * carries them as numbers) are left without members.
+ * The results, kinds and states that the server and the client exchange. Result enums begin with
+ * Success at 0, as in InventoryData.cs; enums that the data or the wire carries as plain numbers have
+ * no members.
  */
 namespace Gravity.DontDance
 {

@@ -113,8 +113,6 @@ namespace Gravity.DontDance
         public void SetPlatformInfo(PlatformInfo info)
         {
             NetOutgoingMessage msg = CreateMessage();
-            // The code is SendPlatformInfo, not a Set code, even though the method name suggests
-            // one.
             msg.Write((ushort)MessageCode.SetPlatformInfo);
             msg.WriteObject(info);
             SendMessage(msg, NetDeliveryMethod.ReliableOrdered);
@@ -173,7 +171,6 @@ namespace Gravity.DontDance
         public void ClaimMailReward(int mailID)
         {
             NetOutgoingMessage msg = CreateMessage();
-            // The same int layout as ReadMail, but under ClaimRewardMail.
             msg.Write((ushort)MessageCode.ClaimMailReward);
             msg.Write(mailID);
             SendMessage(msg, NetDeliveryMethod.ReliableOrdered);

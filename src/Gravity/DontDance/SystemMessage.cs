@@ -16,7 +16,7 @@ namespace Gravity.DontDance
     }
 
     /// <summary>
-    /// SetPlatformInfo sends these four public fields under the SendPlatformInfo code.
+    /// SetPlatformInfo sends these four public fields under the SetPlatformInfo code.
     /// </summary>
     public class PlatformInfo
     {

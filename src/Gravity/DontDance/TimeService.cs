@@ -1,7 +1,6 @@
 /*
  * Runs scheduled actions on the frame loop: a task is a coroutine on a TimeService object kept
- * across scene loads, made on first use when the scene holds none. In Gravity.DontDance, as
- * MainMenuViewModel names it with no Gravity using.
+ * across scene loads, made on first use when the scene holds none.
  */
 using System;
 using System.Collections;
