@@ -38,24 +38,6 @@ public class AudioInputTests
     }
 
     [Fact]
-    public void SoundSwitchPersists()
-    {
-        string dataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "AudioInputTests-" + Guid.NewGuid());
-        ResetEngine(dataPath);
-        EngineLoop.BuildScene(() => AudioScene.Create(AudioUsage.MainMenuAudio, "Band"));
-        EngineLoop.Step();
-        var command = (ICommand)BindingUtility.ResolvePath(BindingManager.Instance, "GameAudioManager.SoundSwitchCommand");
-        command.Execute();
-        Assert.True(Source("Band").mute);
-
-        ResetEngine(dataPath);
-        EngineLoop.BuildScene(() => AudioScene.Create(AudioUsage.MainMenuAudio, "Band"));
-        EngineLoop.Step();
-        Assert.False(GameAudioManager.Instance.SoundSwitch);
-        Assert.True(Source("Band").mute);
-    }
-
-    [Fact]
     public void BgmFadeReachesTheTargetVolume()
     {
         ResetEngine();

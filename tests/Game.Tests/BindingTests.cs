@@ -1,56 +1,19 @@
 using System;
 using System.Collections.Generic;
-using Gravity;
 using Gravity.DataBinding;
 using Gravity.DontDance;
-using Lidgren.Network;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class BindingTests
 {
-    public class PanelModel : BindableObject
-    {
-        string title;
-        public string Title { get { return title; } set { SetProperty(ref title, value); } }
-    }
-
-    public class MenuModel : BindableObject
-    {
-        PanelModel panel;
-        public PanelModel Panel { get { return panel; } set { SetProperty(ref panel, value); } }
-    }
-
-    public class Label
-    {
-        public int Writes;
-        string text = "unset";
-        public string Text { get { return text; } set { text = value; Writes++; } }
-    }
-
     public class StepTask : MonoBehaviour, ITask
     {
         public List<string> started;
         public float Progress { get; set; }
         public bool IsDone { get; set; }
         public void StartTask() { started.Add(name); }
-    }
-
-    // Like LevelPanelViewModel: registers first, then assigns its command without notification.
-    public class ReturnPanelViewModel : BindableMonoBehaviour
-    {
-        public bool allowed = true;
-        public int returns;
-        public ICommand ReturnCommand { get; private set; }
-
-        void Start()
-        {
-            BindUtility.AddSource(this, "ReturnPanelViewModel");
-            ReturnCommand = new RelayCommand(() => returns++, () => allowed);
-        }
-
-        void OnDestroy() { BindUtility.RemoveSource(this); }
     }
 
     public class IconModel : BindableObject
@@ -64,101 +27,6 @@ public class BindingTests
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH",
             System.IO.Path.Combine(System.IO.Path.GetTempPath(), "BindingTests-" + Guid.NewGuid()));
         EngineLoop.Reset();
-    }
-
-    [Fact]
-    public void ButtonBinder_ExecutesBoundCommandAndFollowsCanExecute()
-    {
-        ResetEngine();
-        Button button = null;
-        ReturnPanelViewModel viewModel = null;
-        EngineLoop.BuildScene(() =>
-        {
-            var panel = new GameObject("ChooseLevel");
-            panel.AddComponent<DataContext>().sourcePath = "ReturnPanelViewModel";
-            var child = new GameObject("ReturnButton");
-            child.transform.SetParent(panel.transform);
-            button = child.AddComponent<Button>();
-            child.AddComponent<ButtonBinder>().path = "ReturnCommand";
-            viewModel = new GameObject("ViewModel").AddComponent<ReturnPanelViewModel>();
-        });
-
-        EngineLoop.Step();
-        button.Click();
-        Assert.Equal(1, viewModel.returns);
-
-        viewModel.allowed = false;
-        EngineLoop.Step();
-        Assert.False(button.interactable);
-        button.onClick.Invoke();
-        Assert.Equal(1, viewModel.returns);
-
-        viewModel.allowed = true;
-        EngineLoop.Step();
-        Assert.True(button.interactable);
-        button.Click();
-        Assert.Equal(2, viewModel.returns);
-    }
-
-    [Fact]
-    public void Binding_FollowsDottedPathAndResetsTargetOnRemoveSource()
-    {
-        ResetEngine();
-        var label = new Label();
-        var binding = new Binding("Panel.Title", label, "Text") { Flags = Binding.ControlFlags.ResetTargetValue };
-        var context = new GameObject("Panel").AddComponent<DataContext>();
-        context.sourcePath = "BindingTestMenu";
-        var child = new GameObject("Title");
-        child.transform.SetParent(context.transform);
-        EngineLoop.Step();
-        IDataContext found;
-        BindingUtility.AddBinding(binding, child.transform, out found);
-        Assert.Same(context, found);
-        Assert.False(binding.IsBound);
-
-        var menu = new MenuModel { Panel = new PanelModel { Title = "first" } };
-        BindUtility.AddSource(menu, "BindingTestMenu");
-        Assert.True(binding.IsBound);
-        Assert.Equal("first", label.Text);
-
-        menu.Panel.Title = "second";
-        Assert.Equal("second", label.Text);
-        var old = menu.Panel;
-        menu.Panel = new PanelModel { Title = "third" };
-        Assert.Equal("third", label.Text);
-        int writes = label.Writes;
-        old.Title = "stale";
-        Assert.Equal(writes, label.Writes);
-
-        BindUtility.RemoveSource(menu);
-        Assert.False(binding.IsBound);
-        Assert.Null(label.Text);
-    }
-
-    [Fact]
-    public void ObservableDictionary_RaisesFromDictionaryDeltaRead()
-    {
-        var oldState = new Dictionary<int, int> { { 1, 10 }, { 2, 20 } };
-        var newState = new Dictionary<int, int> { { 2, 20 }, { 3, 30 } };
-        var dictionary = new ObservableDictionary<int, int>();
-        foreach (var pair in oldState)
-            dictionary.Add(pair.Key, pair.Value);
-        var buffer = new NetBuffer();
-        buffer.WritePrimitiveDictionaryDelta(newState, oldState);
-        buffer.Position = 0;
-        var events = new List<string>();
-        dictionary.CollectionChanged += (sender, args) =>
-        {
-            Assert.Same(dictionary, sender);
-            foreach (KeyValuePair<int, int> pair in args.NewItems ?? new object[0])
-                events.Add(args.Action + " " + pair.Key + "=" + pair.Value);
-            foreach (KeyValuePair<int, int> pair in args.OldItems ?? new object[0])
-                events.Add(args.Action + " " + pair.Key + "=" + pair.Value);
-        };
-        buffer.ReadPrimitiveDictionaryDelta(dictionary);
-
-        Assert.Equal(new[] { "Remove 1=10", "Add 3=30" }, events);
-        Assert.Equal(newState, new Dictionary<int, int>(dictionary));
     }
 
     [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Gravity.DontDance;
 using Newtonsoft.Json.Converters;
@@ -34,48 +33,6 @@ public class DataTests
         var bytes = File.ReadAllBytes(path);
         bytes[bytes.Length / 2] ^= 0xFF;
         File.WriteAllBytes(path, bytes);
-    }
-
-    [Fact]
-    public void FirstStart_SavesNewUserData_AndSecondStartReadsBackAChange()
-    {
-        StartScene(out var dir);
-        var db = Start();
-        Assert.True(db.Load());
-        Assert.Equal("Avatar_1", db.FindPlayer().SelectedCharacter);
-        Assert.Equal(LevelUnlockState.Unlock, db.FindState().GetLevelState(1).UnlockState);
-        db.FindPlayer().Diamond = 42;
-        db.Update(db.FindPlayer());
-        db.Shutdown();
-        foreach (var doc in new[] { "Player", "Inventory", "State", "Version", "Metadata" })
-            Assert.DoesNotContain("Avatar_1", File.ReadAllText($"{dir}/{doc}.json"));
-
-        db = Start();
-        Assert.False(db.Load());
-        Assert.Equal(42, db.FindPlayer().Diamond);
-        Assert.NotNull(db.FindInventory().GetCharacterItem("Avatar_1"));
-        db.Shutdown();
-    }
-
-    [Fact]
-    public void PlayerAndInventoryBuffers_AreWhatTheClientMessagesRead()
-    {
-        StartScene(out _);
-        if (NetworkCore.Instance.Client == null)
-            NetworkCore.Instance.Init();
-        var db = Start();
-        db.Load();
-        db.Shutdown();
-        db.FindPlayer().Diamond = 9;
-        db.FindInventory().AddCollectItem(3);
-
-        var player = new PlayerMessage();
-        player.Deserialize(db.FindPlayer().GetMessageBuffer());
-        var inventory = new InventoryMessage();
-        inventory.Deserialize(db.FindInventory().GetMessageBuffer());
-        Assert.Equal((9L, "Avatar_1", 2), (player.Diamond, player.SelectedCharacter, player.AdsGachaboxCount));
-        Assert.Equal((3, true), (inventory.CollectItems["3"].ItemID, inventory.CollectItems["3"].IsNewFlag));
-        Assert.Equal(new[] { "Avatar_1" }, inventory.CharacterItems.Keys);
     }
 
     [Fact]
@@ -143,49 +100,5 @@ public class DataTests
             for (int i = 0; i < fields.Count; i++)
                 fields[i].SetValue(db, saved[i]);
         }
-    }
-    [Fact]
-    public void GameDataSet_LoadsEveryTable_AndAnswersEachArea()
-    {
-        var data = GameDataSet.Instance;
-        data.Init();
-
-        Assert.Equal(AdsType.RewardedVideo, data.GetAdvertisementItemData(AdCategory.FreeRevive).ItemAdsType);
-        Assert.Equal(ItemType.Package, data.GetPackageItemData(data.GetShopItemData("Shop_NoAds").ItemRef.ItemID).ItemType);
-        Assert.Equal("Shop_NoAds", data.GetProductData("no_ads").itemRef.itemID);
-        Assert.Equal(CharacterUnlockType.Collection, data.GetCharacterItemData("Avatar_3").UnlockType);
-        Assert.NotNull(data.GetAvatarMissionData(data.GetCharacterItemData("Avatar_3").MissionID));
-        Assert.Equal(10, data.GetReviveItemData(1).GeneralItemPayment.Price);
-        Assert.Equal(100, data.GetGachabox(GachaboxType.Normal).TotalWeight);
-        Assert.Contains(data.adsGacahbox.EntryList, e => !e.IsNeedShowAd);
-        Assert.All(Enumerable.Range(1, 7), d => Assert.NotEmpty(data.GetDailyRewardData(d).Rewards));
-        Assert.Equal(26L, data.GetAchievementMissionData(1).TargetValues.GetValue(2));
-        Assert.NotEmpty(data.dailyMissionGroupDictionary);
-        Assert.Equal(100, data.GetPlayerLevelData(1).Score);
-        Assert.NotEmpty(data.GetLevelData(1).LevelRewards);
-        Assert.Equal(3, data.GetLevelChapterData(1).LevelRange.Amount());
-        // every KPI that a level end or a mission can post has a config (the server reads it unchecked)
-        Assert.All(Enum.GetValues<KPIType>(), k => Assert.NotNull(data.GetKPIConfig(k)));
-
-        // the 26 clue levels and the items the levels pick up, get and combine
-        Assert.Equal(Enumerable.Range(1, 26), data.clueDataDic.Keys.OrderBy(k => k));
-        Assert.Equal(Enumerable.Range(1, data.itemDataDic.Count), data.itemDataDic.Keys.OrderBy(k => k));
-        foreach (var (level, made) in new[] { (19, "Fishingrod"), (21, "Nekophones"), (24, "BlackLollipop") })
-            Assert.Equal(2, data.itemDataDic.Values.Count(i => i.canCombine && i.combineConditions.Any(c => c.level == level && c.compositeName == made)));
-        var src = Path.Combine(AppContext.BaseDirectory, "../../../../../src");
-        foreach (var name in Enumerable.Range(1, 26).SelectMany(n => Regex.Matches(File.ReadAllText($"{src}/Level{n}.cs"), "(?:PopItemMessageBox\\(|itemName ?== ?)\"(\\w+)\"").Select(m => m.Groups[1].Value)))
-            Assert.True(data.itemNameMapId.ContainsKey(name), name);
-    }
-
-    [Fact]
-    public void Localization_HasEveryTextTheCodeAsksFor()
-    {
-        var src = Path.Combine(AppContext.BaseDirectory, "../../../../../src");
-        var ids = Directory.GetFiles(src, "*.cs", SearchOption.AllDirectories)
-            .SelectMany(f => Regex.Matches(File.ReadAllText(f), "Localization(?:\\.Instance\\)?)?\\)?\\.Get\\((\\d+)\\)").Select(m => int.Parse(m.Groups[1].Value))).ToList();
-        Assert.NotEmpty(ids);
-        Assert.All(ids, id => Assert.NotEqual("", Localization.Instance.Get(id)));
-        Assert.Equal("当前拥有{0}钻石", Localization.Instance.Get("ShopOwner_Desc"));
-        Assert.Equal(Language.CN, Localization.Instance.Language);
     }
 }

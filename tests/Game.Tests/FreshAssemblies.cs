@@ -9,10 +9,13 @@ static class FreshAssemblies
 {
     public static object Run(string type, string job, params object[] args)
     {
-        var asm = new Context().LoadFromAssemblyPath(typeof(FreshAssemblies).Assembly.Location);
-        try { return asm.GetType(type).GetMethod(job).Invoke(null, args); }
+        var asm = Load(typeof(FreshAssemblies).Assembly.Location);
+        try { return asm.GetType(type).GetMethod(job, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, args); }
         catch (TargetInvocationException e) { throw new Exception(e.InnerException.ToString()); }
     }
+
+    /// <summary>Loads the assembly at path, and the assemblies beside it that it references, into a load context of their own.</summary>
+    public static Assembly Load(string path) => new Context().LoadFromAssemblyPath(path);
 
     class Context : AssemblyLoadContext
     {

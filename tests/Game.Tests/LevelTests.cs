@@ -54,7 +54,7 @@ public class LevelTests
         EngineLoop.Run(3f);
     }
 
-    public static void Level1_BambooOnTheLoudspeaker_WinsAndUnlocksTheNextLevel()
+    static void Level1_BambooOnTheLoudspeaker_WinsAndUnlocksTheNextLevel()
     {
         Play(1);
         Assert.True(GameAudioManager.Instance.loopBgm.isPlaying);
@@ -83,7 +83,7 @@ public class LevelTests
         Assert.False(GameAudioManager.Instance.loopBgm.isPlaying);
     }
 
-    public static void LoudspeakerClickedTooEarly_FailsWithXiaoMingBeaten()
+    static void LoudspeakerClickedTooEarly_FailsWithXiaoMingBeaten()
     {
         Play(1);
         GameSceneBuilder.Click("loudspeaker");
@@ -99,7 +99,7 @@ public class LevelTests
         Assert.Equal(0, PlayerCharacter.Instance.CurLevel);
     }
 
-    public static void FullBag_RefusesThePickup()
+    static void FullBag_RefusesThePickup()
     {
         Play(1);
         for (int i = 0; i < GameSceneBuilder.BagSize; i++) LevelFrame.Instance.PopItemMessageBox("Coin");
@@ -111,7 +111,7 @@ public class LevelTests
         Assert.Equal("FullMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
     }
 
-    public static void Level19_BambooAndLineCombineIntoTheFishingRod()
+    static void Level19_BambooAndLineCombineIntoTheFishingRod()
     {
         Play(19);
         GameSceneBuilder.Click("clothesShop");
@@ -125,7 +125,7 @@ public class LevelTests
         Assert.Equal(3, LevelFrame.Instance.currentStep);
     }
 
-    public static void NextLevel_AfterAWin_LoadsLevel2()
+    static void NextLevel_AfterAWin_LoadsLevel2()
     {
         Play(1);
         WinLevel1();
@@ -139,7 +139,7 @@ public class LevelTests
     }
 
     // The menu scene restores the level choice that the level kept.
-    public static void OtherLevel_AfterAWin_ReturnsToTheLevelChoice()
+    static void OtherLevel_AfterAWin_ReturnsToTheLevelChoice()
     {
         Play(1);
         WinLevel1();
@@ -150,7 +150,7 @@ public class LevelTests
         Assert.Equal(LevelUnlockState.Unlock, Source<LevelPanelViewModel>("LevelPanelViewModel").LevelNodeList[1].CurLevelUnlockState);
     }
 
-    public static void ClueBox_ShowsTheLevelsClues()
+    static void ClueBox_ShowsTheLevelsClues()
     {
         Play(13);
         Tap("InGameViewModel.ClueCommand");
@@ -165,7 +165,7 @@ public class LevelTests
         Assert.Equal(13, LevelFrame.Instance.currentLevel);
     }
 
-    public static void LensShift_MovesTheCameraAndTheWinBringsItBack()
+    static void LensShift_MovesTheCameraAndTheWinBringsItBack()
     {
         Play(6);
         Tap("InGameViewModel.ToLeftSwitchCommand");
@@ -180,7 +180,7 @@ public class LevelTests
     }
 
     // Level 25's first coin flies in a loop of 5 s for ever; the level goes on playing past its loops.
-    public static void Level25_PlaysOnPastTheFlyingCoinsLoops()
+    static void Level25_PlaysOnPastTheFlyingCoinsLoops()
     {
         Play(25);
         EngineLoop.Run(20f);

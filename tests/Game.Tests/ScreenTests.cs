@@ -81,7 +81,7 @@ public class ScreenTests
         return ScreenManagerEx.Instance.GetPanel(name).activeSelf;
     }
 
-    public static void States_PushPopChangeOpenAndCloseTheirPanels_MementoRestoresTheStack(string dir)
+    static void States_PushPopChangeOpenAndCloseTheirPanels_MementoRestoresTheStack(string dir)
     {
         StartToMainMenu(dir);
         var screens = ScreenManagerEx.Instance;
@@ -107,7 +107,7 @@ public class ScreenTests
         Assert.True(Active("MainMenuPanel"));
     }
 
-    public static void MessageBox_OpensWithArgs_PendingOpenByPriority_YesNoAndCloseFreeTheQueue(string dir)
+    static void MessageBox_OpensWithArgs_PendingOpenByPriority_YesNoAndCloseFreeTheQueue(string dir)
     {
         StartToMainMenu(dir);
         Tap("DailyRewardViewModel.CloseCommand");
@@ -145,7 +145,7 @@ public class ScreenTests
         Assert.Equal("", boxes.CurrentOpenMSG);
     }
 
-    public static void Settings_SwitchOff(string dir)
+    static void Settings_SwitchOff(string dir)
     {
         StartToMainMenu(dir);
         Assert.Equal(true, Show("GameSettingViewModel.SoundSwitch"));
@@ -158,7 +158,7 @@ public class ScreenTests
         Assert.Equal(false, Show("GameSettingViewModel.SoundSwitch"));
     }
 
-    public static void Settings_StillOff(string dir)
+    static void Settings_StillOff(string dir)
     {
         StartToMainMenu(dir);
         Assert.Equal(false, Show("GameSettingViewModel.SoundSwitch"));
@@ -166,7 +166,7 @@ public class ScreenTests
         Assert.Equal(false, Show("GameSettingViewModel.VibrationSwitch"));
     }
 
-    public static void Save_ByANewerVersion(string dir)
+    static void Save_ByANewerVersion(string dir)
     {
         // The saves are encrypted by the Start scene's service, which the main menu no longer holds.
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
@@ -182,7 +182,7 @@ public class ScreenTests
         EngineLoop.Step();
     }
 
-    public static void Start_ShowsTheVersionBox_ItsYesQuits(string dir)
+    static void Start_ShowsTheVersionBox_ItsYesQuits(string dir)
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
         EngineLoop.Reset();
@@ -201,7 +201,7 @@ public class ScreenTests
 
     // The puzzle menu (MenuAd) serves the back key when it goes down; the runner menu (MainMenuViewModel) asks the
     // store to exit when it comes up, and the store's answer opens both menus' boxes.
-    public static void BackKey_ClosesTheOpenBoxOrGoesBack_OnTheFirstScreenOpensTheQuitAndExitBoxes(string dir)
+    static void BackKey_ClosesTheOpenBoxOrGoesBack_OnTheFirstScreenOpensTheQuitAndExitBoxes(string dir)
     {
         StartToMainMenu(dir);
         Assert.True(Active("DailyRewardMessagebox")); // today's reward opens by itself
@@ -230,7 +230,7 @@ public class ScreenTests
         Assert.True(EngineLoop.QuitRequested);
     }
 
-    public static void ChooseLevel_LockedNodeIgnored_FirstTapSelects_SecondStartsTheLevel(string dir)
+    static void ChooseLevel_LockedNodeIgnored_FirstTapSelects_SecondStartsTheLevel(string dir)
     {
         StartToMainMenu(dir);
         Tap("MainMenuPanelViewModel.StartGameCommand");
@@ -247,7 +247,7 @@ public class ScreenTests
         Assert.Equal(1, GameController.Instance.selectedLevelData.levelId);
     }
 
-    public static void Gallery_UnlockedItemOpensTheBookBoxWithItsNameAndDescription(string dir)
+    static void Gallery_UnlockedItemOpensTheBookBoxWithItsNameAndDescription(string dir)
     {
         StartToMainMenu(dir);
         var items = BagManager.Instance.PropItemModelList;
