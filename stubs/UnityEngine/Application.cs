@@ -11,7 +11,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         static void Write(string prefix, object message) => Console.Out.WriteLine(prefix + (message ?? "Null"));
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
@@ -92,10 +91,7 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => Get(key, defaultValue, JTokenType.String);
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, (double)value);
-        public static void SetString(string key, string value) => Set(key, value);
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { Data.Remove(key); Save(); }
-        public static void DeleteAll() { Data.RemoveAll(); Save(); }
         public static void Save() { var d = Data; File.WriteAllText(file, d.ToString()); }
     }
 

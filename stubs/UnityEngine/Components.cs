@@ -55,7 +55,6 @@ namespace UnityEngine
         public void Stop() { playing = false; time = 0; }
         public void Pause() => playing = false;
         public void UnPause() => playing = true;
-        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class ParticleSystem : Component
@@ -70,7 +69,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public Material material { get; set; }
     }
 

@@ -90,9 +90,7 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
         public static float deltaTime => EngineLoop.FrameStep * timeScale;
         public static float unscaledDeltaTime => EngineLoop.FrameStep;
-        public static float fixedDeltaTime => EngineLoop.FrameStep;
         public static float time => (float)t;
-        public static float unscaledTime => (float)rt;
         public static float realtimeSinceStartup => (float)rt;
         public static int frameCount { get; private set; }
         internal static void Advance() { frameCount++; rt += EngineLoop.FrameStep; t += EngineLoop.FrameStep * timeScale; }

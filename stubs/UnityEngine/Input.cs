@@ -19,20 +19,18 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public TouchPhase phase { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
     }
 
     /// <summary>State the host or a test sets; one-frame parts (key/button down and up, touches) clear at the end of a frame.</summary>
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly HashSet<string> buttons = new HashSet<string>();
         static bool mouseHeld, mouseDown, mouseUp;
         static Touch[] current = new Touch[0];
 
-        /// <summary>GetKeyDown and GetKey are true until the end of the next frame, GetKeyUp during the frame after.</summary>
-        public static void PressKey(KeyCode key) { held.Add(key); down.Add(key); }
+        /// <summary>GetKeyDown is true until the end of the next frame, GetKeyUp during the frame after.</summary>
+        public static void PressKey(KeyCode key) => down.Add(key);
         /// <summary>Moves the mouse; a change of held makes GetMouseButtonDown/Up(0) true until the end of the next frame.</summary>
         public static void SetMouse(Vector3 position, bool held)
         {
@@ -43,10 +41,8 @@ namespace UnityEngine
         }
         /// <summary>The touches of the next frame.</summary>
         public static void SetTouches(params Touch[] touches) => current = touches ?? new Touch[0];
-        public static void SetAxis(string axisName, float value) => axes[axisName] = value;
         public static void SetButton(string buttonName, bool pressed) { if (pressed) buttons.Add(buttonName); else buttons.Remove(buttonName); }
 
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static Vector3 mousePosition { get; private set; }
@@ -56,21 +52,20 @@ namespace UnityEngine
         public static int touchCount => current.Length;
         public static Touch[] touches => current.ToArray();
         public static Touch GetTouch(int index) => current[index];
-        public static float GetAxisRaw(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0;
+        public static float GetAxisRaw(string axisName) => 0; // no joystick or axis device
         public static bool GetButton(string buttonName) => buttons.Contains(buttonName);
 
         internal static void EndFrame()
         {
             up.Clear();
             up.UnionWith(down);
-            held.ExceptWith(down);
             down.Clear();
             mouseDown = mouseUp = false;
             current = new Touch[0];
         }
         internal static void Reset()
         {
-            held.Clear(); down.Clear(); up.Clear(); axes.Clear(); buttons.Clear();
+            down.Clear(); up.Clear(); buttons.Clear();
             mouseHeld = mouseDown = mouseUp = false;
             mousePosition = Vector3.zero;
             current = new Touch[0];

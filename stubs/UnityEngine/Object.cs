@@ -21,7 +21,6 @@ namespace UnityEngine
             set { if (this is Component c && c.go is not null) c.go.nm = value; else nm = value; }
         }
 
-        public int GetInstanceID() => id;
         public override string ToString() => name;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !this;
         public override int GetHashCode() => id;

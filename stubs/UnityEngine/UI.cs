@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public Vector3 position;
         public Color32 color;
-        public Vector2 uv0;
     }
 }
 
@@ -25,7 +24,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected readonly List<Delegate> listeners = new List<Delegate>();
-        public void RemoveAllListeners() => listeners.Clear();
         protected void InvokeAll(params object[] args)
         {
             foreach (var l in listeners.ToArray())
@@ -169,8 +167,6 @@ namespace UnityEngine.UI.Extensions
         int Pages { get { var s = GetComponent<ScrollRect>(); return s != null && s.content != null ? s.content.childCount : int.MaxValue; } }
         void Start() => CurrentPage = StartingScreen;
         public void NextScreen() { if (CurrentPage < Pages - 1) CurrentPage++; }
-        public void PreviousScreen() { if (CurrentPage > 0) CurrentPage--; }
-        public void GoToScreen(int screenIndex) => CurrentPage = Mathf.Clamp(screenIndex, 0, Pages - 1);
     }
 
     public class PaginationManager : MonoBehaviour { }
@@ -185,10 +181,7 @@ namespace UnityEngine.Playables
 
     public struct ScriptPlayable<T> where T : class, IPlayableBehaviour, new()
     {
-        T behaviour;
-        public T GetBehaviour() => behaviour;
-        public static ScriptPlayable<T> Create(PlayableGraph graph, T template, int inputCount = 0)
-            => new ScriptPlayable<T> { behaviour = template ?? new T() };
+        public static ScriptPlayable<T> Create(PlayableGraph graph, T template, int inputCount = 0) => new ScriptPlayable<T>();
         public static implicit operator Playable(ScriptPlayable<T> playable) => new Playable();
     }
 
