@@ -138,7 +138,7 @@ public class LoadImageManager : MonoBehaviour
             return;
         }
 
-        if (!System.IO.File.Exists(ImageCachePath + item.ImageUrl.GetHashCode()))
+        if (!System.IO.File.Exists(ImageCachePath + Gravity.HashUtility.GetMD5Hash(item.ImageUrl)))
         {
             loadRoutine = StartCoroutine(DownloadImage(item));
         }
@@ -170,7 +170,7 @@ public class LoadImageManager : MonoBehaviour
         yield return www;
         Texture2D texture2d = www.texture;
         byte[] data = texture2d.EncodeToPNG();
-        System.IO.File.WriteAllBytes(ImageCachePath + item.ImageUrl.GetHashCode(), data);
+        System.IO.File.WriteAllBytes(ImageCachePath + Gravity.HashUtility.GetMD5Hash(item.ImageUrl), data);
 
         Sprite loadedSprite = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0, 0));
         item.imageIcon.sprite = loadedSprite;
@@ -178,7 +178,7 @@ public class LoadImageManager : MonoBehaviour
 
         if (enableDebug)
         {
-            Debug.Log("DownloadImage Success, file name: " + item.ImageUrl.GetHashCode());
+            Debug.Log("DownloadImage Success, file name: " + Gravity.HashUtility.GetMD5Hash(item.ImageUrl));
         }
     }
 
@@ -189,7 +189,7 @@ public class LoadImageManager : MonoBehaviour
             Debug.Log("LoadLocalImage Url: " + item.ImageUrl);
         }
 
-        string fileName = "file:///" + ImageCachePath + item.ImageUrl.GetHashCode();
+        string fileName = "file:///" + ImageCachePath + Gravity.HashUtility.GetMD5Hash(item.ImageUrl);
         WWW www = new WWW(fileName);
         yield return www;
 
@@ -200,7 +200,7 @@ public class LoadImageManager : MonoBehaviour
 
         if (enableDebug)
         {
-            Debug.Log("LoadLocalImage Success, file name: " + item.ImageUrl.GetHashCode());
+            Debug.Log("LoadLocalImage Success, file name: " + Gravity.HashUtility.GetMD5Hash(item.ImageUrl));
         }
     }
 }

@@ -28,7 +28,8 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>The folder named by PERSISTENT_DATA_PATH, else PersistentData under the working directory (created).</summary>
+        /// <summary>The folder named by PERSISTENT_DATA_PATH, else PersistentData under the working directory (created), as an
+        /// absolute path like Unity's (the image cache makes file:// addresses of it).</summary>
         public static string persistentDataPath
         {
             get
@@ -36,7 +37,7 @@ namespace UnityEngine
                 var p = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
                 if (string.IsNullOrEmpty(p)) p = Path.Combine(Directory.GetCurrentDirectory(), "PersistentData");
                 Directory.CreateDirectory(p);
-                return p;
+                return Path.GetFullPath(p);
             }
         }
         public static bool isPlaying => true;

@@ -1,6 +1,7 @@
 // Part of the stand-in of the Unity engine: plain property holders for animation, audio, particles, rendering, camera and
-// canvas, the asset types (Sprite, textures, clips), WWW, and no-op GUI/Gizmos/Graphics/Shader/Material.
+// canvas, the asset types (Sprite, textures, clips), WWW (local files only), and no-op GUI/Gizmos/Graphics/Shader/Material.
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -138,6 +139,7 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
+        internal byte[] encoded;
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
@@ -149,8 +151,8 @@ namespace UnityEngine
 
     public static class ImageConversion
     {
-        /// <summary>A blank texture encodes as no pixels.</summary>
-        public static byte[] EncodeToPNG(this Texture2D tex) => new byte[0];
+        /// <summary>A texture read from an image file encodes as that file's bytes; a blank one as no pixels.</summary>
+        public static byte[] EncodeToPNG(this Texture2D tex) => tex.encoded ?? new byte[0];
     }
 
     public class Sprite : Object
@@ -160,14 +162,22 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = texture?.name };
     }
 
-    /// <summary>Completes at once with a blank texture (no network).</summary>
+    /// <summary>Completes at once: a file:// address gives a texture of that local file's image (blank when there is no
+    /// such file); any other address a blank texture (no network).</summary>
     public class WWW : CustomYieldInstruction
     {
         public WWW(string url) { this.url = url; }
         public string url { get; }
         public override bool keepWaiting => false;
         public bool isDone => true;
-        public Texture2D texture => new Texture2D { name = url };
+        public Texture2D texture
+        {
+            get
+            {
+                var file = url.StartsWith("file://") ? url.Substring("file://".Length) : null;
+                return new Texture2D { name = url, encoded = file != null && File.Exists(file) ? File.ReadAllBytes(file) : null };
+            }
+        }
     }
 
     public class Shader : Object
