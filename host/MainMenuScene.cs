@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Gravity.DataBinding;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
 // The main menu scene ("MainMenu", loaded by SceneLoadingTask and LevelOverViewModel) as its scene file would hold it:
@@ -83,6 +84,24 @@ public static class MainMenuScene
         var fly = new GameObject("UIItemFlyManager").AddComponent<UIItemFlyManager>();
         fly.flyItemParent = Child(canvas, "FlyItems").transform;
         fly.rewardTarget = new[] { new UIItemFlyManager.RewardTargetConfig { type = UIItemFlyManager.TargetType.Diamond, targetTransform = Child(mainMenu, "Diamond").transform } };
+
+        // The promoted apps' cells, as many as the main menu holds, each taking its item by path: the icon loads
+        // from the app's address.
+        for (int i = 0; i < 2; i++)
+        {
+            var app = Cell(mainMenu, "MainMenuViewModel.AppItemList." + i);
+            var icon = app.AddComponent<LoadImageItem>();
+            icon.imageIcon = app.AddComponent<Image>();
+            app.GetComponent<DataContext>().AddBinding(new Binding("UrlString", icon, "ImageUrl"));
+        }
+    }
+
+    // A cell of a box or screen: its DataContext takes the item at source, a path from a binding source.
+    static GameObject Cell(GameObject parent, string source)
+    {
+        var cell = Child(parent, "Cell");
+        cell.AddComponent<DataContext>().sourcePath = source;
+        return cell;
     }
 
     static GameObject Child(GameObject parent, string name)

@@ -1,9 +1,11 @@
 // Part of the stand-in of the Unity engine: a C# stand-in of the Java side the game's Android bridge talks to (the Unity
 // player/activity and the store SDK class used by WBServiceProvider). As a billing stand-in it answers every payment unpaid;
-// it has no promoted apps and no ads. Answers go back as UnitySendMessage does: NotifyCallback on the named GameObject, with
-// {"method": handler, "args": json}, delivered at the start of the next frame.
+// it promotes the apps of its data file StoreSdk/PromoteApps.json and has no ads. Answers go back as UnitySendMessage does:
+// NotifyCallback on the named GameObject, with {"method": handler, "args": json}, delivered at the start of the next frame.
 using System;
+using System.IO;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -29,7 +31,8 @@ namespace UnityEngine
             public void runOnUiThread(AndroidJavaRunnable runnable) => runnable();
         }
 
-        /// <summary>The store SDK: every payment fails (unpaid), no promoted apps, no notice, no ads, no SDK exit dialog.</summary>
+        /// <summary>The store SDK: every payment fails (unpaid), the apps of StoreSdk/PromoteApps.json promoted (their shows and
+        /// clicks logged), no notice, no ads, no SDK exit dialog.</summary>
         internal class StoreSdk
         {
             const string Receiver = "WBServiceProvider";
@@ -40,12 +43,19 @@ namespace UnityEngine
                 => UnityPlayer.UnitySendMessage(Receiver, "NotifyCallback", JsonConvert.SerializeObject(new { method, args }));
 
             public void LaunchGoodsPay(string requestJson) => Reply("OnLaunchGoodsPay", JsonConvert.SerializeObject(new { result = 1, errorMsg = "" }));
-            public void GetPromoteApps() => Reply("OnGetPromoteApps", "{\"appInfoList\":[]}");
+            /// <summary>The data file's apps, each icon the file:// address of its image file beside the program.</summary>
+            public void GetPromoteApps()
+            {
+                var folder = Path.Combine(AppContext.BaseDirectory, "StoreSdk");
+                var apps = JObject.Parse(File.ReadAllText(Path.Combine(folder, "PromoteApps.json")));
+                foreach (var app in apps["appInfoList"]) app["icon"] = "file://" + Path.Combine(folder, (string)app["icon"]);
+                Reply("OnGetPromoteApps", apps.ToString(Formatting.None));
+            }
             public void ExitGame() => Reply("OnGameExit", "false");
             public void UserExchangeCode(string code) => Reply("OnUserExchangeCode", "{}");
             public void SystemExitGame() => Engine.Post(Application.Quit);
-            public void ClickPromoteApp(string itemID) { }
-            public void ShowPromoteApp(string itemID) { }
+            public void ClickPromoteApp(string itemID) => Debug.Log("Promoted app clicked: " + itemID);
+            public void ShowPromoteApp(string itemID) => Debug.Log("Promoted app shown: " + itemID);
             public void OpenActivityPage() { }
             public void OpenNoticePage() { }
             public void OpenRank() { }

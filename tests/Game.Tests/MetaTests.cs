@@ -21,7 +21,7 @@ public class MetaTests
     [InlineData(nameof(Ladder_TheNewPlayerLevelsRewardPopsAndIsClaimed))]
     [InlineData(nameof(Ad_FreeDiamondsThenACountdown))]
     [InlineData(nameof(StoryLevel_ALockedLevelIsIgnored_TheFirstStartsFromItsBeginBox))]
-    [InlineData(nameof(MainMenu_NoPromotedApps_EndlessModeLoadsTheEndlessLevel))]
+    [InlineData(nameof(MainMenu_PromotedAppsAreListedWithTheirIconsCached_EndlessModeLoadsTheEndlessLevel))]
     public void Job(string job)
     {
         InFreshAssemblies(job, Path.Combine(Path.GetTempPath(), "MetaTests-" + Guid.NewGuid()), nameof(MetaTests));
@@ -214,12 +214,15 @@ public class MetaTests
         Assert.Equal((1, true), (GlobalManager.Instance.levelData.lastLevelID, GlobalManager.Instance.levelData.isNeedOpen));
     }
 
-    public static void MainMenu_NoPromotedApps_EndlessModeLoadsTheEndlessLevel(string dir)
+    public static void MainMenu_PromotedAppsAreListedWithTheirIconsCached_EndlessModeLoadsTheEndlessLevel(string dir)
     {
         StartToMainMenu(dir);
-        Assert.Empty((ObservableList<PromoteAppItemModel>)Show("MainMenuViewModel.AppItemList"));
-        Assert.False((bool)Show("MainMenuViewModel.EnableAppItemList"));
-        Assert.True(GlobalManager.Instance.loadBannerAd); // no apps to promote: the banner shows instead
+        var apps = (ObservableList<PromoteAppItemModel>)Show("MainMenuViewModel.AppItemList");
+        Assert.Equal(2, apps.Count);
+        Assert.True((bool)Show("MainMenuViewModel.EnableAppItemList"));
+        Assert.False(GlobalManager.Instance.loadBannerAd); // the apps show in place of the banner
+        string icon = apps[0].UrlString.Substring("file://".Length);
+        Assert.Contains(Directory.GetFiles(Path.Combine(dir, "ImageCache")), file => File.ReadAllBytes(file).AsSpan().SequenceEqual(File.ReadAllBytes(icon)));
 
         Tap("MainMenuViewModel.EndlessModeCommand");
         EngineLoop.Step();
