@@ -85,8 +85,12 @@ public static class MainMenuScene
         fly.flyItemParent = Child(canvas, "FlyItems").transform;
         fly.rewardTarget = new[] { new UIItemFlyManager.RewardTargetConfig { type = UIItemFlyManager.TargetType.Diamond, targetTransform = Child(mainMenu, "Diamond").transform } };
 
-        // The promoted apps' cells, as many as the main menu holds, each taking its item by path: the icon loads
-        // from the app's address.
+        // The item cells of the boxes and screens, as many as they hold, each taking its item by path: a claimed
+        // reward flies from its cell; the promoted apps' icons load from their addresses.
+        GameObject Named(string name) => boxes.First(b => b.name == name);
+        for (int i = 0; i < 6; i++) RewardFly(Named("DailyRewardMessagebox"), "DailyRewardViewModel.SignInItemList." + i, "GoldFlyTrigger", "FlyDone");
+        for (int i = 0; i < 3; i++) RewardFly(Named("DailyMissionMessagebox"), "DailyMissionViewModel.DailyMissionsItemList." + i + ".AwardList.0", "FlyEvent", null);
+        RewardFly(Named("LadderRewardMessagebox"), "PlayerViewModel.RewardItems.0", "FlyEvent", null);
         for (int i = 0; i < 2; i++)
         {
             var app = Cell(mainMenu, "MainMenuViewModel.AppItemList." + i);
@@ -102,6 +106,48 @@ public static class MainMenuScene
         var cell = Child(parent, "Cell");
         cell.AddComponent<DataContext>().sourcePath = source;
         return cell;
+    }
+
+    // The cell of a reward: its fly event (eventPath) sends a fly item from the cell to the fly manager's target.
+    static void RewardFly(GameObject box, string source, string eventPath, string donePath)
+    {
+        var cell = Cell(box, source);
+        var binding = new Binding(eventPath, new FlyOnEvent { cell = cell, donePath = donePath }, "Event");
+        binding.Flags = Binding.ControlFlags.ResetTargetValue;
+        cell.GetComponent<DataContext>().AddBinding(binding);
+    }
+
+    // Listens to the bound reward's fly event: on true a UIFlyItem flies from the cell to the target, and its end sets
+    // the reward's donePath (if any), as the box's view does.
+    class FlyOnEvent
+    {
+        public GameObject cell;
+        public string donePath;
+        BooleanEvent flyEvent;
+
+        public BooleanEvent Event
+        {
+            set
+            {
+                flyEvent?.RemoveListener(Fly);
+                flyEvent = value;
+                flyEvent?.AddListener(Fly);
+            }
+        }
+
+        void Fly(bool fly)
+        {
+            if (!fly) return;
+            var manager = UIItemFlyManager.Instance;
+            var item = Child(manager.flyItemParent.gameObject, "FlyItem").AddComponent<UIFlyItem>();
+            item.duration = 0.5f;
+            item.mainMenu = true;
+            var reward = cell.GetComponent<DataContext>().Source;
+            item.StartFlyingFromUI2UI(cell.transform.position, manager.GetTarget(UIItemFlyManager.TargetType.Diamond).position, () =>
+            {
+                if (donePath != null) BindingUtility.SetValue(reward, donePath, true);
+            });
+        }
     }
 
     static GameObject Child(GameObject parent, string name)

@@ -17,6 +17,7 @@ public class MetaTests
     [InlineData(nameof(Avatar_ACnyAvatarStaysUnpaid_OneGotByAdIsSelected_ThenAnOwnedOneIsSelectedAgain))]
     [InlineData(nameof(Treasure_OpensAfterAStoryLevelGaveItsGrade))]
     [InlineData(nameof(DailyReward_TodaysRewardOnce_ThenTheAlreadyClaimedToast))]
+    [InlineData(nameof(DailyReward_TheBoxClosesAfterTheClaimsFly))]
     [InlineData(nameof(DailyMission_ACompletedMissionIsClaimed))]
     [InlineData(nameof(Ladder_TheNewPlayerLevelsRewardPopsAndIsClaimed))]
     [InlineData(nameof(Ad_FreeDiamondsThenACountdown))]
@@ -138,6 +139,21 @@ public class MetaTests
         EngineLoop.Step();
         Assert.Equal(10, Diamond);
         Assert.Equal("今天已经领取过了", Show("ToastController.ItemList.0.ItemText"));
+    }
+
+    public static void DailyReward_TheBoxClosesAfterTheClaimsFly(string dir)
+    {
+        StartToMainMenu(dir);
+        Tap("MainMenuViewModel.DailyRewardCommand");
+        Tap("DailyRewardViewModel.SignCommand");
+        EngineLoop.Step();
+        Assert.True(Active("DailyRewardMessagebox"));
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIFlyItem>());
+
+        EngineLoop.Run(0.5f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<UIFlyItem>());
+        Assert.True((bool)Show("DailyRewardViewModel.SignInItemList.0.FlyDone"));
+        Assert.False(Active("DailyRewardMessagebox"));
     }
 
     public static void DailyMission_ACompletedMissionIsClaimed(string dir)
