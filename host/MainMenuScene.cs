@@ -86,11 +86,23 @@ public static class MainMenuScene
         fly.rewardTarget = new[] { new UIItemFlyManager.RewardTargetConfig { type = UIItemFlyManager.TargetType.Diamond, targetTransform = Child(mainMenu, "Diamond").transform } };
 
         // The item cells of the boxes and screens, as many as they hold, each taking its item by path: a claimed
-        // reward flies from its cell; the promoted apps' icons load from their addresses.
+        // reward flies from its cell; the avatar screen's avatars, trails and roads and the preview box's item show
+        // their models, rendered by the 3D controller; the promoted apps' icons load from their addresses.
         GameObject Named(string name) => boxes.First(b => b.name == name);
         for (int i = 0; i < 6; i++) RewardFly(Named("DailyRewardMessagebox"), "DailyRewardViewModel.SignInItemList." + i, "GoldFlyTrigger", "FlyDone");
         for (int i = 0; i < 3; i++) RewardFly(Named("DailyMissionMessagebox"), "DailyMissionViewModel.DailyMissionsItemList." + i + ".AwardList.0", "FlyEvent", null);
         RewardFly(Named("LadderRewardMessagebox"), "PlayerViewModel.RewardItems.0", "FlyEvent", null);
+        // The 3D controller comes before its cells, so it renders a model loaded in a frame before that frame's
+        // refresh of the cells' bindings.
+        var models = new GameObject("UI3DController").AddComponent<UI3DController>();
+        models.BasePath = "Models";
+        models.startRender = true;
+        models.targetCamera = Child(models.gameObject, "Camera").AddComponent<Camera>();
+        models.itemParent = Child(models.gameObject, "Models").transform;
+        models.itemParent.gameObject.AddComponent<UI3DModelFloat>().curve = new AnimationCurve(new Keyframe(0, -1), new Keyframe(0.5f, 1), new Keyframe(1, -1));
+        foreach (var (list, count) in new[] { ("AvatarGradeItemList", 4), ("TailGradeItemList", 2), ("RoadGradeItemList", 2) })
+            for (int i = 0; i < count; i++) Model(avatarPanel, "AvatarViewModel." + list + ".0.AvatarItemList." + i, "IsNeesRefreshModel");
+        Model(Named("PreviewMessagebox"), "PreviewViewModel", "IsAvatarItem");
         for (int i = 0; i < 2; i++)
         {
             var app = Cell(mainMenu, "MainMenuViewModel.AppItemList." + i);
@@ -115,6 +127,16 @@ public static class MainMenuScene
         var binding = new Binding(eventPath, new FlyOnEvent { cell = cell, donePath = donePath }, "Event");
         binding.Flags = Binding.ControlFlags.ResetTargetValue;
         cell.GetComponent<DataContext>().AddBinding(binding);
+    }
+
+    // A cell that shows its item's model: the binder gives the model item the item's prefab name and dirty flag.
+    static void Model(GameObject parent, string source, string dirtyPath)
+    {
+        var cell = Cell(parent, source);
+        cell.AddComponent<UI3DModelItem>().target = cell.AddComponent<RawImage>();
+        var binder = cell.AddComponent<UI3DModelItemBinder>();
+        binder.prefabNamePath = "AssetName";
+        binder.dirtyPath = dirtyPath;
     }
 
     // Listens to the bound reward's fly event: on true a UIFlyItem flies from the cell to the target, and its end sets

@@ -20,6 +20,11 @@ public class PreviewViewModel : BindableMonoBehaviour
         get { return this.selectedItemModel.ItemIcon; }
     }
 
+    public string AssetName
+    {
+        get { return this.selectedItemModel.AssetName; }
+    }
+
     public bool IsAvatarItem
     {
         get { return this.selectedItemModel.ItemType == ItemType.Character; }

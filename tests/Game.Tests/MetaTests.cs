@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Gravity.DataBinding;
 using Gravity.DontDance;
 using UnityEngine;
@@ -15,6 +16,7 @@ public class MetaTests
     [Theory]
     [InlineData(nameof(Shop_BuysAPackageWithDiamonds_AndACnyItemIsAnsweredUnpaid))]
     [InlineData(nameof(Avatar_ACnyAvatarStaysUnpaid_OneGotByAdIsSelected_ThenAnOwnedOneIsSelectedAgain))]
+    [InlineData(nameof(Avatar_TheScreenShowsTheModels_ThePreviewBoxTheChosenAvatars))]
     [InlineData(nameof(Treasure_OpensAfterAStoryLevelGaveItsGrade))]
     [InlineData(nameof(DailyReward_TodaysRewardOnce_ThenTheAlreadyClaimedToast))]
     [InlineData(nameof(DailyReward_TheBoxClosesAfterTheClaimsFly))]
@@ -102,6 +104,22 @@ public class MetaTests
         Assert.Equal("Avatar_1", PlayerCharacter.Instance.PlayerMsg.SelectedCharacter);
         Assert.True((bool)Show(avatars + "0.IsEquiped"));
         Assert.False((bool)Show(avatars + "3.IsEquiped"));
+    }
+
+    public static void Avatar_TheScreenShowsTheModels_ThePreviewBoxTheChosenAvatars(string dir)
+    {
+        StartToMainMenu(dir);
+        var models = UI3DController.Instance;
+        Tap("MainMenuViewModel.AvaterCommand");
+        EngineLoop.Run(0.5f);
+        Assert.Equal(new[] { "Avatar_1", "Avatar_2", "Avatar_3", "Avatar_4", "Trail_1", "Trail_2", "Road_1", "Road_2" },
+            models.itemParent.Cast<Transform>().Select(model => model.name.Replace("(Clone)", "")));
+
+        Tap("AvatarViewModel.AvatarGradeItemList.0.AvatarItemList.3.SelectedCommand"); // Avatar_4, not owned
+        EngineLoop.Run(0.5f);
+        var preview = ScreenManagerEx.Instance.GetPanel("PreviewMessagebox").GetComponentInChildren<UI3DModelItem>();
+        Assert.Same(preview.target.texture, models.targetCamera.targetTexture);
+        Assert.Equal("Avatar_4(Clone)", models.itemParent.Cast<Transform>().Single(model => model.gameObject.activeSelf).name);
     }
 
     public static void Treasure_OpensAfterAStoryLevelGaveItsGrade(string dir)
