@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Gravity.DataBinding;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
 // The main menu scene ("MainMenu", loaded by SceneLoadingTask and LevelOverViewModel) as its scene file would hold it:
@@ -84,6 +85,92 @@ public static class MainMenuScene
         var fly = new GameObject("UIItemFlyManager").AddComponent<UIItemFlyManager>();
         fly.flyItemParent = Child(canvas, "FlyItems").transform;
         fly.rewardTarget = new[] { new UIItemFlyManager.RewardTargetConfig { type = UIItemFlyManager.TargetType.Diamond, targetTransform = Child(mainMenu, "Diamond").transform } };
+
+        // The item cells of the boxes and screens, as many as they hold, each taking its item by path: a claimed
+        // reward flies from its cell; the avatar screen's avatars, trails and roads and the preview box's item show
+        // their models, rendered by the 3D controller; the promoted apps' icons load from their addresses.
+        GameObject Named(string name) => boxes.First(b => b.name == name);
+        for (int i = 0; i < 6; i++) RewardFly(Named("DailyRewardMessagebox"), "DailyRewardViewModel.SignInItemList." + i, "GoldFlyTrigger", "FlyDone");
+        for (int i = 0; i < 3; i++) RewardFly(Named("DailyMissionMessagebox"), "DailyMissionViewModel.DailyMissionsItemList." + i + ".AwardList.0", "FlyEvent", null);
+        RewardFly(Named("LadderRewardMessagebox"), "PlayerViewModel.RewardItems.0", "FlyEvent", null);
+        // The 3D controller comes before its cells, so it renders a model loaded in a frame before that frame's
+        // refresh of the cells' bindings.
+        var models = new GameObject("UI3DController").AddComponent<UI3DController>();
+        models.BasePath = "Models";
+        models.startRender = true;
+        models.targetCamera = Child(models.gameObject, "Camera").AddComponent<Camera>();
+        models.itemParent = Child(models.gameObject, "Models").transform;
+        models.itemParent.gameObject.AddComponent<UI3DModelFloat>().curve = new AnimationCurve(new Keyframe(0, -1), new Keyframe(0.5f, 1), new Keyframe(1, -1));
+        foreach (var (list, count) in new[] { ("AvatarGradeItemList", 4), ("TailGradeItemList", 2), ("RoadGradeItemList", 2) })
+            for (int i = 0; i < count; i++) Model(avatarPanel, "AvatarViewModel." + list + ".0.AvatarItemList." + i, "IsNeesRefreshModel");
+        Model(Named("PreviewMessagebox"), "PreviewViewModel", "IsAvatarItem");
+        for (int i = 0; i < 2; i++)
+        {
+            var app = Cell(mainMenu, "MainMenuViewModel.AppItemList." + i);
+            var icon = app.AddComponent<LoadImageItem>();
+            icon.imageIcon = app.AddComponent<Image>();
+            app.GetComponent<DataContext>().AddBinding(new Binding("UrlString", icon, "ImageUrl"));
+        }
+    }
+
+    // A cell of a box or screen: its DataContext takes the item at source, a path from a binding source.
+    static GameObject Cell(GameObject parent, string source)
+    {
+        var cell = Child(parent, "Cell");
+        cell.AddComponent<DataContext>().sourcePath = source;
+        return cell;
+    }
+
+    // The cell of a reward: its fly event (eventPath) sends a fly item from the cell to the fly manager's target.
+    static void RewardFly(GameObject box, string source, string eventPath, string donePath)
+    {
+        var cell = Cell(box, source);
+        var binding = new Binding(eventPath, new FlyOnEvent { cell = cell, donePath = donePath }, "Event");
+        binding.Flags = Binding.ControlFlags.ResetTargetValue;
+        cell.GetComponent<DataContext>().AddBinding(binding);
+    }
+
+    // A cell that shows its item's model: the binder gives the model item the item's prefab name and dirty flag.
+    static void Model(GameObject parent, string source, string dirtyPath)
+    {
+        var cell = Cell(parent, source);
+        cell.AddComponent<UI3DModelItem>().target = cell.AddComponent<RawImage>();
+        var binder = cell.AddComponent<UI3DModelItemBinder>();
+        binder.prefabNamePath = "AssetName";
+        binder.dirtyPath = dirtyPath;
+    }
+
+    // Listens to the bound reward's fly event: on true a UIFlyItem flies from the cell to the target, and its end sets
+    // the reward's donePath (if any), as the box's view does.
+    class FlyOnEvent
+    {
+        public GameObject cell;
+        public string donePath;
+        BooleanEvent flyEvent;
+
+        public BooleanEvent Event
+        {
+            set
+            {
+                flyEvent?.RemoveListener(Fly);
+                flyEvent = value;
+                flyEvent?.AddListener(Fly);
+            }
+        }
+
+        void Fly(bool fly)
+        {
+            if (!fly) return;
+            var manager = UIItemFlyManager.Instance;
+            var item = Child(manager.flyItemParent.gameObject, "FlyItem").AddComponent<UIFlyItem>();
+            item.duration = 0.5f;
+            item.mainMenu = true;
+            var reward = cell.GetComponent<DataContext>().Source;
+            item.StartFlyingFromUI2UI(cell.transform.position, manager.GetTarget(UIItemFlyManager.TargetType.Diamond).position, () =>
+            {
+                if (donePath != null) BindingUtility.SetValue(reward, donePath, true);
+            });
+        }
     }
 
     static GameObject Child(GameObject parent, string name)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Gravity.DataBinding;
 using Gravity.DontDance;
 using UnityEngine;
@@ -15,13 +16,15 @@ public class MetaTests
     [Theory]
     [InlineData(nameof(Shop_BuysAPackageWithDiamonds_AndACnyItemIsAnsweredUnpaid))]
     [InlineData(nameof(Avatar_ACnyAvatarStaysUnpaid_OneGotByAdIsSelected_ThenAnOwnedOneIsSelectedAgain))]
+    [InlineData(nameof(Avatar_TheScreenShowsTheModels_ThePreviewBoxTheChosenAvatars))]
     [InlineData(nameof(Treasure_OpensAfterAStoryLevelGaveItsGrade))]
     [InlineData(nameof(DailyReward_TodaysRewardOnce_ThenTheAlreadyClaimedToast))]
+    [InlineData(nameof(DailyReward_TheBoxClosesAfterTheClaimsFly))]
     [InlineData(nameof(DailyMission_ACompletedMissionIsClaimed))]
     [InlineData(nameof(Ladder_TheNewPlayerLevelsRewardPopsAndIsClaimed))]
     [InlineData(nameof(Ad_FreeDiamondsThenACountdown))]
     [InlineData(nameof(StoryLevel_ALockedLevelIsIgnored_TheFirstStartsFromItsBeginBox))]
-    [InlineData(nameof(MainMenu_NoPromotedApps_EndlessModeLoadsTheEndlessLevel))]
+    [InlineData(nameof(MainMenu_PromotedAppsAreListedWithTheirIconsCached_EndlessModeLoadsTheEndlessLevel))]
     public void Job(string job)
     {
         InFreshAssemblies(job, Path.Combine(Path.GetTempPath(), "MetaTests-" + Guid.NewGuid()), nameof(MetaTests));
@@ -103,6 +106,22 @@ public class MetaTests
         Assert.False((bool)Show(avatars + "3.IsEquiped"));
     }
 
+    public static void Avatar_TheScreenShowsTheModels_ThePreviewBoxTheChosenAvatars(string dir)
+    {
+        StartToMainMenu(dir);
+        var models = UI3DController.Instance;
+        Tap("MainMenuViewModel.AvaterCommand");
+        EngineLoop.Run(0.5f);
+        Assert.Equal(new[] { "Avatar_1", "Avatar_2", "Avatar_3", "Avatar_4", "Trail_1", "Trail_2", "Road_1", "Road_2" },
+            models.itemParent.Cast<Transform>().Select(model => model.name.Replace("(Clone)", "")));
+
+        Tap("AvatarViewModel.AvatarGradeItemList.0.AvatarItemList.3.SelectedCommand"); // Avatar_4, not owned
+        EngineLoop.Run(0.5f);
+        var preview = ScreenManagerEx.Instance.GetPanel("PreviewMessagebox").GetComponentInChildren<UI3DModelItem>();
+        Assert.Same(preview.target.texture, models.targetCamera.targetTexture);
+        Assert.Equal("Avatar_4(Clone)", models.itemParent.Cast<Transform>().Single(model => model.gameObject.activeSelf).name);
+    }
+
     public static void Treasure_OpensAfterAStoryLevelGaveItsGrade(string dir)
     {
         StartToMainMenu(dir);
@@ -138,6 +157,21 @@ public class MetaTests
         EngineLoop.Step();
         Assert.Equal(10, Diamond);
         Assert.Equal("今天已经领取过了", Show("ToastController.ItemList.0.ItemText"));
+    }
+
+    public static void DailyReward_TheBoxClosesAfterTheClaimsFly(string dir)
+    {
+        StartToMainMenu(dir);
+        Tap("MainMenuViewModel.DailyRewardCommand");
+        Tap("DailyRewardViewModel.SignCommand");
+        EngineLoop.Step();
+        Assert.True(Active("DailyRewardMessagebox"));
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIFlyItem>());
+
+        EngineLoop.Run(0.5f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<UIFlyItem>());
+        Assert.True((bool)Show("DailyRewardViewModel.SignInItemList.0.FlyDone"));
+        Assert.False(Active("DailyRewardMessagebox"));
     }
 
     public static void DailyMission_ACompletedMissionIsClaimed(string dir)
@@ -217,12 +251,15 @@ public class MetaTests
         Assert.Equal(GameDataSet.Instance.GetLevelTaskData(level.LevelTasks[0]).TaskTargetValue, Show("TaskViewModel.OtherTaskItems.0.TargetValue"));
     }
 
-    public static void MainMenu_NoPromotedApps_EndlessModeLoadsTheEndlessLevel(string dir)
+    public static void MainMenu_PromotedAppsAreListedWithTheirIconsCached_EndlessModeLoadsTheEndlessLevel(string dir)
     {
         StartToMainMenu(dir);
-        Assert.Empty((ObservableList<PromoteAppItemModel>)Show("MainMenuViewModel.AppItemList"));
-        Assert.False((bool)Show("MainMenuViewModel.EnableAppItemList"));
-        Assert.True(GlobalManager.Instance.loadBannerAd); // no apps to promote: the banner shows instead
+        var apps = (ObservableList<PromoteAppItemModel>)Show("MainMenuViewModel.AppItemList");
+        Assert.Equal(2, apps.Count);
+        Assert.True((bool)Show("MainMenuViewModel.EnableAppItemList"));
+        Assert.False(GlobalManager.Instance.loadBannerAd); // the apps show in place of the banner
+        string icon = apps[0].UrlString.Substring("file://".Length);
+        Assert.Contains(Directory.GetFiles(Path.Combine(dir, "ImageCache")), file => File.ReadAllBytes(file).AsSpan().SequenceEqual(File.ReadAllBytes(icon)));
 
         Tap("MainMenuViewModel.EndlessModeCommand");
         EngineLoop.Step();
