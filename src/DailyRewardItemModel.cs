@@ -25,7 +25,7 @@ public class DailyRewardItemModel : BindableObject
     public AnimatorTrigger SignInEvent
     {
         get { return signInEvent; }
-        set { this.SetProperty(ref signInEvent, value, "SignInEvent"); }
+        set { this.SetProperty(ref signInEvent, value, "PropertyName"); }
     }
 
     private BooleanEvent goldFlyTrigger = new BooleanEvent();
@@ -160,7 +160,7 @@ public class DailyRewardItemModel : BindableObject
         {
             var isSignIn = nestDailyRewardData.Day <= PlayerCharacter.Instance.PlayerMsg.SignDays;
 
-            if ((NestDailyRewardData.Day == PlayerCharacter.Instance.PlayerMsg.SignDays))
+            if ((NestDailyRewardData.Day == PlayerCharacter.Instance.PlayerMsg.SignDays) && (isSignIn == false))
             {
                 SignInEvent.SetTrigger();
             }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
+using Framework.UI;
 using UnityEngine;
+using VikingCrew.Tidy;
 public class UIItemFlyManager : MonoBehaviour
 {
     public Transform flyItemParent;

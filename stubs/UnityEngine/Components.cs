@@ -15,14 +15,13 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public readonly List<string> Calls = new List<string>();
-        public readonly Dictionary<string, object> Parameters = new Dictionary<string, object>();
-        public AnimatorStateInfo CurrentState;
+        AnimatorStateInfo currentState;
         public float speed { get; set; } = 1;
-        public void SetTrigger(string name) { Calls.Add("SetTrigger " + name); Parameters[name] = true; }
-        public void SetBool(string name, bool value) { Calls.Add("SetBool " + name + " " + value); Parameters[name] = value; }
-        public void SetInteger(string name, int value) { Calls.Add("SetInteger " + name + " " + value); Parameters[name] = value; }
-        public void Play(string stateName) { Calls.Add("Play " + stateName); CurrentState.tag = stateName; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => CurrentState;
+        public void SetTrigger(string name) => Calls.Add("SetTrigger " + name);
+        public void SetBool(string name, bool value) => Calls.Add("SetBool " + name + " " + value);
+        public void SetInteger(string name, int value) => Calls.Add("SetInteger " + name + " " + value);
+        public void Play(string stateName) { Calls.Add("Play " + stateName); currentState.tag = stateName; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => currentState;
         public bool IsInTransition(int layerIndex) => false;
         public void Update(float deltaTime) { }
     }
@@ -156,8 +155,7 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = texture?.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture?.name };
     }
 
     /// <summary>Completes at once: a file:// address gives a texture of that local file's image (blank when there is no

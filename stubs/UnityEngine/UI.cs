@@ -1,6 +1,6 @@
 // Part of the stand-in of the Unity engine: UnityEngine.UI (plain property holders; Button.onClick invokes its listeners),
 // Events, EventSystems, UI.Extensions (HorizontalScrollSnap, PaginationManager), Playables, Timeline, and the empty
-// namespaces VikingCrew.Tidy and AssetBundles.
+// namespaces VikingCrew.Tidy, Framework.UI and AssetBundles.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -63,7 +63,7 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>current is the last enabled EventSystem, else a detached one (the scene always has one);
-    /// IsPointerOverGameObject answers PointerOverUI, false unless a host/test sets it.</summary>
+    /// no pointer is ever over a UI object.</summary>
     public class EventSystem : UIBehaviour
     {
         static EventSystem cur, fallback;
@@ -72,10 +72,9 @@ namespace UnityEngine.EventSystems
             get => cur ? cur : fallback ??= new EventSystem();
             set => cur = value;
         }
-        public bool PointerOverUI { get; set; }
         void OnEnable() => cur = this;
-        public bool IsPointerOverGameObject() => PointerOverUI;
-        public bool IsPointerOverGameObject(int pointerId) => PointerOverUI;
+        public bool IsPointerOverGameObject() => false;
+        public bool IsPointerOverGameObject(int pointerId) => false;
     }
 }
 
@@ -199,4 +198,5 @@ namespace UnityEngine.Timeline
 
 // A namespace reaches other assemblies only through a type in it: each holds one internal marker.
 namespace VikingCrew.Tidy { internal static class NamespaceMarker { } }
+namespace Framework.UI { internal static class NamespaceMarker { } }
 namespace AssetBundles { internal static class NamespaceMarker { } }

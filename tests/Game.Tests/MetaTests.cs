@@ -55,7 +55,7 @@ public class MetaTests
         server.EndStoryLevel(new LevelEndMessage { starNumber = LevelStarNumber.One, gachaboxGrade = grade });
     };
 
-    public static void Shop_BuysAPackageWithDiamonds_AndACnyItemIsAnsweredUnpaid(string dir)
+    static void Shop_BuysAPackageWithDiamonds_AndACnyItemIsAnsweredUnpaid(string dir)
     {
         StartToMainMenu(dir);
         InventoryResult? result = null;
@@ -77,7 +77,7 @@ public class MetaTests
         Assert.Equal(110, Diamond);
     }
 
-    public static void Avatar_ACnyAvatarStaysUnpaid_OneGotByAdIsSelected_ThenAnOwnedOneIsSelectedAgain(string dir)
+    static void Avatar_ACnyAvatarStaysUnpaid_OneGotByAdIsSelected_ThenAnOwnedOneIsSelectedAgain(string dir)
     {
         StartToMainMenu(dir);
         const string avatars = "AvatarViewModel.AvatarGradeItemList.0.AvatarItemList.";
@@ -106,7 +106,7 @@ public class MetaTests
         Assert.False((bool)Show(avatars + "3.IsEquiped"));
     }
 
-    public static void Avatar_TheScreenShowsTheModels_ThePreviewBoxTheChosenAvatars(string dir)
+    static void Avatar_TheScreenShowsTheModels_ThePreviewBoxTheChosenAvatars(string dir)
     {
         StartToMainMenu(dir);
         var models = UI3DController.Instance;
@@ -122,22 +122,27 @@ public class MetaTests
         Assert.Equal("Avatar_4(Clone)", models.itemParent.Cast<Transform>().Single(model => model.gameObject.activeSelf).name);
     }
 
-    public static void Treasure_OpensAfterAStoryLevelGaveItsGrade(string dir)
+    static void Treasure_OpensAfterAStoryLevelGaveItsGrade(string dir)
     {
         StartToMainMenu(dir);
         PlayLevels(StoryLevel(1, GachaboxType.Normal));
         Assert.Equal(1, Show("TreasureViewModel.StarIndex"));
         Assert.True((bool)Show("TreasureViewModel.EnableTreasure"));
         long diamond = Diamond;
+        GachaboxReplyMessage drawn = null;
+        ClientService.Instance.ReplyOpenGachaboxEvent += (r, msg) => drawn = msg;
 
         Tap("TreasureViewModel.OpenTreasureCommand");
         EngineLoop.Step();
         Assert.Equal(0, Show("TreasureViewModel.StarIndex"));
         Assert.False((bool)Show("TreasureViewModel.EnableTreasure"));
-        Assert.True(Diamond == diamond + 10 || Owns("Avatar_2") || BagManager.Instance.TailItemDic["Trail_2"].IsOwn);
+        // The draw is random: the drawn reward is the one granted.
+        bool currency = drawn.ItemType == ItemType.Currency;
+        Assert.Equal(diamond + (currency ? drawn.Amount : 0), Diamond);
+        Assert.True(currency || (drawn.ItemType == ItemType.Character ? BagManager.Instance.AvaterItemDic : BagManager.Instance.TailItemDic)[drawn.ItemID].IsOwn);
     }
 
-    public static void DailyReward_TodaysRewardOnce_ThenTheAlreadyClaimedToast(string dir)
+    static void DailyReward_TodaysRewardOnce_ThenTheAlreadyClaimedToast(string dir)
     {
         StartToMainMenu(dir);
         Assert.True((bool)Show("DailyRewardViewModel.CanGetAward"));
@@ -159,7 +164,7 @@ public class MetaTests
         Assert.Equal("今天已经领取过了", Show("ToastController.ItemList.0.ItemText"));
     }
 
-    public static void DailyReward_TheBoxClosesAfterTheClaimsFly(string dir)
+    static void DailyReward_TheBoxClosesAfterTheClaimsFly(string dir)
     {
         StartToMainMenu(dir);
         Tap("MainMenuViewModel.DailyRewardCommand");
@@ -174,7 +179,7 @@ public class MetaTests
         Assert.False(Active("DailyRewardMessagebox"));
     }
 
-    public static void DailyMission_ACompletedMissionIsClaimed(string dir)
+    static void DailyMission_ACompletedMissionIsClaimed(string dir)
     {
         StartToMainMenu(dir);
         Action<IServerService> start = server => server.StartEndlessLevel("1"), end = server => server.EndEndlessLevel(new LevelEndMessage());
@@ -194,7 +199,7 @@ public class MetaTests
         Assert.True(flown);
     }
 
-    public static void Ladder_TheNewPlayerLevelsRewardPopsAndIsClaimed(string dir)
+    static void Ladder_TheNewPlayerLevelsRewardPopsAndIsClaimed(string dir)
     {
         StartToMainMenu(dir);
         var score = new LevelEndMessage();
@@ -213,7 +218,7 @@ public class MetaTests
         Assert.False(Active("LadderRewardMessagebox"));
     }
 
-    public static void Ad_FreeDiamondsThenACountdown(string dir)
+    static void Ad_FreeDiamondsThenACountdown(string dir)
     {
         StartToMainMenu(dir);
         var ad = GameStateManager.Instance.AdItemModelDic["Ad_FreeDiamond"];
@@ -229,7 +234,7 @@ public class MetaTests
         Assert.StartsWith("00:04:5", ad.CountDownFormat);
     }
 
-    public static void StoryLevel_ALockedLevelIsIgnored_TheFirstStartsFromItsBeginBox(string dir)
+    static void StoryLevel_ALockedLevelIsIgnored_TheFirstStartsFromItsBeginBox(string dir)
     {
         StartToMainMenu(dir);
         const string levels = "LevelViewModel.LevelChapterList.0.LevelItemList.";
@@ -251,7 +256,7 @@ public class MetaTests
         Assert.Equal(GameDataSet.Instance.GetLevelTaskData(level.LevelTasks[0]).TaskTargetValue, Show("TaskViewModel.OtherTaskItems.0.TargetValue"));
     }
 
-    public static void MainMenu_PromotedAppsAreListedWithTheirIconsCached_EndlessModeLoadsTheEndlessLevel(string dir)
+    static void MainMenu_PromotedAppsAreListedWithTheirIconsCached_EndlessModeLoadsTheEndlessLevel(string dir)
     {
         StartToMainMenu(dir);
         var apps = (ObservableList<PromoteAppItemModel>)Show("MainMenuViewModel.AppItemList");
