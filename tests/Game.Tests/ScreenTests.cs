@@ -47,13 +47,19 @@ public class ScreenTests
         FreshAssemblies.Run(type, job, dir);
     }
 
-    internal static void StartToMainMenu(string dir)
+    // A program start on the save folder dir, from the scene first.
+    static void Launch(string dir, string first)
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
         EngineLoop.Reset();
         Scenes.Register();
+        SceneManager.LoadScene(first);
+    }
+
+    internal static void StartToMainMenu(string dir)
+    {
+        Launch(dir, Scenes.Splash);
         SceneManager.RegisterScene("GameScene", () => { });
-        SceneManager.LoadScene(Scenes.Splash);
         for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "MainMenu"; i++) EngineLoop.Step();
         EngineLoop.Run(1f);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
@@ -169,10 +175,7 @@ public class ScreenTests
     static void Save_ByANewerVersion(string dir)
     {
         // The saves are encrypted by the Start scene's service, which the main menu no longer holds.
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
-        EngineLoop.Reset();
-        Scenes.Register();
-        SceneManager.LoadScene("Start");
+        Launch(dir, "Start");
         EngineLoop.Step();
         var encryption = EncryptionService.Instance;
         EngineLoop.Run(3f);
@@ -184,10 +187,7 @@ public class ScreenTests
 
     static void Start_ShowsTheVersionBox_ItsYesQuits(string dir)
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
-        EngineLoop.Reset();
-        Scenes.Register();
-        SceneManager.LoadScene(Scenes.Splash);
+        Launch(dir, Scenes.Splash);
         EngineLoop.Run(3f);
         Assert.Equal("Start", SceneManager.GetActiveScene().name);
         Assert.Equal("VersionMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
