@@ -145,7 +145,8 @@ public class MainMenuViewModel : BindableMonoBehaviour
 
     protected void Update()
     {
-        if (Input.GetKeyUp(KeyCode.Escape) && !pressEscapeKey)
+        // Where MenuAd serves the back key (it closes a box, goes back or exits when the key goes down), this key-up is the same press.
+        if (Input.GetKeyUp(KeyCode.Escape) && !pressEscapeKey && MenuAd.Instance == null)
         {
             if (TutorialGuideManager.Instance.CheckTutorialEnabled())
             {
@@ -260,7 +261,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
         // 发送退出游戏广告
         OpenExitGameAd();
         ServiceProviderManager.Instance.ExitGame();
-        pressEscapeKey = true;
+        pressEscapeKey = false;
     }
 
     private void OnGameExitComplete(bool isExit)

@@ -199,30 +199,36 @@ public class ScreenTests
         Assert.False(GameObject.Find("VersionMessagebox"));
     }
 
-    // The puzzle menu (MenuAd) serves the back key when it goes down; the runner menu (MainMenuViewModel) asks the
-    // store to exit when it comes up, and the store's answer opens both menus' boxes.
+    // MenuAd serves the back key when it goes down: the open box, else back one screen, else the store's exit, whose
+    // answer opens both menus' boxes once each. MainMenuViewModel leaves the key-up of that press alone.
     static void BackKey_ClosesTheOpenBoxOrGoesBack_OnTheFirstScreenOpensTheQuitAndExitBoxes(string dir)
     {
         StartToMainMenu(dir);
         Assert.True(Active("DailyRewardMessagebox")); // today's reward opens by itself
         Tap("DailyRewardViewModel.CloseCommand");
-        Tap("MainMenuPanelViewModel.OpenGameSettingCommand");
+        var boxes = MessageBoxManager.Instance.MsgboxNameStack;
         Key(KeyCode.Escape);
-        Assert.False(Active("SettingMessagebox"));
-        Assert.False(Active("QuitMessagebox"));
         EngineLoop.Step();
         Assert.True(Active("QuitMessagebox"));
         Assert.True(Active("ExitMessagebox"));
+        Assert.Equal(2, boxes.Count);
         Tap("ExitMessagebox.NoCommand");
-        Assert.False(Active("ExitMessagebox"));
         Key(KeyCode.Escape);
+        EngineLoop.Step();
         Assert.False(Active("QuitMessagebox"));
-        Assert.False(EngineLoop.QuitRequested);
+        Assert.Empty(boxes);
 
-        Tap("MainMenuPanelViewModel.OpenPropShowCommand");
+        Tap("MainMenuPanelViewModel.StartGameCommand");
         Key(KeyCode.Escape);
+        EngineLoop.Step();
         Assert.Equal("MainMenu", ScreenManagerEx.Instance.GetPeekStateName());
-        Assert.False(Active("QuitMessagebox"));
+        Assert.Empty(boxes);
+
+        Tap("MainMenuPanelViewModel.OpenGameSettingCommand");
+        Key(KeyCode.Escape);
+        EngineLoop.Step();
+        Assert.False(Active("SettingMessagebox"));
+        Assert.Empty(boxes);
 
         Key(KeyCode.Escape);
         Assert.True(Active("QuitMessagebox"));
