@@ -230,6 +230,7 @@ public class ScreenTests
         Assert.False(Active("SettingMessagebox"));
         Assert.Empty(boxes);
 
+        Assert.False(EngineLoop.QuitRequested);
         Key(KeyCode.Escape);
         Assert.True(Active("QuitMessagebox"));
         Tap("QuitMessageViewModel.QuitCommand");
