@@ -113,7 +113,10 @@ namespace Gravity
 
         public static ObjectWrapper ReadObjectWrapper(this NetBuffer buffer)
         {
+            // Only the game's own types and those the buffer reads directly are taken from a peer.
             var type = Type.GetType(buffer.ReadString());
+            if (type != null && type.Assembly != typeof(ObjectWrapper).Assembly && !IsSerializableType(type))
+                throw new ArgumentException("Type not allowed in object wrapper");
             var obj = buffer.ReadString().FromJson(type);
             return new ObjectWrapper(obj);
         }
