@@ -64,6 +64,23 @@ public class DataTests
     }
 
     [Fact]
+    public void UpdateAll_WhileTheWorkerSaves_LeavesALoadableSave()
+    {
+        StartScene(out _);
+        var db = Start();
+        db.Load();
+        for (int i = 0; i < 100; i++)
+        {
+            db.Update(db.FindPlayer());
+            db.UpdateAll();
+        }
+        db.Shutdown();
+        db = Start();
+        Assert.False(db.Load());
+        db.Shutdown();
+    }
+
+    [Fact]
     public void OlderSaveVersion_IsUpgraded()
     {
         var enc = StartScene(out var dir);

@@ -55,6 +55,11 @@ namespace Gravity.DontDance
         private StringEnumConverter    enumConverter;
         private GameSaveManager        gameSaveManager;
         private Stopwatch                           sw;
+        /// <summary>
+        /// Held by every SaveDocuments run, so the worker and UpdateAll never write the files or
+        /// bump the counters at the same time.
+        /// </summary>
+        private readonly object saveLock = new object();
 
         private bool enableDebug;
 
@@ -89,7 +94,7 @@ namespace Gravity.DontDance
             this.sw = new Stopwatch();
 
             // Every Update call wakes this worker, whose job is SaveDocuments.
-            this.worker = new WorkerThread(() => { SaveDocuments(); });
+            this.worker = new WorkerThread(() => { lock (saveLock) SaveDocuments(); });
             this.worker.Start();
         }
 
@@ -441,7 +446,7 @@ namespace Gravity.DontDance
             saveState = true;
             saveVersion = true;
 
-            SaveDocuments();
+            lock (saveLock) SaveDocuments();
         }
 
         public Player FindPlayer()
