@@ -294,6 +294,21 @@ public class ServerTests : IDisposable
     }
 
     [Fact]
+    public void ViewAd_FinishedForTheDay_ShownAgainTheNextDay()
+    {
+        ViewAdResult? ad = null;
+        client.ReplyViewAdEvent += (r, msg) => ad = r;
+        DatabaseService.Instance.FindState().AdItemStates["Ad_FreeDiamond"].ViewCount = 4;
+        Send(() => server.ViewAd(AdCategory.FreeDiamond));
+        Assert.Equal(AdsItemSate.Finish, state.AdItemStates["Ad_FreeDiamond"].ItemState);
+        // The next day's start.
+        Saved.LastLogin = DateTime.Now.AddDays(-1);
+        LocalServerService.Instance.BeginGame();
+        Send(() => server.ViewAd(AdCategory.FreeDiamond));
+        Assert.Equal(ViewAdResult.Finished, ad);
+    }
+
+    [Fact]
     public void Gachabox_RefusedWhenTheAdFails_AndItsFreeCountdown()
     {
         (GachaboxResult r, GachaboxReplyMessage msg)? box = null, free = null;

@@ -327,6 +327,14 @@ namespace Gravity.DontDance
             player.FreeReviveFlag = true;
             player.AdsGachaboxCount = 2;
 
+            // An ad's daily views count again from zero, and one finished for the day can be watched again.
+            foreach (var item in state.AdItemStates.Values)
+            {
+                item.ViewCount = 0;
+                if (item.ItemState == AdsItemSate.Finish)
+                    item.ItemState = AdsItemSate.CountDownComplete;
+            }
+
             this.ResetDailyReward();
 
             this.ResetDailyMission();
