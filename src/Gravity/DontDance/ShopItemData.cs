@@ -66,7 +66,7 @@ namespace Gravity.DontDance
 				{
 					return DefaultPrice.ToString("0.00");
 				}
-				return DefaultPrice.ToString("#");
+				return DefaultPrice.ToString("0");
 			}
 		}
 	}
