@@ -127,9 +127,9 @@ namespace Gravity
             buffer.Write(valueInt32);
         }
 
-        private static object ReadEnum(this NetBuffer buffer)
+        private static object ReadEnum(this NetBuffer buffer, Type type)
         {
-            return buffer.ReadInt32();
+            return Enum.ToObject(type, buffer.ReadInt32());
         }
 
         public static void WriteBoxedObject(this NetBuffer buffer, object value)
@@ -153,7 +153,7 @@ namespace Gravity
         public static object ReadBoxedObject(this NetBuffer buffer, Type type)
         {
             if (type.IsEnum)
-                return ReadEnum(buffer);
+                return ReadEnum(buffer, type);
 
             MethodInfo method;
             if (readMethods.TryGetValue(type, out method))
