@@ -86,8 +86,8 @@ namespace Gravity
             EnsureBufferSize(ref compressedBuffer, LZ4Codec.MaximumOutputLength(length));
             int compressedLength = LZ4Codec.Encode(data, 0, length, compressedBuffer, 0, compressedBuffer.Length);
 
-            // Check for threshold
-            if (compressedLength + 2 >= length)
+            // Check for threshold; the original length must fit its ushort
+            if (compressedLength + 2 >= length || length > ushort.MaxValue)
                 return;
 
             // Write compressed data
