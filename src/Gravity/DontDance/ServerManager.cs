@@ -39,6 +39,10 @@ namespace Gravity.DontDance {
 			DontDestroyOnLoad(transform.gameObject);
 		}
 
+		private void OnDestroy() {
+			NetworkCore.Instance.Initialized -= OnNetworkInitialized;
+		}
+
 		void OnNetworkInitialized() {
 			Init();
 		}
