@@ -31,8 +31,8 @@ namespace Gravity
 		{
 			var bytes = new byte[4];
 
-			var generator = new System.Security.Cryptography.RNGCryptoServiceProvider();
-			generator.GetBytes(bytes);
+			using (var generator = new System.Security.Cryptography.RNGCryptoServiceProvider())
+				generator.GetBytes(bytes);
 
 			return BitConverter.ToInt32(bytes, 0);
 		}
