@@ -113,7 +113,10 @@ namespace Gravity
 
         public static ObjectWrapper ReadObjectWrapper(this NetBuffer buffer)
         {
+            // Only the game's own types and those the buffer reads directly are taken from a peer.
             var type = Type.GetType(buffer.ReadString());
+            if (type != null && type.Assembly != typeof(ObjectWrapper).Assembly && !IsSerializableType(type))
+                throw new ArgumentException("Type not allowed in object wrapper");
             var obj = buffer.ReadString().FromJson(type);
             return new ObjectWrapper(obj);
         }
@@ -124,9 +127,9 @@ namespace Gravity
             buffer.Write(valueInt32);
         }
 
-        private static object ReadEnum(this NetBuffer buffer)
+        private static object ReadEnum(this NetBuffer buffer, Type type)
         {
-            return buffer.ReadInt32();
+            return Enum.ToObject(type, buffer.ReadInt32());
         }
 
         public static void WriteBoxedObject(this NetBuffer buffer, object value)
@@ -150,7 +153,7 @@ namespace Gravity
         public static object ReadBoxedObject(this NetBuffer buffer, Type type)
         {
             if (type.IsEnum)
-                return ReadEnum(buffer);
+                return ReadEnum(buffer, type);
 
             MethodInfo method;
             if (readMethods.TryGetValue(type, out method))
