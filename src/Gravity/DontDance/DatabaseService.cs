@@ -253,7 +253,8 @@ namespace Gravity.DontDance
 
         /// <summary>
         /// Tries the main file, then its backup, and returns default(T) only when both are absent
-        /// or read as null. An exception from the main file propagates without trying the backup.
+        /// or read as null. A main file that fails to read or decode reads as null, so the backup
+        /// is tried.
         /// </summary>
         public T LoadFromJson<T>(string path)
         {
