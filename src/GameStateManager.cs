@@ -407,7 +407,8 @@ public class GameStateManager
 
                 break;
             case NotifyCollectionChangedAction.Reset:
-
+                dailyMissionsItemModelList.Clear();
+                dailyMissionsItemModelDic.Clear();
                 break;
             default:
                 break;

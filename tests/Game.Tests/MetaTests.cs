@@ -197,6 +197,13 @@ public class MetaTests
         Assert.True((bool)Show(mission + ".IsGetAward"));
         Assert.Equal(10, Diamond);
         Assert.True(flown);
+
+        // The collection is reset and the same missions pushed again: one model each.
+        var pushed = GameStateManager.Instance.StateMsg.DailyMissions;
+        var again = pushed.ToList();
+        pushed.Clear();
+        again.ForEach(pushed.Add);
+        Assert.Equal(again.Count, GameStateManager.Instance.DailyMissionsItemModelList.Count);
     }
 
     static void Ladder_TheNewPlayerLevelsRewardPopsAndIsClaimed(string dir)
