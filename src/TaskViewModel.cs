@@ -510,12 +510,9 @@ public class TaskViewModel : BindableMonoBehaviour
     public void UpdateData(float data, KPIType dataType)
     {
         GameTaskModel model = null;
-        if (enableDebug)//在debug模式下
+        if (taskModelDictionary.TryGetValue(dataType, out model))
         {
-            if (taskModelDictionary.TryGetValue(dataType, out model))
-            {
-                model.DataUpdateNotify(data);
-            }
+            model.DataUpdateNotify(data);
         }
         List<GameTaskModel> list;
         if (currentTaskModelContainer.TryGetValue(dataType, out list))
@@ -545,12 +542,9 @@ public class TaskViewModel : BindableMonoBehaviour
     public void UpdateDataWithMax(float data, KPIType dataType)
     {
         GameTaskModel model = null;
-        if (enableDebug)//在debug模式下，缓存的dict里走数据，将displayValue刷新掉
+        if (taskModelDictionary.TryGetValue(dataType, out model))
         {
-            if (taskModelDictionary.TryGetValue(dataType, out model))
-            {
-                model.DataUpdateNotify(data, true);
-            }
+            model.DataUpdateNotify(data, true);
         }
         List<GameTaskModel> list;
         if (currentTaskModelContainer.TryGetValue(dataType, out list))
@@ -569,12 +563,9 @@ public class TaskViewModel : BindableMonoBehaviour
     public void AddData(float data, KPIType dataType)
     {
         GameTaskModel model = null;
-        if (enableDebug)//在debug模式下
+        if (taskModelDictionary.TryGetValue(dataType, out model))
         {
-            if (taskModelDictionary.TryGetValue(dataType, out model))
-            {
-                model.DataAddNotify(data);
-            }
+            model.DataAddNotify(data);
         }
         List<GameTaskModel> list;
         if (currentTaskModelContainer.TryGetValue(dataType, out list))

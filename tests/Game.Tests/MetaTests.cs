@@ -261,6 +261,13 @@ public class MetaTests
         var level = GameDataSet.Instance.GetLevelData(1);
         Assert.Equal(level.LevelTaskDescription, Show("TaskViewModel.LevelTaskDescription"));
         Assert.Equal(GameDataSet.Instance.GetLevelTaskData(level.LevelTasks[0]).TaskTargetValue, Show("TaskViewModel.OtherTaskItems.0.TargetValue"));
+
+        // What the level reports goes into the statistics of its end.
+        var task = TaskViewModel.Instance;
+        task.AddData(2, KPIType.CollectRed);
+        task.UpdateDataWithMax(30, KPIType.Score);
+        var end = task.UpdateStatisticData().valueDictionary;
+        Assert.Equal((2, 30), (end[KPIType.CollectRed], end[KPIType.Score]));
     }
 
     static void MainMenu_PromotedAppsAreListedWithTheirIconsCached_EndlessModeLoadsTheEndlessLevel(string dir)
