@@ -230,11 +230,12 @@ public class AvatarViewModel : BindableMonoBehaviour
             return;
         }
 
-        var item = itemModelList.FirstOrDefault();
-
-        if (item.UnlockType == Gravity.DontDance.CharacterUnlockType.Collection && item.AvatarMission != null && item.AvatarMission.CanClaim)
+        foreach (var item in itemModelList)
         {
-            Gravity.DontDance.ClientService.Instance.ServerService.BuyItem(item.CharacterData.ItemType, item.CharacterData.ItemID, false);
+            if (item.UnlockType == Gravity.DontDance.CharacterUnlockType.Collection && item.AvatarMission != null && item.AvatarMission.CanClaim)
+            {
+                Gravity.DontDance.ClientService.Instance.ServerService.BuyItem(item.CharacterData.ItemType, item.CharacterData.ItemID, false);
+            }
         }
     }
 

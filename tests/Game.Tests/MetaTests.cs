@@ -17,6 +17,7 @@ public class MetaTests
     [InlineData(nameof(Shop_BuysAPackageWithDiamonds_AndACnyItemIsAnsweredUnpaid))]
     [InlineData(nameof(Avatar_ACnyAvatarStaysUnpaid_OneGotByAdIsSelected_ThenAnOwnedOneIsSelectedAgain))]
     [InlineData(nameof(Avatar_TheScreenShowsTheModels_ThePreviewBoxTheChosenAvatars))]
+    [InlineData(nameof(Avatar_EveryCompletedCollectionIsClaimedWhenTheMenuLoads))]
     [InlineData(nameof(Treasure_OpensAfterAStoryLevelGaveItsGrade))]
     [InlineData(nameof(DailyReward_TodaysRewardOnce_ThenTheAlreadyClaimedToast))]
     [InlineData(nameof(DailyReward_TheBoxClosesAfterTheClaimsFly))]
@@ -120,6 +121,17 @@ public class MetaTests
         var preview = ScreenManagerEx.Instance.GetPanel("PreviewMessagebox").GetComponentInChildren<UI3DModelItem>();
         Assert.Same(preview.target.texture, models.targetCamera.targetTexture);
         Assert.Equal("Avatar_4(Clone)", models.itemParent.Cast<Transform>().Single(model => model.gameObject.activeSelf).name);
+    }
+
+    static void Avatar_EveryCompletedCollectionIsClaimedWhenTheMenuLoads(string dir)
+    {
+        StartToMainMenu(dir);
+        var end = new LevelEndMessage { starNumber = LevelStarNumber.One };
+        end.valueDictionary[KPIType.FinishLevelAmount] = 4; // the fifth finished level completes both missions
+        PlayLevels(server => server.StartStoryLevel(1), server => server.EndStoryLevel(end));
+        EngineLoop.Run(0.5f);
+        Assert.True(Owns("Avatar_3"));
+        Assert.True(BagManager.Instance.RoadItemDic["Road_2"].IsOwn);
     }
 
     static void Treasure_OpensAfterAStoryLevelGaveItsGrade(string dir)
