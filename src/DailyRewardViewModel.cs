@@ -46,7 +46,7 @@ public class DailyRewardViewModel : BindableMonoBehaviour
         }
     }
 
-    public bool IsSeventhSign { get { return seventhDayItem.IsCurrentSign; } }
+    public bool IsSeventhSign { get { return lastDayItem.IsCurrentSign; } }
 
     public float playAnimatorDelay = 0.5f;
 

@@ -21,6 +21,7 @@ public class MetaTests
     [InlineData(nameof(Treasure_OpensAfterAStoryLevelGaveItsGrade))]
     [InlineData(nameof(DailyReward_TodaysRewardOnce_ThenTheAlreadyClaimedToast))]
     [InlineData(nameof(DailyReward_TheBoxClosesAfterTheClaimsFly))]
+    [InlineData(nameof(DailyReward_AfterSixDaysTheSeventhIsToSign))]
     [InlineData(nameof(DailyMission_ACompletedMissionIsClaimed))]
     [InlineData(nameof(Ladder_TheNewPlayerLevelsRewardPopsAndIsClaimed))]
     [InlineData(nameof(Ad_FreeDiamondsThenACountdown))]
@@ -189,6 +190,15 @@ public class MetaTests
         Assert.Null(UnityEngine.Object.FindObjectOfType<UIFlyItem>());
         Assert.True((bool)Show("DailyRewardViewModel.SignInItemList.0.FlyDone"));
         Assert.False(Active("DailyRewardMessagebox"));
+    }
+
+    static void DailyReward_AfterSixDaysTheSeventhIsToSign(string dir)
+    {
+        StartToMainMenu(dir);
+        DatabaseService.Instance.FindPlayer().SignDays = 6;
+        Server.GetPlayerData();
+        EngineLoop.Step();
+        Assert.True((bool)Show("DailyRewardViewModel.IsSeventhSign"));
     }
 
     static void DailyMission_ACompletedMissionIsClaimed(string dir)
