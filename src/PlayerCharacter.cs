@@ -196,6 +196,7 @@ public class PlayerCharacter : BindableObject
                 break;
             case "LadderScore":
                 NotifyPropertyChanged("PlayerLevelProgress");
+                NotifyPropertyChanged("PlayerLevelProgressFormat");
                 break;
             case "PlayerLevel":
                 NotifyPropertyChanged("PlayerLevel");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Gravity.DataBinding;
@@ -233,8 +234,11 @@ public class MetaTests
         StartToMainMenu(dir);
         var score = new LevelEndMessage();
         score.valueDictionary[KPIType.Score] = 150;
+        var progress = new List<string>();
+        PlayerCharacter.Instance.PropertyChanged += (o, name) => { if (name == "PlayerLevelProgressFormat") progress.Add(PlayerCharacter.Instance.PlayerLevelProgressFormat); };
         // Level 1 of the ladder needs 100 points and one finished level.
         PlayLevels(server => server.StartEndlessLevel("1"), server => server.EndEndlessLevel(score), StoryLevel(1));
+        Assert.Equal("150 / 100", progress[0]); // the new score at level 0
         Assert.Equal(1, PlayerCharacter.Instance.CurLevel);
         Assert.True(GameSettingViewModel.PlayerPrefsGetBool(PlayerViewModel.NeedPopLadderRewardKey));
         Assert.Equal("LadderRewardMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
