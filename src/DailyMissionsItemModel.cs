@@ -119,7 +119,7 @@ public class DailyMissionsItemModel : BindableObject, IMissionItemModel, ICompar
 
     {
 
-        get { return rewardItemModel.IconName; }
+        get { return rewardItemModel == null ? null : rewardItemModel.IconName; }
 
     }
 
@@ -127,7 +127,7 @@ public class DailyMissionsItemModel : BindableObject, IMissionItemModel, ICompar
 
     {
 
-        get { return rewardItemModel.Count; }
+        get { return rewardItemModel == null ? 0 : rewardItemModel.Count; }
 
     }
 
@@ -282,11 +282,13 @@ public class DailyMissionsItemModel : BindableObject, IMissionItemModel, ICompar
     }
 
     /// <summary>
-    /// Delegates to the first reward's own detail command.
+    /// Delegates to the first reward's own detail command; it does nothing when there are no rewards.
     /// </summary>
     void ClickIconAction()
 
     {
+
+        if (rewardItemModel == null) return;
 
         rewardItemModel.ShowRewardDetailCommand.Execute();
 

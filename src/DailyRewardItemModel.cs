@@ -25,7 +25,7 @@ public class DailyRewardItemModel : BindableObject
     public AnimatorTrigger SignInEvent
     {
         get { return signInEvent; }
-        set { this.SetProperty(ref signInEvent, value, "PropertyName"); }
+        set { this.SetProperty(ref signInEvent, value, "SignInEvent"); }
     }
 
     private BooleanEvent goldFlyTrigger = new BooleanEvent();
@@ -86,7 +86,7 @@ public class DailyRewardItemModel : BindableObject
 
 	{
 
-		get { return nestRewardItemModel.IconBGName; }
+		get { return nestRewardItemModel == null ? null : nestRewardItemModel.IconBGName; }
 
 	}
 
@@ -94,14 +94,14 @@ public class DailyRewardItemModel : BindableObject
 
 	{
 
-		get { return nestRewardItemModel.IconName; }
+		get { return nestRewardItemModel == null ? null : nestRewardItemModel.IconName; }
 
 	}
 	public string AwardName
 
 	{
 
-		get { return nestRewardItemModel.Name; }
+		get { return nestRewardItemModel == null ? null : nestRewardItemModel.Name; }
 
 	}
 
@@ -160,7 +160,7 @@ public class DailyRewardItemModel : BindableObject
         {
             var isSignIn = nestDailyRewardData.Day <= PlayerCharacter.Instance.PlayerMsg.SignDays;
 
-            if ((NestDailyRewardData.Day == PlayerCharacter.Instance.PlayerMsg.SignDays) && (isSignIn == false))
+            if (NestDailyRewardData.Day == PlayerCharacter.Instance.PlayerMsg.SignDays)
             {
                 SignInEvent.SetTrigger();
             }
