@@ -157,6 +157,8 @@ public class AvatarMissionItemModel : Gravity.DataBinding.BindableObject
 
             NotifyPropertyChanged("CanClaim");
 
+            NotifyPropertyChanged("CurrentProgressFormatDesc");
+
         }
 
     }

@@ -184,16 +184,19 @@ public class AvatarViewModel : BindableMonoBehaviour
 
     private void CalculateOwnAmount()
     {
-        for (int i = 0; i < avatarGradeItemList.Count; i++)
+        foreach (var gradeItemList in new[] { avatarGradeItemList, tailGradeItemList, roadGradeItemList })
         {
-            var item = avatarGradeItemList[i];
-
-            var count = 0;
-            foreach (var iitem in item.AvatarItemList)
+            for (int i = 0; i < gradeItemList.Count; i++)
             {
-                if (iitem.IsOwn) count++;
+                var item = gradeItemList[i];
+
+                var count = 0;
+                foreach (var iitem in item.AvatarItemList)
+                {
+                    if (iitem.IsOwn) count++;
+                }
+                item.CollectAmount = string.Format("{0}/{1}", count, item.AvatarItemList.Count);
             }
-            item.CollectAmount = string.Format("{0}/{1}", count, item.AvatarItemList.Count);
         }
     }
 
