@@ -61,7 +61,7 @@ public class ShopCurrencyItemModel : ShopItemModel
 
     public bool IsExtra {
         get {
-            return nestedCurrencyItemData.Extra != null;
+            return !string.IsNullOrEmpty(nestedCurrencyItemData.Extra);
         }
     }
     #endregion
