@@ -193,14 +193,14 @@ public class PlayerViewModel : BindableMonoBehaviour
 
     private void ReplyClaimPlayerLevelRewardEvent(int newLevel, MissionResult result)
     {
+        if (result != MissionResult.Success)
+            return;
+
         for (int i = 0; i < rewardItems.Count; i++)
         {
             rewardItems[i].FlyEvent.Invoke(true);
         }
         StartCoroutine(DelayCloseMessagebox());
-
-        if (result != MissionResult.Success)
-            return;
 
         GameSettingViewModel.PlayerPrefsSetBool(NeedPopLadderRewardKey, false);
         return;
