@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Gravity.DataBinding;
@@ -17,9 +18,11 @@ public class MetaTests
     [InlineData(nameof(Shop_BuysAPackageWithDiamonds_AndACnyItemIsAnsweredUnpaid))]
     [InlineData(nameof(Avatar_ACnyAvatarStaysUnpaid_OneGotByAdIsSelected_ThenAnOwnedOneIsSelectedAgain))]
     [InlineData(nameof(Avatar_TheScreenShowsTheModels_ThePreviewBoxTheChosenAvatars))]
+    [InlineData(nameof(Avatar_EveryCompletedCollectionIsClaimedWhenTheMenuLoads))]
     [InlineData(nameof(Treasure_OpensAfterAStoryLevelGaveItsGrade))]
     [InlineData(nameof(DailyReward_TodaysRewardOnce_ThenTheAlreadyClaimedToast))]
     [InlineData(nameof(DailyReward_TheBoxClosesAfterTheClaimsFly))]
+    [InlineData(nameof(DailyReward_AfterSixDaysTheSeventhIsToSign))]
     [InlineData(nameof(DailyMission_ACompletedMissionIsClaimed))]
     [InlineData(nameof(Ladder_TheNewPlayerLevelsRewardPopsAndIsClaimed))]
     [InlineData(nameof(Ad_FreeDiamondsThenACountdown))]
@@ -122,6 +125,17 @@ public class MetaTests
         Assert.Equal("Avatar_4(Clone)", models.itemParent.Cast<Transform>().Single(model => model.gameObject.activeSelf).name);
     }
 
+    static void Avatar_EveryCompletedCollectionIsClaimedWhenTheMenuLoads(string dir)
+    {
+        StartToMainMenu(dir);
+        var end = new LevelEndMessage { starNumber = LevelStarNumber.One };
+        end.valueDictionary[KPIType.FinishLevelAmount] = 4; // the fifth finished level completes both missions
+        PlayLevels(server => server.StartStoryLevel(1), server => server.EndStoryLevel(end));
+        EngineLoop.Run(0.5f);
+        Assert.True(Owns("Avatar_3"));
+        Assert.True(BagManager.Instance.RoadItemDic["Road_2"].IsOwn);
+    }
+
     static void Treasure_OpensAfterAStoryLevelGaveItsGrade(string dir)
     {
         StartToMainMenu(dir);
@@ -179,6 +193,15 @@ public class MetaTests
         Assert.False(Active("DailyRewardMessagebox"));
     }
 
+    static void DailyReward_AfterSixDaysTheSeventhIsToSign(string dir)
+    {
+        StartToMainMenu(dir);
+        DatabaseService.Instance.FindPlayer().SignDays = 6;
+        Server.GetPlayerData();
+        EngineLoop.Step();
+        Assert.True((bool)Show("DailyRewardViewModel.IsSeventhSign"));
+    }
+
     static void DailyMission_ACompletedMissionIsClaimed(string dir)
     {
         StartToMainMenu(dir);
@@ -197,6 +220,13 @@ public class MetaTests
         Assert.True((bool)Show(mission + ".IsGetAward"));
         Assert.Equal(10, Diamond);
         Assert.True(flown);
+
+        // The collection is reset and the same missions pushed again: one model each.
+        var pushed = GameStateManager.Instance.StateMsg.DailyMissions;
+        var again = pushed.ToList();
+        pushed.Clear();
+        again.ForEach(pushed.Add);
+        Assert.Equal(again.Count, GameStateManager.Instance.DailyMissionsItemModelList.Count);
     }
 
     static void Ladder_TheNewPlayerLevelsRewardPopsAndIsClaimed(string dir)
@@ -204,8 +234,11 @@ public class MetaTests
         StartToMainMenu(dir);
         var score = new LevelEndMessage();
         score.valueDictionary[KPIType.Score] = 150;
+        var progress = new List<string>();
+        PlayerCharacter.Instance.PropertyChanged += (o, name) => { if (name == "PlayerLevelProgressFormat") progress.Add(PlayerCharacter.Instance.PlayerLevelProgressFormat); };
         // Level 1 of the ladder needs 100 points and one finished level.
         PlayLevels(server => server.StartEndlessLevel("1"), server => server.EndEndlessLevel(score), StoryLevel(1));
+        Assert.Equal("150 / 100", progress[0]); // the new score at level 0
         Assert.Equal(1, PlayerCharacter.Instance.CurLevel);
         Assert.True(GameSettingViewModel.PlayerPrefsGetBool(PlayerViewModel.NeedPopLadderRewardKey));
         Assert.Equal("LadderRewardMessagebox", MessageBoxManager.Instance.CurrentOpenMSG);
@@ -254,6 +287,13 @@ public class MetaTests
         var level = GameDataSet.Instance.GetLevelData(1);
         Assert.Equal(level.LevelTaskDescription, Show("TaskViewModel.LevelTaskDescription"));
         Assert.Equal(GameDataSet.Instance.GetLevelTaskData(level.LevelTasks[0]).TaskTargetValue, Show("TaskViewModel.OtherTaskItems.0.TargetValue"));
+
+        // What the level reports goes into the statistics of its end.
+        var task = TaskViewModel.Instance;
+        task.AddData(2, KPIType.CollectRed);
+        task.UpdateDataWithMax(30, KPIType.Score);
+        var end = task.UpdateStatisticData().valueDictionary;
+        Assert.Equal((2, 30), (end[KPIType.CollectRed], end[KPIType.Score]));
     }
 
     static void MainMenu_PromotedAppsAreListedWithTheirIconsCached_EndlessModeLoadsTheEndlessLevel(string dir)
