@@ -101,7 +101,7 @@ public static class MainMenuScene
         models.targetCamera = Child(models.gameObject, "Camera").AddComponent<Camera>();
         models.itemParent = Child(models.gameObject, "Models").transform;
         models.itemParent.gameObject.AddComponent<UI3DModelFloat>().curve = new AnimationCurve(new Keyframe(0, -1), new Keyframe(0.5f, 1), new Keyframe(1, -1));
-        foreach (var (list, count) in new[] { ("AvatarGradeItemList", 4), ("TailGradeItemList", 2), ("RoadGradeItemList", 2) })
+        foreach (var (list, count) in new[] { ("AvatarGradeItemList", 4), ("TailGradeItemList", 2), ("RoadGradeItemList", 3) })
             for (int i = 0; i < count; i++) Model(avatarPanel, "AvatarViewModel." + list + ".0.AvatarItemList." + i, "IsNeesRefreshModel");
         Model(Named("PreviewMessagebox"), "PreviewViewModel", "IsAvatarItem");
         for (int i = 0; i < 2; i++)

@@ -115,7 +115,7 @@ public class MetaTests
         var models = UI3DController.Instance;
         Tap("MainMenuViewModel.AvaterCommand");
         EngineLoop.Run(0.5f);
-        Assert.Equal(new[] { "Avatar_1", "Avatar_2", "Avatar_3", "Avatar_4", "Trail_1", "Trail_2", "Road_1", "Road_2" },
+        Assert.Equal(new[] { "Avatar_1", "Avatar_2", "Avatar_3", "Avatar_4", "Trail_1", "Trail_2", "Road_1", "Road_2", "Road_3" },
             models.itemParent.Cast<Transform>().Select(model => model.name.Replace("(Clone)", "")));
 
         Tap("AvatarViewModel.AvatarGradeItemList.0.AvatarItemList.3.SelectedCommand"); // Avatar_4, not owned
@@ -133,7 +133,7 @@ public class MetaTests
         PlayLevels(server => server.StartStoryLevel(1), server => server.EndStoryLevel(end));
         EngineLoop.Run(0.5f);
         Assert.True(Owns("Avatar_3"));
-        Assert.True(BagManager.Instance.RoadItemDic["Road_2"].IsOwn);
+        Assert.True(BagManager.Instance.RoadItemDic["Road_3"].IsOwn);
     }
 
     static void Treasure_OpensAfterAStoryLevelGaveItsGrade(string dir)
