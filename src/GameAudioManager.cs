@@ -323,7 +323,7 @@ public class GameAudioManager : BindableMonoBehaviour
         }
         if (!soundSwitch) return;
         //如果找到当前播放的音效，则使其播放
-        if (loopBgm.name == dest)
+        if (loopBgm != null && loopBgm.name == dest)
         {
             if(!loopBgm.isPlaying)
                 OpenLoopBgm();
@@ -724,11 +724,11 @@ public class GameAudioManager : BindableMonoBehaviour
 
     IEnumerator XFade(float duration, AudioSource a1, AudioSource a2,Action runOnEndFunction)
     {
-        float originalVolume = a1.volume;
+        float originalVolume = a1 != null ? a1.volume : soundVolume;
         float startTime = Time.realtimeSinceStartup;
         float endTime = startTime + duration;
         if (!a2.isPlaying) a2.Play();
-        float a1StartVolume = a1.volume;
+        float a1StartVolume = originalVolume;
         float a2StartVolume = a2.volume;
         float easedPercentComplete1 = 0f;
         float easedPercentComplete2 = 0f;
@@ -748,15 +748,21 @@ public class GameAudioManager : BindableMonoBehaviour
             easedPercentComplete1 = percentComplete * a1StartVolume;
             easedPercentComplete2 = percentComplete * (startMaxMusicVolume - a2StartVolume);
 
-            a1.volume = Mathf.Clamp((a1StartVolume - easedPercentComplete1) * multiplier, 0, originalVolume);
+            if (a1 != null)
+            {
+                a1.volume = Mathf.Clamp((a1StartVolume - easedPercentComplete1) * multiplier, 0, originalVolume);
+            }
             a2.volume = Mathf.Clamp((easedPercentComplete2 + a2StartVolume) * multiplier, 0, originalVolume);
 
             yield return null;
         }
-        a1.volume = 0;
-        a1.Stop();
+        if (a1 != null)
+        {
+            a1.volume = 0;
+            a1.Stop();
 
-        a1.timeSamples = 0;
+            a1.timeSamples = 0;
+        }
         if (runOnEndFunction != null)
         {
             runOnEndFunction();

@@ -37,8 +37,8 @@ public class AudioInputTests
         Assert.True(Source("Button").mute);
     }
 
-    [Fact]
-    public void BgmFadeReachesTheTargetVolume()
+    // Two music sources, MenuBgm and LevelBgm; current (or none) is the music playing at the start.
+    static Dictionary<string, AudioSource> BgmScene(string current)
     {
         ResetEngine();
         var bgm = new Dictionary<string, AudioSource>();
@@ -54,10 +54,17 @@ public class AudioInputTests
             }
             var manager = root.AddComponent<GameAudioManager>();
             manager.maxSfxVolume = 1;
-            manager.loopBgm = bgm["MenuBgm"];
+            manager.loopBgm = current == null ? null : bgm[current];
         });
         EngineLoop.Step();
         GameAudioManager.Instance.SoundVolume = 0.5f;
+        return bgm;
+    }
+
+    [Fact]
+    public void BgmFadeReachesTheTargetVolume()
+    {
+        var bgm = BgmScene("MenuBgm");
         Assert.True(bgm["MenuBgm"].isPlaying);
 
         GameAudioManager.PlayBgm(1f, "LevelBgm");
@@ -67,6 +74,19 @@ public class AudioInputTests
         Assert.True(bgm["LevelBgm"].isPlaying);
         Assert.Equal(0.5f, bgm["LevelBgm"].volume, 3);
         Assert.False(bgm["MenuBgm"].isPlaying);
+    }
+
+    [Fact]
+    public void BgmWithNoMusicPlaying_FadesInAndBecomesTheCurrentMusic()
+    {
+        var bgm = BgmScene(null);
+
+        GameAudioManager.PlayBgm(1f, "LevelBgm");
+        EngineLoop.Run(1.2f);
+
+        Assert.Same(bgm["LevelBgm"], GameAudioManager.Instance.loopBgm);
+        Assert.True(bgm["LevelBgm"].isPlaying);
+        Assert.Equal(0.5f, bgm["LevelBgm"].volume, 3);
     }
 
     [Fact]
