@@ -134,7 +134,7 @@ public class LoadImageManager : MonoBehaviour
             {
                 Debug.LogError("LoadImageItem imageUrl is empty." );
             }
-            currentItem = null;
+            LoadImageFinish();
             return;
         }
 
@@ -168,7 +168,14 @@ public class LoadImageManager : MonoBehaviour
 
         WWW www = new WWW(item.ImageUrl);
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            www.Dispose();
+            LoadImageFinish();
+            yield break;
+        }
         Texture2D texture2d = www.texture;
+        www.Dispose();
         byte[] data = texture2d.EncodeToPNG();
         System.IO.File.WriteAllBytes(ImageCachePath + Gravity.HashUtility.GetMD5Hash(item.ImageUrl), data);
 
@@ -194,6 +201,7 @@ public class LoadImageManager : MonoBehaviour
         yield return www;
 
         Texture2D texture2d = www.texture;
+        www.Dispose();
         Sprite loadedSprite = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0, 0));
         item.imageIcon.sprite = loadedSprite;
         LoadImageFinish();

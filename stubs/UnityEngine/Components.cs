@@ -158,14 +158,16 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture?.name };
     }
 
-    /// <summary>Completes at once: a file:// address gives a texture of that local file's image (blank when there is no
-    /// such file); any other address a blank texture (no network).</summary>
+    /// <summary>Completes at once: a file:// address gives a texture of that local file's image (blank, with an error,
+    /// when there is no such file); any other address a blank texture and an error (no network).</summary>
     public class WWW : CustomYieldInstruction
     {
         public WWW(string url) { this.url = url; }
         public string url { get; }
         public override bool keepWaiting => false;
         public bool isDone => true;
+        public string error => url.StartsWith("file://") && File.Exists(url.Substring("file://".Length)) ? null : "Cannot load " + url;
+        public void Dispose() { }
         public Texture2D texture
         {
             get

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Gravity.DataBinding;
 using Gravity.DontDance;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -25,6 +26,7 @@ public class MetaTests
     [InlineData(nameof(Ad_FreeDiamondsThenACountdown))]
     [InlineData(nameof(StoryLevel_ALockedLevelIsIgnored_TheFirstStartsFromItsBeginBox))]
     [InlineData(nameof(MainMenu_PromotedAppsAreListedWithTheirIconsCached_EndlessModeLoadsTheEndlessLevel))]
+    [InlineData(nameof(MainMenu_AnAppWithNoIconIsPassedOver_AMissingIconShowsThePlaceholderAndIsNotCached))]
     public void Job(string job)
     {
         InFreshAssemblies(job, Path.Combine(Path.GetTempPath(), "MetaTests-" + Guid.NewGuid()), nameof(MetaTests));
@@ -270,5 +272,21 @@ public class MetaTests
         EngineLoop.Step();
         Assert.Equal("EndlessLevel", SceneManager.GetActiveScene().name);
         Assert.Equal(true, Show("TaskViewModel.DisableTaskView"));
+    }
+
+    static void MainMenu_AnAppWithNoIconIsPassedOver_AMissingIconShowsThePlaceholderAndIsNotCached(string dir)
+    {
+        StartToMainMenu(dir);
+        // The store answers again: the first app has no icon address, the second's icon file is not there.
+        string missing = "file://" + Path.Combine(dir, "NoSuchIcon.png");
+        var apps = new { appInfoList = new[] { new { id = "NoIcon", icon = "" }, new { id = "MissingIcon", icon = missing } } };
+        GameObject.Find("WBServiceProvider").SendMessage("NotifyCallback",
+            JsonConvert.SerializeObject(new { method = "OnGetPromoteApps", args = JsonConvert.SerializeObject(apps) }), SendMessageOptions.RequireReceiver);
+        EngineLoop.Run(0.5f);
+
+        var icon = GameObject.Find("MainMenuPanel").GetComponentsInChildren<LoadImageItem>(true)[1];
+        Assert.Equal(missing, icon.ImageUrl);
+        Assert.Same(LoadImageManager.Instance.holderSprite, icon.imageIcon.sprite);
+        Assert.False(File.Exists(Path.Combine(dir, "ImageCache", Gravity.HashUtility.GetMD5Hash(missing))));
     }
 }
