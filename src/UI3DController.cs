@@ -64,7 +64,7 @@ public class UI3DController : MonoBehaviour
             && pendingItem == null
             && pendingLoadItems.Count > 0)
         {
-            pendingItem = pendingLoadItems[0];
+            pendingItem = pendingLoadItems.Find(item => !string.IsNullOrEmpty(item.PrefabName));
         }
         if (resourceRequest == null
             && pendingItem != null
@@ -86,7 +86,7 @@ public class UI3DController : MonoBehaviour
             return;
         }
 
-        if (itemList.Count < 1)
+        if (!itemList.Exists(item => item.IsDirty))
         {
             itemList.AddRange(swapItemList);
             swapItemList.Clear();
@@ -166,7 +166,15 @@ public class UI3DController : MonoBehaviour
             return;
         }
 
-        var playerGO = Instantiate(resourceRequest.asset as GameObject);
+        var prefab = resourceRequest.asset as GameObject;
+        if (prefab == null)
+        {
+            pendingLoadItems.Remove(pendingItem);
+            pendingItem = null;
+            resourceRequest = null;
+            return;
+        }
+        var playerGO = Instantiate(prefab);
         playerGO.transform.SetParent(itemParent);
 
         playerGO.transform.localPosition = Vector3.zero;

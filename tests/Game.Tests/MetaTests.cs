@@ -122,6 +122,7 @@ public class MetaTests
         var preview = ScreenManagerEx.Instance.GetPanel("PreviewMessagebox").GetComponentInChildren<UI3DModelItem>();
         Assert.Same(preview.target.texture, models.targetCamera.targetTexture);
         Assert.Equal("Avatar_4(Clone)", models.itemParent.Cast<Transform>().Single(model => model.gameObject.activeSelf).name);
+        Assert.False(preview.IsDirty); // its bindings mark it dirty again after its first render, while the cells wait clean
     }
 
     static void Treasure_OpensAfterAStoryLevelGaveItsGrade(string dir)
