@@ -15,6 +15,7 @@ public class UI3DModelFloat : MonoBehaviour
 
     private void Update()
     {
+        timer.Update();
         if (timer.IsEnd)
         {
             timer.Reset();

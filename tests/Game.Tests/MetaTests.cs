@@ -123,6 +123,10 @@ public class MetaTests
         Assert.Same(preview.target.texture, models.targetCamera.targetTexture);
         Assert.Equal("Avatar_4(Clone)", models.itemParent.Cast<Transform>().Single(model => model.gameObject.activeSelf).name);
         Assert.False(preview.IsDirty); // its bindings mark it dirty again after its first render, while the cells wait clean
+
+        float x = models.itemParent.localPosition.x;
+        EngineLoop.Step();
+        Assert.NotEqual(x, models.itemParent.localPosition.x); // the models float
     }
 
     static void Treasure_OpensAfterAStoryLevelGaveItsGrade(string dir)
