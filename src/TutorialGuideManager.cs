@@ -619,7 +619,7 @@ public class TutorialGuideManager : MonoBehaviour {
         TutorialStageState currentStageState = null;
         if (!stageDictionary.TryGetValue(currentStage, out currentStageState))
             return;
-        currentStageState.currentStepInfo.ApplyStepCommand();
+        currentStageState.currentStepInfo?.ApplyStepCommand();
         return;
     }
 

@@ -351,6 +351,24 @@ public class ServerTests : IDisposable
     }
 
     [Fact]
+    public void Tutorial_TheCurrentStageWithNoSteps_IsRefreshedAndItsReplyGoesOn()
+    {
+        TutorialGuideManager tutorial = null;
+        EngineLoop.BuildScene(() =>
+        {
+            tutorial = new GameObject("TutorialGuideManager").AddComponent<TutorialGuideManager>();
+            tutorial.mask = new GameObject("Mask").AddComponent<UnityEngine.UI.Image>();
+            tutorial.tutorialConfigData = new() { new TutorialGuideManager.TutorialStageState(GuideStageType.Basic) };
+            (tutorial.conditionTutorialConfig, tutorial.unlockSystemData, tutorial.overriderConfig) = (new(), new(), new());
+        });
+        int? stateGot = null;
+        client.ReplyGetTutorialStateEvent += n => stateGot = n; // heard after the tutorial's own refresh
+        Send(() => server.SetTutorialState((int)GuideStageType.Basic));
+        Send(() => tutorial.Init());
+        Assert.Equal((int)GuideStageType.Basic, stateGot);
+    }
+
+    [Fact]
     public void DailyReward_ANewRoundAfterTheSeventhDay()
     {
         (DailyRewardResult r, RewardReplyMessage msg)? day = null;
