@@ -379,6 +379,8 @@ public class TutorialGuideManager : MonoBehaviour {
 
     ITutorialItem currentProcessingItem;
 
+    private Coroutine exitContentRoutine;
+
     private bool levelOverlapPanelEnabled = false;
     public bool LevelOverlapPanelEnabled
     {
@@ -789,6 +791,13 @@ public class TutorialGuideManager : MonoBehaviour {
             return;
         if (stageInfo.currentStepInfo.CheckConditionSatisfied())
         {
+            //mark auto skip step as complete
+            for (int i = stageInfo.currentIndex; i <= stageInfo.currentIndex + stageInfo.currentStepInfo.autoSkipCount; i++)
+            {
+                stageInfo.stepList[i].State = MissionState.Completed;
+                if (stageInfo.stepList[i].savePoint)
+                    SaveConditonTutorialState(stageInfo.stepList[i].ralateConditionStage);
+            }
             stageInfo.currentIndex += stageInfo.currentStepInfo.autoSkipCount;
             childNode.EnableTutorial = false;
             stageInfo.MoveNextStep();
@@ -872,8 +881,9 @@ public class TutorialGuideManager : MonoBehaviour {
             anim.SetBool("Open", false);
         }
 
-        StopCoroutine(ExitContentPanel());
-        StartCoroutine(ExitContentPanel());
+        if (exitContentRoutine != null)
+            StopCoroutine(exitContentRoutine);
+        exitContentRoutine = StartCoroutine(ExitContentPanel());
         
     }
 
