@@ -21,9 +21,9 @@ public class BezierCurvy : MonoBehaviour
         for (float f = 1; f <= 100; f += 1)
         {
             float fDivision = f / 100;
-            Vector3 res = Bezier(source.TransformVector(handleIn),
+            Vector3 res = Bezier(source.position + source.TransformVector(handleIn),
                 source.position,target.position,
-                target.TransformVector(handleOut),fDivision);
+                target.position + target.TransformVector(handleOut),fDivision);
             Gizmos.DrawLine(lastPosition, res);
 
             Gizmos.DrawLine(source.position, source.position + handleIn);

@@ -196,14 +196,14 @@ public class EmojiEffect : BaseMeshEffect
                 capture = match.Groups["offsetx"];
                 if (capture.Success)
                 {
-                    offsetX = float.Parse(capture.Value);
+                    offsetX = float.Parse(capture.Value, System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 var offsetY = 0f;
                 capture = match.Groups["offsety"];
                 if (capture.Success)
                 {
-                    offsetY = float.Parse(capture.Value);
+                    offsetY = float.Parse(capture.Value, System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 var item = new TagItem();

@@ -10,7 +10,7 @@ public class ScrollRectReset : MonoBehaviour {
         ContentResetPos();
     }
 	
-	void Start ()
+	void Awake ()
     {
         curScrollRect = transform.GetComponent<ScrollRect>();
     }

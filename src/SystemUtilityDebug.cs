@@ -10,7 +10,7 @@ public class SystemUtilityDebug : MonoBehaviour
 
 	void OnGUI()
 	{
-        GUILayout.Window(windowID, windowRect, DebugWindow, "System Utility Debug");
+        windowRect = GUILayout.Window(windowID, windowRect, DebugWindow, "System Utility Debug");
 	}
 
     void DebugWindow(int id)

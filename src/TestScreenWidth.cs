@@ -58,8 +58,12 @@ public class TestScreenWidth : MonoBehaviour
             moveList.Add(11*i);
         }
         // Setup
-        curLenIndex = 1;
+        curLenIndex = Mathf.Min(1, lenNum - 1);
+        if (curLenIndex < 0)
+        {
+            return;
+        }
         var pos = moveTransform.position;
-        moveTransform.position = new Vector3(moveList[curLenIndex], pos.y, pos.z);
+        moveTransform.position = new Vector3(-moveList[curLenIndex], pos.y, pos.z);
     }
 }

@@ -63,7 +63,7 @@ public class TouchInputDebug : BindableMonoBehaviour
 
 	void SetInstruction(string instruction)
 	{
-		if (instructionList.Count > maxInstructionNumber)
+		if (instructionList.Count >= maxInstructionNumber)
 		{
 			instructionList.RemoveAt(0);
 		}

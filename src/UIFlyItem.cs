@@ -175,7 +175,7 @@ public class UIFlyItem : MonoBehaviour
         }
         if (enableRotation)
         {
-            transform.localRotation = Quaternion.Lerp(transform.rotation, targetRotation, nomalizedTime);
+            transform.localRotation = Quaternion.Lerp(transform.localRotation, targetRotation, nomalizedTime);
         }
         if (timer.IsEnd)
         {
