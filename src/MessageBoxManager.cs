@@ -197,6 +197,7 @@ public class MessageBoxManager : MonoBehaviour
         MessageBoxItem boxItem = owner as MessageBoxItem;
         if (boxItem.resultCallback == null)
         {
+            ClosePending(boxItem.panel.name, false);
             return;
         }
 

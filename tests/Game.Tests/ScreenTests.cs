@@ -149,6 +149,16 @@ public class ScreenTests
         Assert.Equal("setting Cancel", results[2]);
         Assert.False(Active("SettingMessagebox"));
         Assert.Equal("", boxes.CurrentOpenMSG);
+
+        // A queued box whose args hold no result callback (as the ladder reward's) closes on its button too, and the
+        // queue goes on.
+        boxes.PendingOpen("BookMessagebox", new MessageBoxManager.MessageBoxArgs(), 1);
+        boxes.PendingOpen("SettingMessagebox", args("next"), 2);
+        EngineLoop.Step();
+        viewModel.YesCommand.Execute();
+        EngineLoop.Step();
+        Assert.False(Active("BookMessagebox"));
+        Assert.True(Active("SettingMessagebox"));
     }
 
     static void Settings_SwitchOff(string dir)
