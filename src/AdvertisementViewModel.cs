@@ -139,7 +139,7 @@ public class AdvertisementViewModel : BindableMonoBehaviour
     {
         var data = GameDataSet.Instance.GetAdvertisementItemData(replyMsg.Category);
 
-        if (data.ItemAdsType == AdsType.NativeAd || data.ItemAdsType == AdsType.BannerAds || data.ItemAdsType == AdsType.InterstitialAds)
+        if (data.ItemAdsType == AdsType.NativeAd || data.ItemAdsType == AdsType.BannerAds)
         {
             return;
         }

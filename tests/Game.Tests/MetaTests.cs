@@ -232,6 +232,11 @@ public class MetaTests
         Assert.False(ad.ClaimCommand.CanExecute());
         EngineLoop.Run(1.5f);
         Assert.StartsWith("00:04:5", ad.CountDownFormat);
+
+        AdvertisementViewModel.PlayAd(AdCategory.LevelSuccess); // an interstitial, as after a level: the mask waits for its reply
+        Assert.True(Active("MaskMessagebox"));
+        EngineLoop.Step();
+        Assert.False(Active("MaskMessagebox"));
     }
 
     static void StoryLevel_ALockedLevelIsIgnored_TheFirstStartsFromItsBeginBox(string dir)
