@@ -1,6 +1,6 @@
 /*
  * Gallery screen view model. Awake takes the item and page lists from BagManager and gives each
- * item a click command. Start registers binding and the PropShow state events, and OnDisable
+ * item a click command. Start registers binding and the PropShow state events, and OnDestroy
  * removes them. Clicking an unlocked item opens the book message box with its name, description
  * and icon. A first click also marks the item selected and deselects the previous one, with the
  * selection tracked by itemID in selectId, where 0 means none. Leaving the screen clears the
@@ -53,7 +53,7 @@ public class PropShowViewModel : BindableMonoBehaviour
         ScreenStates.RegisterStateEvent("PropShow", OnEnterPanel, OnExitPanel);
     }
 
-    void OnDisable()
+    void OnDestroy()
     {
         BindUtility.RemoveSource(this);
 

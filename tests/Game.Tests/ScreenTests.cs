@@ -270,6 +270,11 @@ public class ScreenTests
         var items = BagManager.Instance.PropItemModelList;
         ClientService.Instance.ServerService.UnlockPop(items[0].NestItemData.itemID);
         EngineLoop.Run(0.2f);
+        var gallery = GameObject.Find("PropShowViewModel"); // the screen's object disabled and enabled again
+        gallery.SetActive(false);
+        EngineLoop.Step();
+        gallery.SetActive(true);
+        EngineLoop.Step();
         Tap("MainMenuPanelViewModel.OpenPropShowCommand");
         Assert.True(Active("PropShowPanel"));
 
