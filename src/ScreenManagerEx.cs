@@ -773,10 +773,11 @@ public class ScreenManagerEx : MonoBehaviour
         }
 
         MenuPanelItem menuPanelItem = null;
-        // openList is sorted by ascending sibling index, so the first match found is the lowest
-        // such open panel, not the topmost.
-        foreach (var openItem in openList)
+        // openList is sorted by ascending sibling index, so it is searched from its end to find the
+        // topmost such open panel.
+        for (var i = openList.Count - 1; i >= 0; i--)
         {
+            var openItem = openList[i];
             if (openItem.menuPanelItem == null)
             {
                 continue;

@@ -229,6 +229,12 @@ public class ScreenTests
         Assert.Empty(boxes);
 
         Tap("MainMenuPanelViewModel.StartGameCommand");
+        ScreenManagerEx.Instance.OpenPanel("SettingMessagebox"); // a second panel with a back command, over the level list
+        EngineLoop.Step();
+        Key(KeyCode.Escape);
+        EngineLoop.Step();
+        Assert.False(Active("SettingMessagebox"));
+        Assert.Equal("ChooseLevel", ScreenManagerEx.Instance.GetPeekStateName());
         Key(KeyCode.Escape);
         EngineLoop.Step();
         Assert.Equal("MainMenu", ScreenManagerEx.Instance.GetPeekStateName());
