@@ -142,8 +142,9 @@ public class GameSettingViewModel : BindableMonoBehaviour
 
         if (settingConfig)
         {
+            bool savedEffectSwitch = PlayerPrefsGetBool(EffectSwitchString);
             SoundSwitch = PlayerPrefsGetBool(SoundSwitchString);
-            EffectSwitch = PlayerPrefsGetBool(EffectSwitchString);
+            EffectSwitch = savedEffectSwitch;
             VibrationSwitch = PlayerPrefsGetBool(VibrationSwitchString);
         }
         else
