@@ -97,7 +97,10 @@ public class LevelViewModel : BindableMonoBehaviour
         }
 
         yield return new WaitForRealSeconds(0.2F);
-        scrollSnap.transitionSpeed = 7.5F;
+        if (scrollSnap != null)
+        {
+            scrollSnap.transitionSpeed = 7.5F;
+        }
     }
 
     /// <summary>
