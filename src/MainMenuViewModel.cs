@@ -261,7 +261,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
         // 发送退出游戏广告
         OpenExitGameAd();
         ServiceProviderManager.Instance.ExitGame();
-        pressEscapeKey = false;
+        pressEscapeKey = true;
     }
 
     private void OnGameExitComplete(bool isExit)
@@ -280,6 +280,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
         MessageBoxManager.MessageBoxArgs args = new MessageBoxManager.MessageBoxArgs();
         args.resultCallback = result =>
         {
+            pressEscapeKey = false;
             if (result == MessageBoxResult.Yes)
             {
                 Application.Quit();
