@@ -149,6 +149,16 @@ public class ScreenTests
         Assert.Equal("setting Cancel", results[2]);
         Assert.False(Active("SettingMessagebox"));
         Assert.Equal("", boxes.CurrentOpenMSG);
+
+        // A queued box whose args hold no result callback (as the ladder reward's) closes on its button too, and the
+        // queue goes on.
+        boxes.PendingOpen("BookMessagebox", new MessageBoxManager.MessageBoxArgs(), 1);
+        boxes.PendingOpen("SettingMessagebox", args("next"), 2);
+        EngineLoop.Step();
+        viewModel.YesCommand.Execute();
+        EngineLoop.Step();
+        Assert.False(Active("BookMessagebox"));
+        Assert.True(Active("SettingMessagebox"));
     }
 
     static void Settings_SwitchOff(string dir)
@@ -219,6 +229,12 @@ public class ScreenTests
         Assert.Empty(boxes);
 
         Tap("MainMenuPanelViewModel.StartGameCommand");
+        ScreenManagerEx.Instance.OpenPanel("SettingMessagebox"); // a second panel with a back command, over the level list
+        EngineLoop.Step();
+        Key(KeyCode.Escape);
+        EngineLoop.Step();
+        Assert.False(Active("SettingMessagebox"));
+        Assert.Equal("ChooseLevel", ScreenManagerEx.Instance.GetPeekStateName());
         Key(KeyCode.Escape);
         EngineLoop.Step();
         Assert.Equal("MainMenu", ScreenManagerEx.Instance.GetPeekStateName());
@@ -260,6 +276,11 @@ public class ScreenTests
         var items = BagManager.Instance.PropItemModelList;
         ClientService.Instance.ServerService.UnlockPop(items[0].NestItemData.itemID);
         EngineLoop.Run(0.2f);
+        var gallery = GameObject.Find("PropShowViewModel"); // the screen's object disabled and enabled again
+        gallery.SetActive(false);
+        EngineLoop.Step();
+        gallery.SetActive(true);
+        EngineLoop.Step();
         Tap("MainMenuPanelViewModel.OpenPropShowCommand");
         Assert.True(Active("PropShowPanel"));
 
