@@ -47,12 +47,12 @@ namespace Gravity.DontDance
             // Incoming network messages are handled first, then the wrapper's queued actions run.
             networkClient.GetMessage();
 
-            Queue<Action> appPauseActions = serverServiceWrapper.GetQueue();
+            Queue<Action> queuedActions = serverServiceWrapper.GetQueue();
             // Drains the queue completely, including actions that earlier actions enqueue during
             // this loop.
-            while(appPauseActions.Count > 0)
+            while(queuedActions.Count > 0)
             {
-                appPauseActions.Dequeue().Invoke();
+                queuedActions.Dequeue().Invoke();
             }
         }
 

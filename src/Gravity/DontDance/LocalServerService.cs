@@ -34,7 +34,7 @@ namespace Gravity.DontDance
         private int startedStoryLevelID;
         private bool storyLevelStarted;
 
-        private AdGachaboxEntry adsGacahbox;
+        private AdGachaboxEntry adsGachaboxEntry;
 
         #endregion
 
@@ -676,49 +676,41 @@ namespace Gravity.DontDance
                 logger.Warn("ItemData is null");
                 return;
             }
-            ItemType itemType = itemData.ItemType;
-            switch (itemType)
+            switch (itemData.ItemType)
             {
                 case ItemType.Currency:
                 {
-                    var _itemData = gameData.GetCurrencyItemData(itemData.ItemID);
-                    this.AddCurrency(_itemData);
+                    this.AddCurrency(gameData.GetCurrencyItemData(itemData.ItemID));
                     break;
                 }
                 case ItemType.Character:
                 {
-                    var _itemData = gameData.GetCharacterItemData(itemData.ItemID);
-                    this.AddCharacterItem(_itemData);
+                    this.AddCharacterItem(gameData.GetCharacterItemData(itemData.ItemID));
                     break;
                 }
                 case ItemType.Trail:
                 {
-                    var _itemData = gameData.GetTailItemData(itemData.ItemID);
-                    this.AddTailItem(_itemData);
+                    this.AddTailItem(gameData.GetTailItemData(itemData.ItemID));
                     break;
                 }
                 case ItemType.Road:
                 {
-                    var _itemData = gameData.GetRoadItemData(itemData.ItemID);
-                    this.AddRoadItem(_itemData);
+                    this.AddRoadItem(gameData.GetRoadItemData(itemData.ItemID));
                     break;
                 }
                 case ItemType.Package:
                 {
-                    var _itemData = gameData.GetPackageItemData(itemData.ItemID);
-                    this.AddPackage(_itemData);
+                    this.AddPackage(gameData.GetPackageItemData(itemData.ItemID));
                     break;
                 }
                 case ItemType.Fragment:
                 {
-                    var _itemData = gameData.GetFragmentItemData(itemData.ItemID);
-                    this.AddFragmentItem(_itemData);
+                    this.AddFragmentItem(gameData.GetFragmentItemData(itemData.ItemID));
                     break;
                 }
                 case ItemType.SpecialItem:
                 {
-                    var _itemData = gameData.GetSpecialItemData(itemData.ItemID);
-                    this.AddSpecialItem(_itemData, 1);
+                    this.AddSpecialItem(gameData.GetSpecialItemData(itemData.ItemID), 1);
                     break;
                 }
                 case ItemType.None:
@@ -1196,7 +1188,7 @@ namespace Gravity.DontDance
             }
             player.BestScore = Math.Max(player.BestScore, curScore);
 
-            if (message.starNumber == 0)
+            if (message.starNumber == LevelStarNumber.None)
             {
                 var arg = new LevelFailed();
                 arg.levelID = $"{levelData.LevelID}";
@@ -1496,7 +1488,7 @@ namespace Gravity.DontDance
                 entry = gameData.normalAdsGachabox.DrawNormalItem(itemIndex);
             }
             
-            this.adsGacahbox = entry;
+            this.adsGachaboxEntry = entry;
 
             var replyMsg = new GachaboxReplyMessage()
             {
@@ -1510,7 +1502,7 @@ namespace Gravity.DontDance
             this.SavePlayer();
             this.SyncPlayer();
 
-            if (adsGacahbox.IsNeedShowAd)
+            if (adsGachaboxEntry.IsNeedShowAd)
             {
                 clientService.RaiseReplyOpenAdsGachaboxEvent(GachaboxResult.NeedViewAdClaim, entry.GachaboxItemIndex, replyMsg);
             }
@@ -1522,7 +1514,7 @@ namespace Gravity.DontDance
 
         public void ClaimAdsGachaboxReward()
         {
-            if (adsGacahbox.IsNeedShowAd)
+            if (adsGachaboxEntry.IsNeedShowAd)
             {
                 AdvertisementItem itemData = gameData.GetAdvertisementItemData(AdCategory.FreeGacahbox);
                 AdvertisementManager.Instance.Show(itemData.AdSceneID, AdsType.RewardedVideo,
@@ -1550,13 +1542,13 @@ namespace Gravity.DontDance
         {
             GachaboxReplyMessage replyMsg = new GachaboxReplyMessage()
             {
-                ItemType = adsGacahbox.ItemType,
-                ItemID = adsGacahbox.ItemID,
-                Amount = adsGacahbox.Amount
+                ItemType = adsGachaboxEntry.ItemType,
+                ItemID = adsGachaboxEntry.ItemID,
+                Amount = adsGachaboxEntry.Amount
             };
 
-            if (adsGacahbox.ItemType == ItemType.SpecialItem &&
-                gameData.GetSpecialItemData(adsGacahbox.ItemID).ItemCategory ==
+            if (adsGachaboxEntry.ItemType == ItemType.SpecialItem &&
+                gameData.GetSpecialItemData(adsGachaboxEntry.ItemID).ItemCategory ==
                 SpecialItemData.Category.LastAvatar)
             {
                 replyMsg.ItemID = inventory.GachaboxTargetRewardItem.ItemID;
@@ -1564,7 +1556,7 @@ namespace Gravity.DontDance
                 replyMsg.Amount = 1;
             }
 
-            AddItem(adsGacahbox.ItemType, adsGacahbox.ItemID, adsGacahbox.Amount);
+            AddItem(adsGachaboxEntry.ItemType, adsGachaboxEntry.ItemID, adsGachaboxEntry.Amount);
 
             objectiveManager.PostEvent(KPIType.GacahboxAmount, 1);
 
@@ -1578,7 +1570,7 @@ namespace Gravity.DontDance
 
             clientService.RaiseReplyClaimAdsGachaboxRewardEvent(GachaboxResult.Success, replyMsg);
 
-            adsGacahbox = null;
+            adsGachaboxEntry = null;
         }
         #endregion
 
@@ -1847,11 +1839,11 @@ namespace Gravity.DontDance
             }
 
             // 如果道具已经解锁
-            var state = this.inventory.GetItemData(propId);
+            var collectItem = this.inventory.GetItemData(propId);
 
-            if (state != null)
+            if (collectItem != null)
             {
-                logger.Warn("Item {0} already added.", state.ItemID);
+                logger.Warn("Item {0} already added.", collectItem.ItemID);
                 return;
             }
 

@@ -108,8 +108,7 @@ namespace Gravity.DontDance {
 				case NetIncomingMessageType.DebugMessage:
 				case NetIncomingMessageType.WarningMessage:
 				case NetIncomingMessageType.ErrorMessage: {
-					var text = im.ReadString();
-					logger.Debug(text);
+					logger.Debug(im.ReadString());
 					break;
 				}
 				case NetIncomingMessageType.StatusChanged: {
@@ -129,9 +128,8 @@ namespace Gravity.DontDance {
 			}
 		}
 
-		public static IPAddress GetIPAddress(string ipv4) {
-			var ipAddress = IPAddress.Parse(ipv4);
-			return ipAddress;
+		public static IPAddress GetIPAddress(string address) {
+			return IPAddress.Parse(address);
 		}
 
 		void ProcessDataMessage(NetIncomingMessage im) {

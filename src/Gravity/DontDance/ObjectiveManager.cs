@@ -39,41 +39,41 @@ namespace Gravity.DontDance
 
 		public void PostEvent(KPIType type , int value)
 		{
-			List<IObjective> cdl = null;
-			List<ILevelObjective> curl = null;
+			List<IObjective> completedList = null;
+			List<ILevelObjective> currentCompletedList = null;
 
 			foreach (var d in objectiveList) {
 				d.ReceiveEvent(type, value);
 				if (d.Completed) {
-					if (cdl == null)
-						cdl = new List<IObjective> ();
-					cdl.Add (d);
+					if (completedList == null)
+						completedList = new List<IObjective> ();
+					completedList.Add (d);
 				}
 				if (d is ILevelObjective) {
-					var c = d as ILevelObjective;
-					if (c.CurrentLevelCompleted) {
-						if (curl == null)
-							curl = new List<ILevelObjective> ();
-						curl.Add (c);
+					var levelObjective = d as ILevelObjective;
+					if (levelObjective.CurrentLevelCompleted) {
+						if (currentCompletedList == null)
+							currentCompletedList = new List<ILevelObjective> ();
+						currentCompletedList.Add (levelObjective);
 					}
 				}
 			}
 
-			if (curl != null) {
-				foreach (var d in curl)
+			if (currentCompletedList != null) {
+				foreach (var d in currentCompletedList)
 					d.OnCurrentComplete ();
-				curl.Clear ();
+				currentCompletedList.Clear ();
 			}
 
-			if (cdl != null) {
-				foreach (var d in cdl) {
+			if (completedList != null) {
+				foreach (var d in completedList) {
 					objectiveList.Remove (d);
 				}
 
-				foreach (var d in cdl)
+				foreach (var d in completedList)
 					d.OnComplete ();
 
-				cdl.Clear ();
+				completedList.Clear ();
 
 				if (ObjectiveStateChanged != null)
 					ObjectiveStateChanged ();

@@ -46,14 +46,14 @@ namespace Gravity.DontDance {
 				Debug.Log("Begin Proc");
 			}
 
-			WaitHandle[] hs = new WaitHandle[] {
+			WaitHandle[] waitHandles = new WaitHandle[] {
 				runEvent,
 				quitEvent
 			};
 
 			while(true) {
 				// Work queued before Stop still runs once before the thread ends.
-				bool run = WaitHandle.WaitAny(hs) == 0 || runEvent.WaitOne(0);
+				bool run = WaitHandle.WaitAny(waitHandles) == 0 || runEvent.WaitOne(0);
 				bool quit = quitEvent.WaitOne(0);
 				if(!run) {
 					break;
