@@ -117,14 +117,12 @@ namespace Gravity
             var type = Type.GetType(buffer.ReadString());
             if (type != null && type.Assembly != typeof(ObjectWrapper).Assembly && !IsSerializableType(type))
                 throw new ArgumentException("Type not allowed in object wrapper");
-            var obj = buffer.ReadString().FromJson(type);
-            return new ObjectWrapper(obj);
+            return new ObjectWrapper(buffer.ReadString().FromJson(type));
         }
 
         private static void WriteEnum(this NetBuffer buffer, object value)
         {
-            int valueInt32 = Convert.ToInt32(value);
-            buffer.Write(valueInt32);
+            buffer.Write(Convert.ToInt32(value));
         }
 
         private static object ReadEnum(this NetBuffer buffer, Type type)
@@ -231,24 +229,24 @@ namespace Gravity
             ICollection<T> newCollection, ICollection<T> oldCollection)
             where T : System.IComparable<T>, IEquatable<T>
         {
-            var keysToRemove = new List<T>();
-            var keysToAdd = new List<T>();
-            SyncCollection(newCollection, oldCollection, false, keysToAdd, keysToRemove);
+            var itemsToRemove = new List<T>();
+            var itemsToAdd = new List<T>();
+            SyncCollection(newCollection, oldCollection, false, itemsToAdd, itemsToRemove);
 
-            writer.WritePrimitiveCollection(keysToRemove);
-            writer.WritePrimitiveCollection(keysToAdd);
+            writer.WritePrimitiveCollection(itemsToRemove);
+            writer.WritePrimitiveCollection(itemsToAdd);
         }
 
         public static void ReadPrimitiveCollectionDelta<T>(this NetBuffer reader,
             ICollection<T> collection) where T : System.IComparable<T>, IEquatable<T>
         {
-            var keysToRemove = reader.ReadPrimitiveCollection<T>();
-            var keysToAdd = reader.ReadPrimitiveCollection<T>();
+            var itemsToRemove = reader.ReadPrimitiveCollection<T>();
+            var itemsToAdd = reader.ReadPrimitiveCollection<T>();
 
-            foreach (var key in keysToRemove)
-                collection.Remove(key);
-            foreach (var key in keysToAdd)
-                collection.Add(key);
+            foreach (var item in itemsToRemove)
+                collection.Remove(item);
+            foreach (var item in itemsToAdd)
+                collection.Add(item);
         }
 
         public static void WritePrimitiveDictionaryDelta<K, V>(this NetBuffer writer,
@@ -347,24 +345,24 @@ namespace Gravity
             ICollection<T> newCollection, ICollection<T> oldCollection)
             where T : System.IComparable<T>, IEquatable<T>
         {
-            var keysToRemove = new List<T>();
-            var keysToAdd = new List<T>();
-            SyncCollection(newCollection, oldCollection, true, keysToAdd, keysToRemove);
+            var itemsToRemove = new List<T>();
+            var itemsToAdd = new List<T>();
+            SyncCollection(newCollection, oldCollection, true, itemsToAdd, itemsToRemove);
 
-            writer.WriteCollection(keysToRemove);
-            writer.WriteCollection(keysToAdd);
+            writer.WriteCollection(itemsToRemove);
+            writer.WriteCollection(itemsToAdd);
         }
 
         public static void ReadCollectionDelta<T>(this NetBuffer reader, 
             ICollection<T> collection) where T : System.IComparable<T>, IEquatable<T>
         {
-            var keysToRemove = reader.ReadCollection<T>();
-            var keysToAdd = reader.ReadCollection<T>();
+            var itemsToRemove = reader.ReadCollection<T>();
+            var itemsToAdd = reader.ReadCollection<T>();
 
-            foreach (var key in keysToRemove)
-                collection.Remove(key);
-            foreach (var key in keysToAdd)
-                collection.Add(key);
+            foreach (var item in itemsToRemove)
+                collection.Remove(item);
+            foreach (var item in itemsToAdd)
+                collection.Add(item);
         }
 
 
@@ -504,18 +502,18 @@ namespace Gravity
         }
 
         public static void WriteMessageDictionaryDelta<K, V>(this NetBuffer writer, 
-            IDictionary<K, V> newDictionary, IDictionary<K, V> oldKeyCollection)
+            IDictionary<K, V> newDictionary, IDictionary<K, V> oldDictionary)
             where K : System.IComparable<K> where V : IMessage, IMarkable
         {
             var keyCollectionToRemove = new List<K>();
             var dictionaryToAdd = new Dictionary<K, V>();
-            var dictionaryToShow = new Dictionary<K, V>();
-            SyncMessageDictionary(newDictionary, oldKeyCollection, dictionaryToAdd, 
-                keyCollectionToRemove, dictionaryToShow);
+            var dictionaryToUpdate = new Dictionary<K, V>();
+            SyncMessageDictionary(newDictionary, oldDictionary, dictionaryToAdd, 
+                keyCollectionToRemove, dictionaryToUpdate);
 
             writer.WritePrimitiveCollection(keyCollectionToRemove);
             writer.WriteMessageDictionary(dictionaryToAdd);
-            writer.WriteMessageDictionary(dictionaryToShow);
+            writer.WriteMessageDictionary(dictionaryToUpdate);
         }
 
         public static void ReadMessageDictionaryDelta<K, V>(this NetBuffer reader, 
