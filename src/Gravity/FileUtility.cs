@@ -9,8 +9,7 @@ namespace Gravity
 	{
 		public static void PrepareOutputPath(string path)
 		{
-			string directoryName;
-			directoryName = Path.GetDirectoryName(path);
+			string directoryName = Path.GetDirectoryName(path);
 			if (string.IsNullOrEmpty(directoryName))
 			{
 				return;

@@ -103,7 +103,7 @@ namespace Gravity
 		// --------------------------------------------------------------------------------------------
 		#region Implicit operators
 
-		public static implicit operator ObscuredDouble(double value)                                  { long rhs = GetRandomKey(); return new ObscuredDouble(Encrypt(value, rhs), rhs); }
+		public static implicit operator ObscuredDouble(double value)                                  { long key = GetRandomKey(); return new ObscuredDouble(Encrypt(value, key), key); }
 
 		public static implicit operator double(ObscuredDouble value)                                  { return value.InternalDecrypt(); }
 

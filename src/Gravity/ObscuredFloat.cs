@@ -109,7 +109,7 @@ namespace Gravity
 		// --------------------------------------------------------------------------------------------
 		#region Operators (allow to use encrypted variable in mathematical and/or comparison operations)
 
-		public static implicit operator ObscuredFloat(float value)                                      { int rhs = GetRandomKey(); return new ObscuredFloat(Encrypt(value, rhs), rhs); }
+		public static implicit operator ObscuredFloat(float value)                                      { int key = GetRandomKey(); return new ObscuredFloat(Encrypt(value, key), key); }
 
 		/// <summary>
 		/// Every read decrypts again; the float is never cached.

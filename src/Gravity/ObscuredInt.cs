@@ -70,7 +70,7 @@ namespace Gravity
 		// --------------------------------------------------------------------------------------------
 		#region Implicit operators
 
-		public static implicit operator ObscuredInt(int value)                                      { int rhs = GetRandomKey(); return new ObscuredInt(Encrypt(value, rhs), rhs); }
+		public static implicit operator ObscuredInt(int value)                                      { int key = GetRandomKey(); return new ObscuredInt(Encrypt(value, key), key); }
 
 		public static implicit operator int(ObscuredInt value)                                      { return value.InternalDecrypt(); }
 

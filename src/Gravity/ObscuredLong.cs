@@ -71,7 +71,7 @@ namespace Gravity
 		// --------------------------------------------------------------------------------------------
 		#region Implicit operators
 
-		public static implicit operator ObscuredLong(long value)                                    { long rhs = GetRandomKey(); return new ObscuredLong(Encrypt(value, rhs), rhs); }
+		public static implicit operator ObscuredLong(long value)                                    { long key = GetRandomKey(); return new ObscuredLong(Encrypt(value, key), key); }
 
 		public static implicit operator long(ObscuredLong value)                                    { return value.InternalDecrypt(); }
 

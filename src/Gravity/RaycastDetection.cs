@@ -90,15 +90,15 @@ namespace Gravity
 	        var pos = new Vector3(position.x, position.y, 10);
 	        if (pool.childCount > 0)
 	        {
-	            Transform obj = pool.GetChild(0);
-	            obj.gameObject.SetActive(true);
-	            obj.SetParent(null);
-	            obj.position = pos;
+	            Transform pooled = pool.GetChild(0);
+	            pooled.gameObject.SetActive(true);
+	            pooled.SetParent(null);
+	            pooled.position = pos;
 	            return;
 	        }
 
 	        var partical = Resources.Load<GameObject>("Click");
-	        GameObject clone = Instantiate(partical, pos, Quaternion.identity) as GameObject;
+	        GameObject clone = Instantiate(partical, pos, Quaternion.identity);
 	        clone.name = partical.name;
 
 	    }

@@ -64,7 +64,7 @@ namespace Gravity
 		/// </summary>
 		private string UpdateFormatString(LogLevel level, string format)
 		{
-			return format = string.Format("{0}|{1}|{2}", level, typeName, format);
+			return string.Format("{0}|{1}|{2}", level, typeName, format);
 		}
 
 		public void Trace(string format, params object[] args)

@@ -102,8 +102,8 @@ namespace Gravity
 		}
 
 		/// <summary>
-		/// cur trails one step behind last, so after the loop it holds the owner of the final
-		/// property. For "A.B.C" with A.B null, cur is null and the method returns false without
+		/// owner trails one step behind current, so after the loop it holds the owner of the final
+		/// property. For "A.B.C" with A.B null, owner is null and the method returns false without
 		/// setting anything. The loop also reads the final property's getter once before the set.
 		/// </summary>
 		public static bool SetPropertyValue(object obj, string propertyName, object value)
@@ -121,8 +121,8 @@ namespace Gravity
 			var names = propertyName.Split('.');
 
 			Type type = obj.GetType();
-			object last = obj;
-			object cur = null;
+			object current = obj;
+			object owner = null;
 
 			PropertyInfo prop = null;
 			foreach (var name in names)
@@ -133,21 +133,21 @@ namespace Gravity
 					throw new ArgumentException(string.Format("Failed to find property {0} in {1}", propertyName, obj));
 				}
 
-				cur = last;
-				if (last != null)
+				owner = current;
+				if (current != null)
 				{
-					last = prop.GetValue(last, null);
+					current = prop.GetValue(current, null);
 				}
 
 				type = prop.PropertyType;
 			}
 
-			if (cur == null)
+			if (owner == null)
 			{
 				return false;
 			}
 
-			prop.SetValue(cur, value, null);
+			prop.SetValue(owner, value, null);
 
 			return true;
 		}

@@ -61,17 +61,17 @@ namespace Gravity.Platform
 				return 0;
 			}
 
-			var vc = version.Split('.');
-			if (vc.Length != 3)
+			var parts = version.Split('.');
+			if (parts.Length != 3)
 			{
 				return 0;
 			}
 
-			var w = int.Parse(vc[0]);
-			var m = int.Parse(vc[1]);
-			var n = int.Parse(vc[2]);
+			var major = int.Parse(parts[0]);
+			var minor = int.Parse(parts[1]);
+			var patch = int.Parse(parts[2]);
 
-			return w * 10000 + m * 100 + n;
+			return major * 10000 + minor * 100 + patch;
 		}
 
 	    private class Nested

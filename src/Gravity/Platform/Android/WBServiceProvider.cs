@@ -442,10 +442,10 @@ namespace Gravity.Platform.Android
 	            Debug.Log("==> OnGameExit " + json);
 	        }
 
-	        var key = json.FromJson<bool>();
-	        if (key)
+	        var isExit = json.FromJson<bool>();
+	        if (isExit)
 	        {
-	            listener.OnGameExit(key);
+	            listener.OnGameExit(isExit);
 	        }
 	        else
 	        {
