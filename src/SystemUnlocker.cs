@@ -177,13 +177,13 @@ public class SystemUnlocker : MonoBehaviour {
         }
     }
 
-    private void EnableTarget(bool flag) {
-        foreach (var obj in trueTargets) {
-            obj.SetActive(flag);
+    private void EnableTarget(bool enable) {
+        foreach (var target in trueTargets) {
+            target.SetActive(enable);
         }
 
-        foreach (var obj in falseTargets) {
-            obj.SetActive(!flag);
+        foreach (var target in falseTargets) {
+            target.SetActive(!enable);
         }
     }
 
@@ -212,10 +212,10 @@ public class SystemUnlocker : MonoBehaviour {
         return canvas.worldCamera;
     }
 
-    private void SetToTutorialPanel(bool flag) {
+    private void SetToTutorialPanel(bool onPanel) {
         var tuMgr = TutorialGuideManager.Instance;
         var tr = transform;
-        if (flag) {
+        if (onPanel) {
             sliblingIndex = tr.GetSiblingIndex();
             layerIndex = gameObject.layer;
             parentNode = transform.parent;

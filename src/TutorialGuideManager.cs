@@ -500,14 +500,14 @@ public class TutorialGuideManager : MonoBehaviour {
         }
     }
 
-    void Client_ReplyGetTutorialFlagEvent(uint obj)
+    void Client_ReplyGetTutorialFlagEvent(uint flag)
     {
-        conditionTutorialFlag = obj;
+        conditionTutorialFlag = flag;
         foreach (var item in conditionStageDictionary)
         {
             foreach (var step in item.Value.stepList)
             {
-                if (((int)step.ralateConditionStage & (long)conditionTutorialFlag) != 0)
+                if (((int)step.ralateConditionStage & conditionTutorialFlag) != 0)
                 {
                     step.State = MissionState.Completed;
                 }
@@ -527,7 +527,7 @@ public class TutorialGuideManager : MonoBehaviour {
         //refresh unlock system data
         foreach (var item in unlockSystemData)
         {
-            if (((int)item.systemType & (long)conditionTutorialFlag) != 0)
+            if (((int)item.systemType & conditionTutorialFlag) != 0)
             {
                 item.unlocked = true;
             }
@@ -538,17 +538,17 @@ public class TutorialGuideManager : MonoBehaviour {
         }
     }
 
-    void Client_ReplySetTutorialFlagEvent(MissionResult arg1, uint arg2)
+    void Client_ReplySetTutorialFlagEvent(MissionResult result, uint flag)
     {
-        if (arg1 == MissionResult.Success)
+        if (result == MissionResult.Success)
         {
-            conditionTutorialFlag = arg2;
+            conditionTutorialFlag = flag;
         }
     }
 
-    void Client_ReplyGetTutorialStateEvent(int obj)
+    void Client_ReplyGetTutorialStateEvent(int state)
     {
-        currentStage = (GuideStageType)obj;
+        currentStage = (GuideStageType)state;
         RefreshTutorialData(true);
         if (enableDebug)
         {
@@ -556,13 +556,13 @@ public class TutorialGuideManager : MonoBehaviour {
         }
     }
 
-    void Client_ReplySetTutorialStateEvent(MissionResult arg1, int arg2)
+    void Client_ReplySetTutorialStateEvent(MissionResult result, int state)
     {
-        if (arg1 == MissionResult.Success)
+        if (result == MissionResult.Success)
         {
             if (enableDebug)
             {
-                Debug.LogFormat("Current stage change from {0} to {1}", currentStage, ((GuideStageType)arg2));
+                Debug.LogFormat("Current stage change from {0} to {1}", currentStage, ((GuideStageType)state));
             }
             TutorialStageState stageState = null;
             if (stageDictionary.TryGetValue(currentStage, out stageState))
@@ -574,7 +574,7 @@ public class TutorialGuideManager : MonoBehaviour {
                 }
             }
 
-            currentStage = (GuideStageType)arg2;
+            currentStage = (GuideStageType)state;
             RefreshTutorialData();
         }
     }
@@ -994,9 +994,9 @@ public class TutorialGuideManager : MonoBehaviour {
         return transformedPos;
     }
 
-    public void EnableTransparenMask(bool flag)
+    public void EnableTransparenMask(bool transparent)
     {
-        if(flag)
+        if(transparent)
         {
             var color = mask.color;
             color.a = 0;
@@ -1212,14 +1212,12 @@ public class TutorialGuideManager : MonoBehaviour {
 
     public string GetTutorialContent(TutorialGuideStepItem item)
     {
-        string ret = string.Empty;
-        return ret;
+        return string.Empty;
     }
 
     public string GetTutorialContent(ConditionTutorialStepItem item)
     {
-        string ret = string.Empty;
-        return ret;
+        return string.Empty;
     }
 
 

@@ -121,7 +121,7 @@ public class TutorialItemBinder : MonoBehaviour, ITutorialItem
             }
             runingTimeExtraValue = value;
             extraCondition = false;
-            var lastRegisterSt = registerSuccess;
+            var wasRegistered = registerSuccess;
 
             if (gameObject.activeInHierarchy && !registerSuccess)
             {
@@ -181,7 +181,7 @@ public class TutorialItemBinder : MonoBehaviour, ITutorialItem
                 default:
                     break;
             }
-            if (lastRegisterSt)
+            if (wasRegistered)
             {
                 if (isConditionTutorial)
                 {
@@ -524,12 +524,12 @@ public class TutorialItemBinder : MonoBehaviour, ITutorialItem
         return canvas.worldCamera;
     }
 
-    private void SetHighLight(bool flag)
+    private void SetHighLight(bool highLight)
     {
         var TG = TutorialGuideManager.Instance;
         var trans = this.transform;
-        this.highLightEnabled = flag;
-        if (flag)
+        this.highLightEnabled = highLight;
+        if (highLight)
         {
             sliblingIndex = trans.GetSiblingIndex();
             layerIndex = trans.gameObject.layer;
@@ -557,7 +557,7 @@ public class TutorialItemBinder : MonoBehaviour, ITutorialItem
     /// <summary>
     /// 设置到指定教学值面板上，或者恢复原来状态
     /// </summary>
-    private void SetToTutorialPanel(bool flag)
+    private void SetToTutorialPanel(bool onPanel)
     {
         if (disableTutorialView || this.EnableHightLight)
         {
@@ -567,7 +567,7 @@ public class TutorialItemBinder : MonoBehaviour, ITutorialItem
         var trans = targetView ?
             targetView : transform;
 
-        if (flag)
+        if (onPanel)
         {
             sliblingIndex = trans.GetSiblingIndex();
             layerIndex = trans.gameObject.layer;
@@ -609,7 +609,7 @@ public class TutorialItemBinder : MonoBehaviour, ITutorialItem
 
         if (useTransparentMask)
         {
-            TG.EnableTransparenMask(flag);
+            TG.EnableTransparenMask(onPanel);
         }
 
         var layoutGroup = pivot ?                      
@@ -618,7 +618,7 @@ public class TutorialItemBinder : MonoBehaviour, ITutorialItem
 
         if (layoutGroup)
         {
-            layoutGroup.enabled = !flag;
+            layoutGroup.enabled = !onPanel;
         }
     }
 
