@@ -680,8 +680,7 @@ public class ScreenManagerEx : MonoBehaviour
         {
             stateStack.Push(state);
         }
-        var peekState = stateStack.Peek();
-        ChangeState(peekState);
+        ChangeState(stateStack.Peek());
     }
 
     public void RegisterStateEvent(string name, System.Action enter, System.Action exit)
@@ -834,9 +833,7 @@ public class ScreenManagerEx : MonoBehaviour
                 continue;
             }
 
-            int finalIndex = index * panelOrderStep;
-
-            item.sortingGroup.ApplySortingOrder(finalIndex);
+            item.sortingGroup.ApplySortingOrder(index * panelOrderStep);
 
             index++;
         }

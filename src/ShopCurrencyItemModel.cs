@@ -33,8 +33,7 @@ public class ShopCurrencyItemModel : ShopItemModel
     public string Owner {
         get {
             if (nestedCurrencyItemData.CurrencyType == CurrencyType.Diamond) {
-                string textNameKey = "ShopOwner_Desc";
-                return string.Format(Localization.Instance.Get(textNameKey), PlayerCharacter.Instance.Diamond);
+                return string.Format(Localization.Instance.Get("ShopOwner_Desc"), PlayerCharacter.Instance.Diamond);
             }
             return "";
         }
@@ -50,8 +49,7 @@ public class ShopCurrencyItemModel : ShopItemModel
 
     public override string ItemName {
         get {
-            string textNameKey = nestedCurrencyItemData.Name;
-            return string.Format(Localization.Instance.Get(textNameKey), nestedCurrencyItemData.Amount);
+            return string.Format(Localization.Instance.Get(nestedCurrencyItemData.Name), nestedCurrencyItemData.Amount);
         }
     }
 

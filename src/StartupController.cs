@@ -48,8 +48,7 @@ public class StartupController : BindableMonoBehaviour {
     private void Start() {
         StartNextTask();
 
-        BindingManager bindingManager = BindingManager.Instance;
-        bindingManager.AddSource(this, "Startup");
+        BindingManager.Instance.AddSource(this, "Startup");
     }
 
     private void OnDestroy() {
@@ -67,8 +66,7 @@ public class StartupController : BindableMonoBehaviour {
 
     private void Update() {
         if (currentTask != null) {
-            var done = currentTask.IsDone;
-            if (done) {
+            if (currentTask.IsDone) {
                 StartNextTask();
             }
             else {

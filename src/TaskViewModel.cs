@@ -115,8 +115,7 @@ public class GameTaskModel : BindableObject
             if(!SetProperty(ref maxProgress, value))
                 return;
             Description = string.Format("{0}", maxProgress);
-            string format = "<color=yellow>{0}</color>/{1}";
-            ProgressDesc = string.Format(format, (int)currentDoneProgress, (int)maxProgress);
+            ProgressDesc = string.Format("<color=yellow>{0}</color>/{1}", (int)currentDoneProgress, (int)maxProgress);
         }
     }
 
@@ -486,11 +485,11 @@ public class TaskViewModel : BindableMonoBehaviour
         taskModelDictionary = new Dictionary<KPIType, GameTaskModel>();
         currentTaskModelContainer = new Dictionary<KPIType, List<GameTaskModel>>();
         //预加载对应的控值数据
-        foreach (var i in data.kpiConfigDictionary)
+        foreach (var pair in data.kpiConfigDictionary)
         {
-            GameTaskModel task = new GameTaskModel(i.Value, 1);
-            taskModelDictionary.Add(i.Key, task);
-            task.dataType = i.Key;
+            GameTaskModel task = new GameTaskModel(pair.Value, 1);
+            taskModelDictionary.Add(pair.Key, task);
+            task.dataType = pair.Key;
             taskModelList.Add(task);
         }
         isEndlessLevel = LevelManager.Instance.levelType == LevelType.EndlessLevel;
@@ -603,14 +602,13 @@ public class TaskViewModel : BindableMonoBehaviour
         otherTaskItems.Clear();
         if (InGameData.Instance && InGameData.Instance.UseExternalData)
         {
-            var data = GlobalManager.Instance.levelData;
-            LevelData ld = datas.GetLevelData(data.lastLevelID);
+            LevelData ld = datas.GetLevelData(GlobalManager.Instance.levelData.lastLevelID);
             if (ld == null || ld.LevelTasks == null)
                 return;
             LevelTaskDescription = ld.LevelTaskDescription;
-            foreach (var i in ld.LevelTasks)
+            foreach (var taskID in ld.LevelTasks)
             {
-                var taskData = datas.GetLevelTaskData(i);
+                var taskData = datas.GetLevelTaskData(taskID);
                 var task = new GameTaskModel(kpiDictionary[taskData.TaskType], taskData.TaskTargetValue);
                 task.dataType = taskData.TaskType;
                 task.UpdateDescIconName("{0}", taskData.TaskTypeIconName, taskData.TaskTypeDescription);
@@ -639,9 +637,9 @@ public class TaskViewModel : BindableMonoBehaviour
     public LevelEndMessage UpdateStatisticData()
     {
         var message = new LevelEndMessage();
-        foreach (var i in taskModelDictionary)
+        foreach (var pair in taskModelDictionary)
         {
-            message.valueDictionary.Add(i.Key, Mathf.CeilToInt(i.Value.CurrentDoneProgress));
+            message.valueDictionary.Add(pair.Key, Mathf.CeilToInt(pair.Value.CurrentDoneProgress));
         }
         return message;
     }

@@ -156,8 +156,7 @@ public class UIFlyItem : MonoBehaviour
         float nomalizedTime;
         if (!mainMenu)
         {
-            float deltaTime = Time.unscaledDeltaTime;
-            timer.Update(deltaTime);
+            timer.Update(Time.unscaledDeltaTime);
         }
         else
         {
@@ -214,8 +213,7 @@ public class UIFlyItem : MonoBehaviour
 
         if (!mainMenu)
         {
-            float deltaTime = Time.unscaledDeltaTime;
-            timer.Update(deltaTime);
+            timer.Update(Time.unscaledDeltaTime);
         }
         else
         {

@@ -60,9 +60,9 @@ public class UIItemFlyManager : MonoBehaviour
     void Start()
     {
         targetTransformDic = new Dictionary<TargetType, RewardTargetConfig>();
-        foreach (var temp in rewardTarget)
+        foreach (var config in rewardTarget)
         {
-            targetTransformDic.Add(temp.type, temp);
+            targetTransformDic.Add(config.type, config);
         }
     }
 
@@ -87,9 +87,9 @@ public class UIItemFlyManager : MonoBehaviour
         }
         pendingList.Clear();
     }
-    public void RegisterFlyItem(GameObject instance)
+    public void RegisterFlyItem(GameObject flyItem)
     {
-        this.currentActiveContainer.Add(instance);
+        this.currentActiveContainer.Add(flyItem);
     }
 
     public void ClearFlyInstance()

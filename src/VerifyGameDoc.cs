@@ -57,7 +57,6 @@ public class VerifyGameDoc : MonoBehaviour, ITask {
             return default(T);
         }
         EncryptionService encryption = EncryptionService.Instance;
-        T saveData = SaveHelper.Load<T>(path, encryption);
-        return saveData;
+        return SaveHelper.Load<T>(path, encryption);
     }
 }

@@ -67,9 +67,8 @@ public class ViewFlyItem : MonoBehaviour
         if (!enableFlying) return;
         
         timer.Update();
-        var time = timer.NormalizedTime;
         transform.position = BezierCurvy.Bezier(startPosition + currentHandleIn,
-            startPosition, targetPosition, targetPosition, time);
+            startPosition, targetPosition, targetPosition, timer.NormalizedTime);
         
         if (timer.IsEnd)
         {
