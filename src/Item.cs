@@ -22,9 +22,9 @@ public class Item : MonoBehaviour
     public void Init()
     {
         IsDeath = false;
-        string name = gameObject.name;
-        name = name.Substring(0, name.Length - 4);
-        ItemID = GameDataSet.Instance.GetItemIdByName(name);
+        string itemName = gameObject.name;
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
+        ItemID = GameDataSet.Instance.GetItemIdByName(itemName);
     }
 
     private void OnTriggerEnter2D(Collider2D collision)

@@ -23,24 +23,24 @@ public class Level1 : LevelFrame
     {
         base.ClickInteract(obj);
 
-        string itemName = obj.name;
-        if (itemName == bamboo.name && !ItemManager.Instance.IsGridsFull())
+        string objName = obj.name;
+        if (objName == bamboo.name && !ItemManager.Instance.IsGridsFull())
         {
             bamboo.SetActive(false);
-            PopItemMessageBox(itemName);
+            PopItemMessageBox(objName);
             AddStep();
         }
     }
 
     public override void ItemInteract(GameObject item, GameObject obj)
     {
-        string name = item.name;
-        name = name.Substring(0, name.Length - 4);
+        string itemName = item.name;
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         string objName = obj.name;
 
         Item itemScript = item.GetComponent<Item>();
 
-        if (name == bamboo.name && objName == loudspeaker.name && currentStep == 1)
+        if (itemName == bamboo.name && objName == loudspeaker.name && currentStep == 1)
         {
             itemScript.IsDeath = true;
             AddStep();
@@ -61,8 +61,7 @@ public class Level1 : LevelFrame
         {
             return;
         }
-        MessageBoxManager.MessageBoxArgs args = new MessageBoxManager.MessageBoxArgs();
-        MessageBoxManager.Instance.Open("HelpMessagebox", args);
+        MessageBoxManager.Instance.Open("HelpMessagebox", new MessageBoxManager.MessageBoxArgs());
         HelpBoxViewModel.Instance.Init();
     }
 }

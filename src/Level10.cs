@@ -19,30 +19,30 @@ public class Level10 : LevelFrame
     {
         base.ClickInteract(obj);
 
-        string itemName = obj.name;
-        if (itemName == brick.name)
+        string objName = obj.name;
+        if (objName == brick.name)
         {
             TurnOverBrick(brick);
             dryLand.SetActive(true);
             AddStep();
         }
-        else if (itemName == fertilizer.name && !ItemManager.Instance.IsGridsFull())
+        else if (objName == fertilizer.name && !ItemManager.Instance.IsGridsFull())
         {
             AddStep();
             fertilizer.SetActive(false);
-            PopItemMessageBox(itemName);
+            PopItemMessageBox(objName);
         }
     }
 
     public override void ItemInteract(GameObject item, GameObject obj)
     {
-        string name = item.name;
-        name = name.Substring(0, name.Length - 4);
+        string itemName = item.name;
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         string objName = obj.name;
 
         Item itemScript = item.GetComponent<Item>();
 
-        if (name == fertilizer.name && objName == dryLand.name)
+        if (itemName == fertilizer.name && objName == dryLand.name)
         {
             AddStep();
             itemScript.IsDeath = true;
@@ -54,7 +54,7 @@ public class Level10 : LevelFrame
             seq.Insert(0.5f, loudspeaker.transform.DOLocalRotate(new Vector3(0, 0, -180), 1f));
             PlaySound("Hit", 0.5f);
         }
-        else if(name == fertilizer.name && objName == mamason.name)
+        else if(itemName == fertilizer.name && objName == mamason.name)
         {
             itemScript.IsDeath = true;
             mamasonCom.PlayAnimation("Akimbo");

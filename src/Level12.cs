@@ -60,7 +60,7 @@ public class Level12 : LevelFrame
     public override void ItemInteract(GameObject item, GameObject obj)
     {
         var itemName = item.name;
-        itemName = itemName.Substring(0, itemName.Length - 4);
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         var objName = obj.name;
         var itemComponent = item.GetComponent<Item>();
 
@@ -84,8 +84,8 @@ public class Level12 : LevelFrame
                 {
                     if (animator.transform.parent.name != mamasonCom.frontDama.name)
                     {
-                        var localPosition = animator.transform.localPosition.x;
-                        animator.transform.DOLocalMoveX(localPosition + 2.4f, 1f);   
+                        var localX = animator.transform.localPosition.x;
+                        animator.transform.DOLocalMoveX(localX + 2.4f, 1f);   
                     }
                 }
             },1f);

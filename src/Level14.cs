@@ -69,7 +69,7 @@ public class Level14 : LevelFrame
     public override void ItemInteract(GameObject item, GameObject obj)
     {
         var itemName = item.name;
-        itemName = itemName.Substring(0, itemName.Length - 4);
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         var objName = obj.name;
         var itemComponent = item.GetComponent<Item>();
         if (itemName == trash.name && objName == loudspeaker.name)

@@ -97,19 +97,19 @@ public class Level17:LevelFrame
     public override void ItemInteract(GameObject item, GameObject obj)
     {
         string itemName = item.name;
-        itemName = itemName.Substring(0, itemName.Length - 4);
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         string objName = obj.name;
-        var i = item.GetComponent<Item>();
+        var itemComponent = item.GetComponent<Item>();
         if (itemName == scissors.name && objName == santa.name)
         {
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             santa.transform.GetChild(1).gameObject.SetActive(false);
             bamboo.SetActive(true);
             return;
         }
         if(itemName == bamboo.name && objName == loudspeaker.name)
         {
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             AddStep();
             xiaoMing3.SetActive(false);
             StartCoroutine(ActionOfXM(0.5f, xiaoMing1, "CloseSound"));
@@ -119,7 +119,7 @@ public class Level17:LevelFrame
         }
         if(itemName == soccer.name && objName == xiaoMing3.name)
         {
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             GameController.Instance.LevelFail(FailResult.CoverFace, 5);
             soccer.transform.position = new Vector3(2.26f, -2.72f);
             soccer.GetComponent<Collider2D>().enabled = false;

@@ -32,8 +32,7 @@ public class Level18:LevelFrame
             clickPosterNum++;
             if(clickPosterNum == 3)
             {
-                Quaternion quaternion = Quaternion.Euler(0, 0, -45);
-                poster.transform.parent.rotation = quaternion;
+                poster.transform.parent.rotation = Quaternion.Euler(0, 0, -45);
                 crevice.SetActive(true);
             }
         }
@@ -73,28 +72,28 @@ public class Level18:LevelFrame
     public override void ItemInteract(GameObject item, GameObject obj)
     {
         string itemName = item.name;
-        itemName = itemName.Substring(0, itemName.Length - 4);
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         string objName = obj.name;
-        var i = item.GetComponent<Item>();
+        var itemComponent = item.GetComponent<Item>();
         if (itemName == shampoo.name && objName == xiaoMing.name)
         {
             PlaySound("Duang");
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             xiaoMing.GetComponent<ActionTrigger>().TriggerAction();
             GameController.Instance.LevelFail(FailResult.Normall, 2f);
         }
         if (itemName == shampoo.name && objName == oldMan.name)
         {
             PlaySound("Duang");
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             oldMan.GetComponent<ActionTrigger>().TriggerAction();
             AddStep();
             var seq = DOTween.Sequence();
-            ToolHelper.DelayCallBack(new TweenCallback(() =>
+            ToolHelper.DelayCallBack(() =>
             {
                 mamasonCom.PlayAnimation("Lustfully");
                 mamason.transform.DOLocalMove(new Vector3(-0.76f, 0.56f, 0), 1);
-            }), 0.5f);
+            }, 0.5f);
         }
     }
 }

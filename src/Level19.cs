@@ -65,10 +65,10 @@ public class Level19:LevelFrame
             {
                 xiaoMing3.GetComponent<Animator>().SetTrigger("Head");
             });
-            ToolHelper.DelayCallBack(new TweenCallback(() =>
+            ToolHelper.DelayCallBack(() =>
             {
                 bang.GetComponent<SpriteRenderer>().DOFade(0, 0.5f);
-            }),2);
+            },2);
             return;
         }
         if(objName == loudspeaker.name&&currentStep== maxStep - 1)
@@ -88,14 +88,14 @@ public class Level19:LevelFrame
     public override void ItemInteract(GameObject item, GameObject obj)
     {
         string itemName = item.name;
-        itemName = itemName.Substring(0, itemName.Length - 4);
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         string objName = obj.name;
-        var i = item.GetComponent<Item>();
+        var itemComponent = item.GetComponent<Item>();
         if (itemName == key.name && objName == cage.name)
         {
             PlaySound("Unlocked");
             AddStep();
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             obj.transform.GetChild(0).gameObject.SetActive(true);
             obj.transform.GetChild(1).gameObject.SetActive(false);
             obj.GetComponent<Collider2D>().enabled = false;
@@ -105,7 +105,7 @@ public class Level19:LevelFrame
         if(itemName=="Fishingrod"&&objName== key.name)
         {
             AddStep();
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             xiaoMing1.SetActive(false);
             StartCoroutine(ActionOfXM(0, xiaoMing2, "Fishing"));
             var seq = DOTween.Sequence();

@@ -42,12 +42,12 @@ public class Level2:LevelFrame
     {
 
         string itemName = item.name;
-        itemName = itemName.Substring(0, itemName.Length - 4);
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         string objName = obj.name;
-        var i = item.GetComponent<Item>();
+        var itemComponent = item.GetComponent<Item>();
         if (itemName == poster.name && objName == oldMan.name)
         {
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             AddStep();
             oldMan.GetComponentInChildren<Animator>().SetTrigger("Lustfully");
             oldMan.transform.DOMove(new Vector3(3, -0.5f, 0), 0.5f).OnComplete(()=> {
@@ -58,7 +58,7 @@ public class Level2:LevelFrame
         }
         if (itemName == bamboo.name && objName == loudspeaker.name)
         {
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             AddStep();
             StartCoroutine(ActionOfXM(0.5f, xiaoMing1, "CloseSound"));
             CloseSound(1f);

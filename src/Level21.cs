@@ -63,7 +63,7 @@ public class Level21:LevelFrame
         {
             AddStep();
             StartCoroutine(ActionOfXM(0.5f, xiaoMing0, "Crouch1"));
-            ToolHelper.DelayCallBack(new TweenCallback(() => loudspeaker.GetComponentInChildren<Animator>().SetTrigger("Kill")),1);
+            ToolHelper.DelayCallBack(() => loudspeaker.GetComponentInChildren<Animator>().SetTrigger("Kill"),1);
             PlaySound("Turnoff", 1f);
 
         }
@@ -72,37 +72,37 @@ public class Level21:LevelFrame
     {
         
         string itemName = item.name;
-        itemName = itemName.Substring(0, itemName.Length - 4);
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         string objName = obj.name;
-        var i = item.GetComponent<Item>();
+        var itemComponent = item.GetComponent<Item>();
         if (itemName == nekophones.name && objName == audience.name)
         {
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             AddStep();
             nekophones.SetActive(true);
-            ToolHelper.DelayCallBack(new TweenCallback(() => TurnLusty()), 0.5f);
+            ToolHelper.DelayCallBack(() => TurnLusty(), 0.5f);
         }
         if (itemName == "Maid"&& objName == audience.name)
         {
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             AddStep();
             audience.transform.GetChild(1).gameObject.SetActive(false);
             audience.transform.GetChild(2).gameObject.SetActive(true);
-            ToolHelper.DelayCallBack(new TweenCallback(() => TurnLusty()), 0.5f);
+            ToolHelper.DelayCallBack(() => TurnLusty(), 0.5f);
         }else if(itemName == trash.name && objName == mamason.name)
         {
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             GameController.Instance.LevelFail(FailResult.Normall, 2);
             mamasonCom.PlayAnimation("Akimbo");
         }else if(itemName == trash.name && objName == oldMan.name)
         {
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             GameController.Instance.LevelFail(FailResult.Normall, 2);
             oldMan.GetComponentInChildren<Animator>().SetTrigger("Akimbo");
         }
         if (itemName == coin.name && objName == clothesShop.name)
         {
-            i.IsDeath = true;
+            itemComponent.IsDeath = true;
             AddStep();
             PopItemMessageBox("Maid");
         }

@@ -58,8 +58,8 @@ public class Level22 : LevelFrame
             canClickBaoAn = false;
             ToolHelper.DelayCallBack(() => { canClickBaoAn = true; }, 0.5f);
             clickBaoAn++;
-            var outputPara = "Idle" + (clickBaoAn + 1);
-            StartCoroutine(ActionOfXM(0.5f, security, outputPara));
+            var trigger = "Idle" + (clickBaoAn + 1);
+            StartCoroutine(ActionOfXM(0.5f, security, trigger));
             //晚安之吻
             if (clickBaoAn == 3)
             {
@@ -104,7 +104,7 @@ public class Level22 : LevelFrame
     public override void ItemInteract(GameObject item, GameObject obj)
     {
         var itemName = item.name;
-        itemName = itemName.Substring(0, itemName.Length - 4);
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         var objName = obj.name;
         var itemCom = item.GetComponent<Item>();
         //赃物投币

@@ -69,8 +69,8 @@ public class Level25 : LevelFrame
             canClickBaoAn = false;
             ToolHelper.DelayCallBack(() => { canClickBaoAn = true; }, 0.5f);
             clickBaoAn++;
-            var outputPara = "Idle" + (clickBaoAn + 1);
-            StartCoroutine(ActionOfXM(0.5f, securityGuard, outputPara));
+            var trigger = "Idle" + (clickBaoAn + 1);
+            StartCoroutine(ActionOfXM(0.5f, securityGuard, trigger));
             if (clickBaoAn == 3)
             {
                 coins[2].SetActive(true);
@@ -111,7 +111,7 @@ public class Level25 : LevelFrame
     public override void ItemInteract(GameObject item, GameObject obj)
     {
         var itemName = item.name;
-        itemName = itemName.Substring(0, itemName.Length - 4);
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         var objName = obj.name;
         var itemCom = item.GetComponent<Item>();
         if (itemName == "Coin" && objName == coinMachine.name && index<5)

@@ -44,7 +44,7 @@ public class Level7 : LevelFrame
     public override void ItemInteract(GameObject item, GameObject obj)
     {
         var itemName = item.name;
-        itemName = itemName.Substring(0, itemName.Length - 4);
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         var objName = obj.name;
         var itemModel = item.GetComponent<Item>();
         //篮球物品交互篮球队篮球飞出整个画面，篮球队攻击，flysprite上台，扩音器炸了

@@ -52,7 +52,7 @@ public class Level9 : LevelFrame
     public override void ItemInteract(GameObject item, GameObject obj)
     {
         var itemName = item.name;
-        itemName = itemName.Substring(0, itemName.Length - 4);
+        itemName = itemName.Substring(0, itemName.Length - ItemManager.Suffix.Length);
         var objName = obj.name;
         var itemModel = item.GetComponent<Item>();
         if (itemName == sword.name && objName == kid.name)
