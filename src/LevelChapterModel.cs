@@ -4,13 +4,10 @@
  * subscription.
  */
 using Gravity.DataBinding;
-
 using Gravity.DontDance;
 
 public class LevelChapterModel : BindableObject
-
 {
-
     LevelChapterData nestLevelChapterData;
 
     /// <summary>
@@ -21,31 +18,19 @@ public class LevelChapterModel : BindableObject
     internal int finishLevelAmount;
 
     public string ChapterName
-
     {
-
         get
-
         {
-
             return nestLevelChapterData.ChapterName;
-
         }
-
     }
 
     public string ChapterTitleBg
-
     {
-
         get
-
         {
-
             return nestLevelChapterData.ChapterBg;
-
         }
-
     }
 
     /// <summary>
@@ -53,17 +38,11 @@ public class LevelChapterModel : BindableObject
     /// list; 3 finished with 8 items gives 3/8.
     /// </summary>
     public string ChapterFinishStatus
-
     {
-
         get
-
         {
-
             return string.Format("{0}/{1}", nestState.FinishLevelAmount, levelItemList.Count);
-
         }
-
     }
     /// <summary>
     /// Created empty; the constructor adds no items.
@@ -71,50 +50,31 @@ public class LevelChapterModel : BindableObject
     private ObservableList<LevelItemModel> levelItemList;
 
     public ObservableList<LevelItemModel> LevelItemList
-
     {
-
         get { return levelItemList; }
-
     }
 
     public LevelChapterModel(LevelChapterData levelChapterData)
-
     {
-
         nestLevelChapterData = levelChapterData;
-
         nestState = new LevelChapterState();
-
         levelItemList = new ObservableList<LevelItemModel>();
-
     }
 
     /// <summary>
     /// Subscribes to the new state so FinishLevelAmount changes refresh ChapterFinishStatus.
     /// </summary>
     public void SetStateMsg(LevelChapterState state)
-
     {
-
         nestState = state;
-
         nestState.PropertyChanged += OnStatePropertyChanged;
-
     }
 
-    void OnStatePropertyChanged(object obj, string propertyName)
-
+    void OnStatePropertyChanged(object sender, string propertyName)
     {
-
         if (propertyName == "FinishLevelAmount")
-
         {
-
             NotifyPropertyChanged("ChapterFinishStatus");
-
         }
-
     }
-
 }

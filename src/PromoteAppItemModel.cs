@@ -3,13 +3,10 @@
  * showings of the app to WBServiceProvider by the entry's id.
  */
 using Gravity.DataBinding;
-
 using Gravity.Platform.Android;
 
 public class PromoteAppItemModel : BindableObject
-
 {
-
     AppInfo nestAppInfo;
     ICommand selectedCommand;
 
@@ -17,38 +14,24 @@ public class PromoteAppItemModel : BindableObject
     /// Returns the entry's icon field.
     /// </summary>
     public string UrlString
-
     {
-
         get { return nestAppInfo.icon; }
-
     }
     public ICommand SelectedCommand
-
     {
-
         get { return selectedCommand; }
-
         set { this.SetProperty(ref selectedCommand, value, "SelectedCommand"); }
-
     }
 
     public PromoteAppItemModel(AppInfo info)
-
     {
-
         nestAppInfo = info;
-
         selectedCommand = new RelayCommand(ClickTargetApp);
-
     }
 
     void ClickTargetApp()
-
     {
-
         WBServiceProvider.Instance.ClickPromoteApp(nestAppInfo.id);
-
     }
 
     /// <summary>
@@ -56,11 +39,7 @@ public class PromoteAppItemModel : BindableObject
     /// SelectedCommand.
     /// </summary>
     public void ShowTargetApp()
-
     {
-
         WBServiceProvider.Instance.ShowPromoteApp(nestAppInfo.id);
-
     }
-
 }
