@@ -183,7 +183,7 @@ public class AchievementMissionItemModel : BindableObject, IMissionItemModel, IC
     /// CurrentValue and Level changes both affect the target or the progress text, so they raise
     /// the same five notifications; IsDone and IsGetAward depend only on State.
     /// </summary>
-    private void OnMissionMsgPropertyChanged(object obj, string propertyName)
+    private void OnMissionMsgPropertyChanged(object sender, string propertyName)
     {
         if (propertyName == "State")
         {

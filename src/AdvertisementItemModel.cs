@@ -160,7 +160,7 @@ public class AdvertisementItemModel : BindableObject
     /// Only ItemState changes are relayed; a ViewCount change raises no notification for
     /// ViewAdCount here.
     /// </summary>
-    private void OnStatePropertyChanged(object obj, string propertyName)
+    private void OnStatePropertyChanged(object sender, string propertyName)
     {
         if (propertyName == "ItemState")
         {

@@ -135,7 +135,7 @@ public class AvatarMissionItemModel : Gravity.DataBinding.BindableObject
 
     }
 
-    void OnMissionMsgPropertyChanged(object obj, string propertyName)
+    void OnMissionMsgPropertyChanged(object sender, string propertyName)
 
     {
 

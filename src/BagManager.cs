@@ -234,7 +234,7 @@ public class BagManager
     /// <summary>
     /// 更新角色列表组数据
     /// </summary>
-    private void OnCharacterItemsCollectionChanged(object obj, NotifyCollectionChangedEventArgs args)
+    private void OnCharacterItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
     {
         switch (args.Action)
         {
@@ -259,7 +259,7 @@ public class BagManager
         }
     }
 
-    private void OnTailItemsCollectionChanged(object obj, NotifyCollectionChangedEventArgs args)
+    private void OnTailItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
     {
         switch (args.Action)
         {
@@ -284,7 +284,7 @@ public class BagManager
         }
     }
 
-    private void OnRoadItemsCollectionChanged(object obj, NotifyCollectionChangedEventArgs args)
+    private void OnRoadItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
     {
         switch (args.Action)
         {
@@ -309,7 +309,7 @@ public class BagManager
         }
     }
 
-    private void OnCollectionChanged(object obj, NotifyCollectionChangedEventArgs args)
+    private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
     {
         switch (args.Action)
         {

@@ -225,7 +225,7 @@ public class DailyMissionsItemModel : BindableObject, IMissionItemModel, ICompar
         ShowRewardDetailCommand = new RelayCommand(ClickIconAction);
     }
 
-    void nestMissionMsg_PropertyChanged(object obj, string propertyName)
+    void nestMissionMsg_PropertyChanged(object sender, string propertyName)
 
     {
 

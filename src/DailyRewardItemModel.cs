@@ -299,7 +299,7 @@ public class DailyRewardItemModel : BindableObject
     /// <summary>
     /// A SignDays change re-raises all four properties that are derived from it.
     /// </summary>
-    void PlayerMsg_PropertyChanged(object obj, string propertyName)
+    void PlayerMsg_PropertyChanged(object sender, string propertyName)
 
     {
 

@@ -80,7 +80,7 @@ public class GamePackageItemModel : ShopItemModel
     #endregion
 
     #region Delegate Event Function
-    private void OnPaymentMsgPropertyChanged(object obj, string propertyName) {
+    private void OnPaymentMsgPropertyChanged(object sender, string propertyName) {
         if (propertyName == "PackageFlag") {
             NotifyPropertyChanged("IsOwnPackage");
         }

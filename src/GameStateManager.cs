@@ -22,7 +22,7 @@ public class GameStateManager
         }
     }
 
-    private void OnAdItemStatesCollectionChanged(object obj, NotifyCollectionChangedEventArgs args)
+    private void OnAdItemStatesCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
     {
         switch (args.Action)
         {
@@ -120,7 +120,7 @@ public class GameStateManager
     }
     #endregion Singleton
 
-    private void StateMsg_PropertyChanged(object obj, string propertyName)
+    private void StateMsg_PropertyChanged(object sender, string propertyName)
     {
     }
 
@@ -238,7 +238,7 @@ public class GameStateManager
         }
     }
 
-    private void OnLevelChapterStatesCollectionChanged(object obj, NotifyCollectionChangedEventArgs args)
+    private void OnLevelChapterStatesCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
     {
         switch (args.Action)
         {
@@ -265,7 +265,7 @@ public class GameStateManager
         }
     }
 
-    private void OnLevelStatesCollectionChanged(object obj, NotifyCollectionChangedEventArgs args)
+    private void OnLevelStatesCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
     {
         switch (args.Action)
         {
@@ -368,7 +368,7 @@ public class GameStateManager
         stateMsg.AvatarMissions.CollectionChanged += OnAvatarMissionsCollectionChanged;
     }
 
-    private void DailyMissions_CollectionChanged(object obj, NotifyCollectionChangedEventArgs args)
+    private void DailyMissions_CollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
     {
         switch (args.Action)
         {
@@ -415,7 +415,7 @@ public class GameStateManager
         }
     }
 
-    private void OnAvatarMissionsCollectionChanged(object obj, NotifyCollectionChangedEventArgs args)
+    private void OnAvatarMissionsCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
     {
         switch (args.Action)
         {

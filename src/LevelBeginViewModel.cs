@@ -69,18 +69,16 @@ public class LevelBeginViewModel : BindableMonoBehaviour
     {
         selectedLevelItem = levelItem;
 
-        GameStateManager gameStateManager = GameStateManager.Instance;
-        LevelChapterName = gameStateManager.LevelChapterDic[levelItem.ChapterID].ChapterName;
+        LevelChapterName = GameStateManager.Instance.LevelChapterDic[levelItem.ChapterID].ChapterName;
         LevelIndex = levelItem.LevelIndex;
         TaskDesc = levelItem.NestLevelData.LevelTaskDescription;
 
         string template = Localization.Instance.Get(27);
         Reward reward = levelItem.NestLevelData.LevelRewards[0];
-        string name = PlayerCharacter.ConvertCurrenyTypeToIconName(CurrencyType.Diamond);
-        RewardDescription = string.Format(template, name, reward.Amount);
+        string currencyIcon = PlayerCharacter.ConvertCurrenyTypeToIconName(CurrencyType.Diamond);
+        RewardDescription = string.Format(template, currencyIcon, reward.Amount);
 
-        MessageBoxManager.MessageBoxArgs args = new MessageBoxManager.MessageBoxArgs();
-        MessageBoxManager.Instance.PendingOpen("LevelBeginMessagebox", args);
+        MessageBoxManager.Instance.PendingOpen("LevelBeginMessagebox", new MessageBoxManager.MessageBoxArgs());
     }
 
     private void CloseMessagebox()

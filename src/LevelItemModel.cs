@@ -132,7 +132,7 @@ public class LevelItemModel : BindableObject
 
     }
 
-    void nestLevelStateMsg_PropertyChanged(object obj, string propertyName)
+    void nestLevelStateMsg_PropertyChanged(object sender, string propertyName)
 
     {
 

@@ -156,10 +156,9 @@ public class LevelViewModel : BindableMonoBehaviour
     {
         foreach (LevelItemModel levelNode in gameStateManager.LevelNodeList)
         {
-            LevelItemModel node = levelNode;
             levelNode.SelectCommand = new RelayCommand(() =>
             {
-                OnClickLevelNode(node);
+                OnClickLevelNode(levelNode);
             });
         }
     }

@@ -325,8 +325,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
             return;
         }
 
-        WBServiceProvider serviceProvider = WBServiceProvider.Instance;
-        serviceProvider.GetPromoteApps(OnGetPromoteApps);
+        WBServiceProvider.Instance.GetPromoteApps(OnGetPromoteApps);
     }
 
     private void OnGetPromoteApps(PromoteAppInfo apps)
@@ -355,9 +354,9 @@ public class MainMenuViewModel : BindableMonoBehaviour
     #region Banner Method
     private void OpenBannerAds()
     {
-        bool canShowAd = GlobalManager.Instance.loadBannerAd;
+        bool bannerShown = GlobalManager.Instance.loadBannerAd;
         AdvertisementManager manager = AdvertisementManager.Instance;
-        if (manager != null && !canShowAd)
+        if (manager != null && !bannerShown)
         {
             AdvertisementItem itemData = GameDataSet.Instance.GetAdvertisementItemData(AdCategory.MainMenuBanner);
             manager.ShowImmediately(itemData.AdSceneID, itemData.ItemAdsType);
@@ -367,9 +366,9 @@ public class MainMenuViewModel : BindableMonoBehaviour
 
     private void CloseBannerAds()
     {
-        bool curState = GlobalManager.Instance.loadBannerAd;
+        bool bannerShown = GlobalManager.Instance.loadBannerAd;
         AdvertisementManager manager = AdvertisementManager.Instance;
-        if (manager != null && curState)
+        if (manager != null && bannerShown)
         {
             AdvertisementItem itemData = GameDataSet.Instance.GetAdvertisementItemData(AdCategory.MainMenuBanner);
             manager.CloseImmediately(itemData.AdSceneID);

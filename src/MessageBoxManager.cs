@@ -68,12 +68,12 @@ public class MessageBoxManager : MonoBehaviour
 
         public int CompareTo(object obj)
         {
-            MessageBoxPendingItem messageBoxItem = obj as MessageBoxPendingItem;
-            if (this.priority < messageBoxItem.priority)
+            MessageBoxPendingItem other = obj as MessageBoxPendingItem;
+            if (this.priority < other.priority)
             {
                 return -1;
             }
-            else if (this.priority > messageBoxItem.priority)
+            else if (this.priority > other.priority)
             {
                 return 1;
             }
@@ -342,8 +342,7 @@ public class MessageBoxManager : MonoBehaviour
             ClosePending(curPendingMsgBoxItem.messageBoxName, isCallback);
             return;
         }
-        string boxName = msgboxNameStack.Peek();
-        Close(boxName, isCallback);
+        Close(msgboxNameStack.Peek(), isCallback);
     }
 
     public MessageBoxExitResult PhysicExitCurrentMessageBox()

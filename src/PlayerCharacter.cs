@@ -175,9 +175,9 @@ public class PlayerCharacter : BindableObject
     /// <summary> 玩家数据对象 </summary>
     public PlayerMessage PlayerMsg { get { return playerMsg; } }
 
-    private void OnPlayerMsgPropertyChanged(object obj, string property)
+    private void OnPlayerMsgPropertyChanged(object sender, string propertyName)
     {
-        switch (property)
+        switch (propertyName)
         {
             case "Diamond":
                 NotifyPropertyChanged("Diamond");
@@ -207,7 +207,7 @@ public class PlayerCharacter : BindableObject
                 NotifyPropertyChanged("PlayerLevelProgressFormat");
                 NotifyPropertyChanged("IsBestPlayerLevel");
                 if (isInitPlayerMsg)
-                    GameSettingViewModel.PlayerPrefsSetBool("NeedPopLadderReward", true);
+                    GameSettingViewModel.PlayerPrefsSetBool(PlayerViewModel.NeedPopLadderRewardKey, true);
                 GameStateManager.Instance.OnPlayerMsgChanged();
                 break;
             case "MaxLevel":
@@ -250,11 +250,11 @@ public class PlayerCharacter : BindableObject
         byte br = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
         byte bg = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
         byte bb = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
-        byte cc = byte.Parse(hex.Substring(6, 2), System.Globalization.NumberStyles.HexNumber);
+        byte ba = byte.Parse(hex.Substring(6, 2), System.Globalization.NumberStyles.HexNumber);
         float r = br / 255f;
         float g = bg / 255f;
         float b = bb / 255f;
-        float a = cc / 255f;
+        float a = ba / 255f;
         return new Color(r, g, b, a);
     }
 }

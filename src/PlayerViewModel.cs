@@ -179,16 +179,14 @@ public class PlayerViewModel : BindableMonoBehaviour
         PlayerLevelData playerLevelData = GameDataSet.Instance.GetPlayerLevelData(playerMsg.PlayerLevel);
         for (int i = 0; i < playerLevelData.Rewards.Count; i++)
         {
-            RewardItemModel itemModel = new RewardItemModel(playerLevelData.Rewards[i]);
-            this.rewardItems.Add(itemModel);
+            this.rewardItems.Add(new RewardItemModel(playerLevelData.Rewards[i]));
         }
         MessageBoxManager.Instance.PendingOpen("LadderRewardMessagebox", new MessageBoxManager.MessageBoxArgs());
     }
 
     private void ClaimNewPlayerLevelReward()
     {
-        PlayerMessage playerMsg = PlayerCharacter.Instance.PlayerMsg;
-        ClientService.Instance.ServerService.ClaimPlayerLevelReward(playerMsg.PlayerLevel);
+        ClientService.Instance.ServerService.ClaimPlayerLevelReward(PlayerCharacter.Instance.PlayerMsg.PlayerLevel);
     }
 
     private void ReplyClaimPlayerLevelRewardEvent(int newLevel, MissionResult result)

@@ -152,7 +152,7 @@ public class RewardItemModel : BindableObject, IItemModel
         get { return count; }
         set {
             if (SetProperty(ref count, value, "Count")) {
-                IsShowCount = (count != 0) ? true : false;
+                IsShowCount = count != 0;
                 CollectCount = count.ToString();
             }
         }
@@ -208,9 +208,7 @@ public class RewardItemModel : BindableObject, IItemModel
 
 	public int ItemCount()
     {
-        var gameStateMgr  = GameStateManager.Instance;
-        var bagMgr = BagManager.Instance;
-        var count = 0;
+        var ownCount = 0;
         switch (ItemType)
         {
             case ItemType.Currency:
@@ -221,11 +219,11 @@ public class RewardItemModel : BindableObject, IItemModel
                     var player = PlayerCharacter.Instance;
                     if (type == CurrencyType.Diamond)
                     {
-                        count = (int)player.Diamond;
+                        ownCount = (int)player.Diamond;
                     }
                     else
                     {
-                        count = 0;
+                        ownCount = 0;
                     }
                 }
                 break;
@@ -235,7 +233,7 @@ public class RewardItemModel : BindableObject, IItemModel
             case ItemType.Package:
                 break;
         }
-        return count;
+        return ownCount;
     }
 
 
