@@ -57,41 +57,41 @@ namespace Gravity.DontDance
 
         private void RegisterHandlers()
         {
-            RegisterHandler(12565, NotifyError);
+            RegisterHandler((ushort)ClientServiceMsgType.NotifyError, NotifyError);
             
-            RegisterHandler(39017, ReplyCreateAccount);
-            RegisterHandler(60295, ReplyLogin);
-            RegisterHandler(46145, ReplyLogout);
-            RegisterHandler(38905, ReplySetUsername);
-            RegisterHandler(17426, ReplySetUserIcon);
-            RegisterHandler(10033, PushPlayerData);
-            RegisterHandler(65508, PushInventoryData);
-            RegisterHandler(27345,PushStateData);
-            RegisterHandler(39359, ReplyBuyShopItem);
-            RegisterHandler(64934, ReplyBuyItem);
-            RegisterHandler(18235, ReplySelectCharacter);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyCreateAccount, ReplyCreateAccount);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyLogin, ReplyLogin);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyLogout, ReplyLogout);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplySetUsername, ReplySetUsername);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplySetUserIcon, ReplySetUserIcon);
+            RegisterHandler((ushort)ClientServiceMsgType.PushPlayerData, PushPlayerData);
+            RegisterHandler((ushort)ClientServiceMsgType.PushInventoryData, PushInventoryData);
+            RegisterHandler((ushort)ClientServiceMsgType.PushStateData, PushStateData);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyBuyShopItem, ReplyBuyShopItem);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyBuyItem, ReplyBuyItem);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplySelectCharacter, ReplySelectCharacter);
             
-            RegisterHandler(110, ReplyStartStoryLevel);
-            RegisterHandler(6836, ReplyEndStoryLevel);
-            RegisterHandler(55678, ReplyStartEndlessLevel);
-            RegisterHandler(29348, ReplyEndEndlessLevel);
-            RegisterHandler(37337, ReplyReviveCharacter);
-            RegisterHandler(25252, ReplyGetViewAdCountDown);
-            RegisterHandler(15709, ReplyViewAd);
-            RegisterHandler(10062, ReplyOpenGachabox);
-            RegisterHandler(15089, ReplyGetFreeGachaboxCountdown);
-            RegisterHandler(42693, ReplyOpenAdsGachabox);
-            RegisterHandler(54199, ReplyClaimAdsGachaboxReward);
-            RegisterHandler(19462, ReplySetTutorialState);
-            RegisterHandler(17161, ReplyGetTutorialState);
-            RegisterHandler(16462, ReplySetTutorialFlag);
-            RegisterHandler(20314, ReplyGetTutorialFlag);
-            RegisterHandler(3026,ReplyClaimDailyReward);
-            RegisterHandler(13159, ReplyClaimDailyMission);
-            RegisterHandler(20647,ReplyClaimPlayerLevelReward);
-            RegisterHandler(7138, ReplyStartLevel);
-            RegisterHandler(1195, ReplyEndLevel);
-            RegisterHandler(39577,ReplyUnlockPop);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyStartStoryLevel, ReplyStartStoryLevel);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyEndStoryLevel, ReplyEndStoryLevel);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyStartEndlessLevel, ReplyStartEndlessLevel);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyEndEndlessLevel, ReplyEndEndlessLevel);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyReviveCharacter, ReplyReviveCharacter);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyGetViewAdCountDown, ReplyGetViewAdCountDown);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyViewAd, ReplyViewAd);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyOpenGachabox, ReplyOpenGachabox);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyGetFreeGachaboxCountdown, ReplyGetFreeGachaboxCountdown);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyOpenAdsGachabox, ReplyOpenAdsGachabox);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyClaimAdsGachaboxReward, ReplyClaimAdsGachaboxReward);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplySetTutorialState, ReplySetTutorialState);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyGetTutorialState, ReplyGetTutorialState);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplySetTutorialFlag, ReplySetTutorialFlag);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyGetTutorialFlag, ReplyGetTutorialFlag);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyClaimDailyReward, ReplyClaimDailyReward);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyClaimDailyMission, ReplyClaimDailyMission);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyClaimPlayerLevelReward, ReplyClaimPlayerLevelReward);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyStartLevel, ReplyStartLevel);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyEndLevel, ReplyEndLevel);
+            RegisterHandler((ushort)ClientServiceMsgType.ReplyUnlockPop, ReplyUnlockPop);
         }
 
         void NotifyError(NetIncomingMessage im)
@@ -140,23 +140,20 @@ namespace Gravity.DontDance
 
         void PushPlayerData(NetIncomingMessage im)
         {
-            NetBuffer message = im;
             if (PushPlayerDataEvent != null)
-                PushPlayerDataEvent.Invoke(message);
+                PushPlayerDataEvent.Invoke(im);
         }
         
         void PushInventoryData(NetIncomingMessage im)
         {
-            NetBuffer message = im;
             if (PushInventoryDataEvent != null)
-                PushInventoryDataEvent.Invoke(message);
+                PushInventoryDataEvent.Invoke(im);
         }
 
         void PushStateData(NetIncomingMessage im)
         {
-            NetBuffer message = im;
             if (PushStateDataEvent != null)
-                PushStateDataEvent.Invoke(message);
+                PushStateDataEvent.Invoke(im);
         }
 
         void ReplyBuyShopItem(NetIncomingMessage im)
