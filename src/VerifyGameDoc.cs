@@ -26,7 +26,7 @@ public class VerifyGameDoc : MonoBehaviour, ITask {
         }
 
         string saveVersion = versionFile.saveVersion;
-        if (saveVersion.CompareTo("1.0.0") > 0) {
+        if (saveVersion.CompareTo(Version.CurrentVersion) > 0) {
             Debug.LogFormat("Invalid save version {0}, path = {1}", saveVersion, pathVersion);
             VerifyGameSaveDocFailed();
             return;

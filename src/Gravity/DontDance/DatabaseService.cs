@@ -216,7 +216,7 @@ namespace Gravity.DontDance
 
                 // On this path only the version and metadata documents are read; a false result
                 // from UpgradeSave makes Load start over with new-user data.
-                if (versionDoc.saveVersion != "1.0.0")
+                if (versionDoc.saveVersion != Version.CurrentVersion)
                 {
                     // Load the old version data
                     metadataDoc = LoadFromJson<Metadata>(MetadataDocPath);
@@ -320,7 +320,7 @@ namespace Gravity.DontDance
             }
 
             // Stamped as current so the next Load takes the normal path.
-            versionDoc.saveVersion = "1.0.0";
+            versionDoc.saveVersion = Version.CurrentVersion;
 
             // Save the documents after they're upgraded
             Update(versionDoc);
