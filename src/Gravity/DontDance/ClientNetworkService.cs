@@ -155,41 +155,33 @@
             
             private void PushAccountData(NetIncomingMessage im)
             {
-                var buffer = im;
-                
                 if(PushAccountDataEvent != null)
                 {
-                    PushAccountDataEvent(buffer);
+                    PushAccountDataEvent(im);
                 }
             }
             
             private void PushGameStateData(NetIncomingMessage im)
             {
-                var buffer = im;
-                
                 if(PushGameStateDataEvent != null)
                 {
-                    PushGameStateDataEvent(buffer);
+                    PushGameStateDataEvent(im);
                 }
             }
             
             private void PushMailboxData(NetIncomingMessage im)
             {
-                var buffer = im;
-                
                 if(PushMailboxDataEvent != null)
                 {
-                    PushMailboxDataEvent(buffer);
+                    PushMailboxDataEvent(im);
                 }
             }
             
             private void PushSocialData(NetIncomingMessage im)
             {
-                var buffer = im;
-                
                 if(PushSocialDataEvent != null)
                 {
-                    PushSocialDataEvent(buffer);
+                    PushSocialDataEvent(im);
                 }
             }
             

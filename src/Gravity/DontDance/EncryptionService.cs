@@ -72,13 +72,13 @@ namespace Gravity.DontDance
             instance                = this;
 
             // The salt strings are turned into UTF-8 bytes before derivation.
-            byte[]              key = Encoding.UTF8.GetBytes(this.passwordSalt);
-            byte[] keyInitVecotr    = new Rfc2898DeriveBytes(this.password, key).GetBytes(keySize);
+            byte[] passwordSaltBytes = Encoding.UTF8.GetBytes(this.passwordSalt);
+            byte[] keyBytes          = new Rfc2898DeriveBytes(this.password, passwordSaltBytes).GetBytes(keySize);
 
-            byte[]               iv = Encoding.UTF8.GetBytes(this.ivSalt);
-            byte[] vectorInitVector = new Rfc2898DeriveBytes(this.ivPassword, iv).GetBytes(ivSize);
+            byte[] ivSaltBytes       = Encoding.UTF8.GetBytes(this.ivSalt);
+            byte[] ivBytes           = new Rfc2898DeriveBytes(this.ivPassword, ivSaltBytes).GetBytes(ivSize);
 
-            Init(keyInitVecotr, vectorInitVector);
+            Init(keyBytes, ivBytes);
         }
 
         private void Init(byte[] key, byte[] iv)

@@ -61,13 +61,13 @@ namespace Gravity.DontDance
                 totalWeight += entry.Weight;
             }
         }
-        public AdGachaboxEntry DrawNormalItem(int frequency)
+        public AdGachaboxEntry DrawNormalItem(int randomWeight)
         {
             int sum = 0;
             foreach(var entry in entryList)
             {
                 sum += entry.Weight;
-                if(frequency < sum)
+                if(randomWeight < sum)
                 {
                     return entry;
                 }
@@ -104,11 +104,11 @@ namespace Gravity.DontDance
                 entry.TotalWeight = totalWeight;
             }
         }
-        public GachaboxEntry DrawNormalItem(int frequency)
+        public GachaboxEntry DrawNormalItem(int randomWeight)
         {
             foreach(var entry in entryList)
             {
-                if(frequency < entry.TotalWeight)
+                if(randomWeight < entry.TotalWeight)
                 {
                     return entry;
                 }

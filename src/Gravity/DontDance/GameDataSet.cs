@@ -252,16 +252,16 @@ namespace Gravity.DontDance
             
             adsGacahbox = new AdsGachabox(gachaboxContainer.AdsGachabox);
 
-            var list = new List<AdGachaboxEntry>();
+            var normalAdsEntries = new List<AdGachaboxEntry>();
             foreach (var entry in gachaboxContainer.AdsGachabox)
             {
                 if (!entry.IsNeedShowAd)
                 {
-                    list.Add(entry);
+                    normalAdsEntries.Add(entry);
                 }
             }
 
-            normalAdsGachabox = new AdsGachabox(list);
+            normalAdsGachabox = new AdsGachabox(normalAdsEntries);
             
             // SkyLine (daily Reward)
             var dailyRewardContainer = DataManager.Instance.Load<DailyRewardContainer>("Common/DailyRewardData");
@@ -293,8 +293,7 @@ namespace Gravity.DontDance
             {
                 if (!dailyMissionGroupDictionary.ContainsKey(dailyMissionData.MissionType))
                 {
-                    List<DailyMissionData> dailyMissionDatas = new List<DailyMissionData>();
-                    dailyMissionGroupDictionary.Add(dailyMissionData.MissionType, dailyMissionDatas);
+                    dailyMissionGroupDictionary.Add(dailyMissionData.MissionType, new List<DailyMissionData>());
                 }
 
                 dailyMissionGroupDictionary[dailyMissionData.MissionType].Add(dailyMissionData);

@@ -42,7 +42,7 @@ namespace Gravity.DontDance
             RoadItems.Add(data.ItemID, new CharacterItem { ItemID = data.ItemID, IsNewFlag = true });
         }
 
-        public CollectItem GetItemData(int itemID)
+        public CollectItem GetCollectItem(int itemID)
         {
             CollectItem item;
             return CollectItems.TryGetValue(itemID.ToString(), out item) ? item : null;

@@ -1839,7 +1839,7 @@ namespace Gravity.DontDance
             }
 
             // 如果道具已经解锁
-            var collectItem = this.inventory.GetItemData(propId);
+            var collectItem = this.inventory.GetCollectItem(propId);
 
             if (collectItem != null)
             {
