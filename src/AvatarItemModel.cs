@@ -8,18 +8,13 @@
  * use.
  */
 using Gravity.DataBinding;
-
 using Gravity.DontDance;
-
-
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
 public class AvatarItemModel : BindableObject, IItemModel
-
 {
-
     /// <summary>
     /// Static definition of the character from the game data set, fixed for the life of this model.
     /// </summary>
@@ -32,18 +27,12 @@ public class AvatarItemModel : BindableObject, IItemModel
     CharacterItem nestCharacterItem;
 
     public CharacterItem CharacterItem
-
     {
-
         get { return nestCharacterItem; }
-
     }
     public CharacterItemData CharacterData
-
     {
-
         get { return nestCharacterData; }
-
     }
     AvatarMissionItemModel avatarMission;
 
@@ -52,87 +41,52 @@ public class AvatarItemModel : BindableObject, IItemModel
     /// cached, so the lookup runs again on the next read.
     /// </summary>
     public AvatarMissionItemModel AvatarMission
-
     {
-
         get
-
         {
-
             if (avatarMission == null)
-
             {
-
-                var gameState = GameStateManager.Instance;
-
-                avatarMission = gameState.GetAvatarMissionItem(nestCharacterData.MissionID);
-
+                avatarMission = GameStateManager.Instance.GetAvatarMissionItem(nestCharacterData.MissionID);
             }
-
             return avatarMission;
-
         }
-
     }
 
     public ItemType ItemType
-
     {
-
         get { return CharacterData.ItemType; }
-
     }
 
     public string ItemIcon
-
     {
-
         get { return this.IconName; }
-
     }
 
     public string IconName
-
     {
-
         get { return nestCharacterData.IconName; }
-
     }
 
     public string AssetName
-
     {
-
         get { return nestCharacterData.AssetName; }
-
     }
 
     public CharacterUnlockType UnlockType
-
     {
-
         get { return nestCharacterData.UnlockType;}
-
     }
 
     public string GradeName
-
     {
-
         get { 
-
             return GameDataSet.Instance.GetCharacterGradeItemData(nestCharacterData.Grade).ItemName; 
-
         }
-
     }
 
     public bool IsNormalBG
-
     {
-
         get { return nestCharacterData.Grade == CharacterGrade.A; }
-
     }
 
     /// <summary>
@@ -141,11 +95,8 @@ public class AvatarItemModel : BindableObject, IItemModel
     /// the same avatar priced in CNY gives false.
     /// </summary>
     public bool NeedLockMask 
-
     { 
-
         get 
-
         {
             bool needLock = UnlockType == CharacterUnlockType.Collection &&
                             CharacterData.Payment.Currency != CurrencyType.CNY;
@@ -154,22 +105,15 @@ public class AvatarItemModel : BindableObject, IItemModel
     }
 
     public bool IsOwn
-
     {
-
         get { return !string.IsNullOrEmpty(nestCharacterItem.ItemID); }
-
     }
 
     public bool IsNewFlag
-
     {
-
         get { return nestCharacterItem.IsNewFlag; }
-        
     }
     public Payment Paymeny
-
     {
         get 
         {
@@ -192,57 +136,40 @@ public class AvatarItemModel : BindableObject, IItemModel
             }
             else
             {
-                string priceFormat = ((Localization) Localization.Instance).Get(10);
-                string PriceIcon = PlayerCharacter.ConvertCurrenyTypeToIconName(this.Paymeny.Currency);
-                return string.Format(priceFormat, PriceIcon, this.Paymeny.Price);
+                string priceFormat = Localization.Instance.Get(10);
+                string currencyIcon = PlayerCharacter.ConvertCurrenyTypeToIconName(this.Paymeny.Currency);
+                return string.Format(priceFormat, currencyIcon, this.Paymeny.Price);
             }
         }
-        
     }
 
     bool isNeesRefreshModel;
 
     public bool IsNeesRefreshModel
-
     {
-
         get { return isNeesRefreshModel; }
-
         set { this.SetProperty(ref isNeesRefreshModel, value, "IsNeesRefreshModel"); }
-
     }
     bool isEquiped;
 
     public bool IsEquiped
-
     {
-
         get { return isEquiped; }
-
         set { this.SetProperty(ref isEquiped, value, "IsEquiped"); }
-
     }
     bool isSelected;
 
     public bool IsSelected
-
     {
-
         get { return isSelected; }
-
         set { this.SetProperty(ref isSelected, value, "IsSelected"); }
-
     }
     int clickCount = 0;
 
     public int ClickCount
-
     {
-
         get { return clickCount; }
-
         set { this.SetProperty(ref clickCount, value, "ClickCount"); }
-
     }
 
     /// <summary>
@@ -250,86 +177,57 @@ public class AvatarItemModel : BindableObject, IItemModel
     /// otherwise, including before InstanceManager exists.
     /// </summary>
     public int ExtraValue
-
     {
-
         get 
-
         {
-            
             if(InstanceManager.Instance == null)
             {
                 return 0;
             }
-            
-            var MainMenu = InstanceManager.Instance.mainMenu;
-            if(this.nestCharacterData.ItemID == MainMenu.newPlayerAvatarID)
+            if(this.nestCharacterData.ItemID == InstanceManager.Instance.mainMenu.newPlayerAvatarID)
             {
                 return 1;
             }
             return 0;
         }
-
-        
     }
 
     ICommand selectedCommand;
 
     public ICommand SelectedCommand
-
     {
-
         get { return selectedCommand; }
-
         set { this.SetProperty(ref selectedCommand, value, "SelectedCommand"); }
-
     }
 
     /// <summary>
     /// Subscribes to the player's message so that currency changes reach this cell's bindings.
     /// </summary>
     public AvatarItemModel(CharacterItemData characterData)
-
     {
-
         nestCharacterData = characterData;
-
         nestCharacterItem = new CharacterItem();
-
         selectedCommand = new RelayCommand(SelectedAvatarItem);
-
         PlayerCharacter.Instance.PlayerMsg.PropertyChanged += OnPlayerMsgPropertyChanged;
-
     }
     /// <summary>
     /// A null record is ignored and the previous one kept; otherwise the new record's changes are
     /// followed and every property is raised, since ownership and flags may all differ.
     /// </summary>
     public void SetAvaterItemMsg (CharacterItem msg)
-
     {
-
         if (msg == null) return;
-
         nestCharacterItem = msg;
-
         nestCharacterItem.PropertyChanged += OnCharacterItemPropertyChanged;
-
         this.NotifyAllPropertiesChanged();
-
     }
 
     void OnCharacterItemPropertyChanged(object sender, string propertyName)
     {
-
         if (propertyName == "IsNewFlag")
-
         {
-
             this.NotifyPropertyChanged("IsNewFlag");
-
         }
-
     }
 
     /// <summary>
@@ -338,23 +236,14 @@ public class AvatarItemModel : BindableObject, IItemModel
     /// </summary>
     void OnPlayerMsgPropertyChanged(object sender, string propertyName)
     {
-
         switch (propertyName)
-
         {
-
             case "Diamond":
-
                 this.NotifyPropertyChanged("CanClaim");
-
                 break;
-
             default:
-
                 break;
-
         }
-
     }
 
     /// <summary>
@@ -362,18 +251,15 @@ public class AvatarItemModel : BindableObject, IItemModel
     /// avatar bumps ClickCount before the server selection call.
     /// </summary>
     void SelectedAvatarItem()
-
     {
         if(IsEquiped)
         {
             return;
         }
         if (IsOwn)
-
         {
             ClickCount++;
             ClientService.Instance.ServerService.SelectCharacter(CharacterData.ItemType, CharacterData.ItemID);
-
         }
         else
         {
@@ -381,20 +267,13 @@ public class AvatarItemModel : BindableObject, IItemModel
             // so it is checked before CanClaim is read.
             if (UnlockType == CharacterUnlockType.Collection
                 && AvatarMission != null && AvatarMission.CanClaim)
-
             {
-
                 ClientService.Instance.ServerService.BuyItem(CharacterData.ItemType, CharacterData.ItemID, false);
-
             }
             else
             {
                 InstanceManager.Instance.preview.OpenPreviewMessageBox(this);
-
             }
-
         }
-
     }
-
 }

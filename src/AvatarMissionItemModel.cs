@@ -5,50 +5,31 @@
  * properties derived from them.
  */
 using Gravity.DataBinding;
-
 using Gravity.DontDance;
-
-
-
 using Gravity;
-
 using DG.Tweening;
-
 using UnityEngine;
-
 using UnityEngine.UI;
-
 using UnityEngine.Events;
 
 public class AvatarMissionItemModel : Gravity.DataBinding.BindableObject
-
 {
-
     AvatarMissionData nestData;
     MissionMessage nestMissionMsg;
 
     public int ItemID
-
     {
-
         get { return nestMissionMsg.MissionID; }
-
     }
 
     public string ItemDesc
-
     {
-
         get { return nestData.Description; }
-
     }
 
     public int ItemValue
-
     {
-
         get { return nestData.TargetValue; }
-
     }
 
     /// <summary>
@@ -57,20 +38,15 @@ public class AvatarMissionItemModel : Gravity.DataBinding.BindableObject
     /// done shows 10 over the display target.
     /// </summary>
     public string CurrentProgressFormatDesc
-
     {
-
         get
-
         {
             if (this.IsDone)
             {
                 return string.Format("{0}/{1}", nestData.DisPlayTargetValue, nestData.DisPlayTargetValue);
             }
-            return string.Format("{0}/{1}", Mathf.Min((int)this.ItemCurrentValue, (int)this.ItemValue), nestData.DisPlayTargetValue);
-
+            return string.Format("{0}/{1}", Mathf.Min(this.ItemCurrentValue, this.ItemValue), nestData.DisPlayTargetValue);
         }
-
     }
 
     /// <summary>
@@ -78,9 +54,7 @@ public class AvatarMissionItemModel : Gravity.DataBinding.BindableObject
     /// clamped, so 15 of 10 gives 1.5.
     /// </summary>
     public float Progress
-
     {
-
         get
         {
             if (nestMissionMsg.CurrentValue == 0)
@@ -88,79 +62,49 @@ public class AvatarMissionItemModel : Gravity.DataBinding.BindableObject
                 return 0.0001f;
             }
             return nestMissionMsg.CurrentValue * 1.0f / ItemValue;
-            
         }
-
     }
 
     public int ItemCurrentValue
-
     {
-
         get { return nestMissionMsg.CurrentValue; }
-
     }
 
     public bool IsDone
-
     {
-
-        // Any nonzero state counts as done, so this covers both completed and claimed missions.
-        get { return nestMissionMsg.State != 0; }
-
+        // Any state but Uncompleted counts as done, so this covers both completed and claimed missions.
+        get { return nestMissionMsg.State != MissionState.Uncompleted; }
     }
 
     public bool CanClaim
     {
         get
         {
-
             return nestMissionMsg.State == MissionState.Completed;
-
         }
     }
 
     public AvatarMissionItemModel(MissionMessage msg)
-
     {
-
         // A null message leaves both fields unset and no handler attached.
         if (msg == null) return;
-
         nestMissionMsg = msg;
-
         nestData = GameDataSet.Instance.GetAvatarMissionData(nestMissionMsg.MissionID);
-
         this.nestMissionMsg.PropertyChanged += OnMissionMsgPropertyChanged;
-
     }
 
     void OnMissionMsgPropertyChanged(object sender, string propertyName)
-
     {
-
         if (propertyName == "CurrentValue")
-
         {
-
             NotifyPropertyChanged("Progress");
-
             NotifyPropertyChanged("CurrentProgressFormatDesc");
-
         }
-
         else if (propertyName == "State")
-
         {
-
             NotifyPropertyChanged("IsDone");
-
             NotifyPropertyChanged("CanClaim");
-
             NotifyPropertyChanged("CurrentProgressFormatDesc");
-
         }
-
     }
-
 }

@@ -6,21 +6,14 @@
  * dropped. Setting FlyDone after the gold fly animation closes the daily reward message box.
  */
 using Gravity.DataBinding;
-
 using Gravity.DontDance;
-
-
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-
 using Gravity;
 
-
 public class DailyRewardItemModel : BindableObject
-
 {
-
     private AnimatorTrigger signInEvent = new AnimatorTrigger();
     public AnimatorTrigger SignInEvent
     {
@@ -43,75 +36,49 @@ public class DailyRewardItemModel : BindableObject
 	RewardItemModel nestRewardItemModel;
 
 	public RewardItemModel NestRewardItemModel
-
 	{
-
 		get { return nestRewardItemModel; }
-
 	}
 
 	public DailyRewardData NestDailyRewardData
-
 	{
-
 		get { return nestDailyRewardData; }
-
 	}
 
     public int Day
-
 	{
-
 		get { return nestDailyRewardData.Day; }
-
 	}
 
 	public string Title
-
 	{
-
 		get { return nestDailyRewardData.Title; }
-
 	}
 
 	public string Desc 
-
 	{
-
 		get { return nestDailyRewardData.Description; }
-
 	}
 
 	public string AwardIconBgName
-
 	{
-
 		get { return nestRewardItemModel == null ? null : nestRewardItemModel.IconBGName; }
-
 	}
 
 	public string AwardIconName
-
 	{
-
 		get { return nestRewardItemModel == null ? null : nestRewardItemModel.IconName; }
-
 	}
 	public string AwardName
-
 	{
-
 		get { return nestRewardItemModel == null ? null : nestRewardItemModel.Name; }
-
 	}
 
 	/// <summary>
 	/// Uses only the first reward's amount, and gives 0 when the day has no rewards.
 	/// </summary>
 	public int AwardValue
-
 	{
-
 		get
 		{
             if (nestDailyRewardData.Rewards.Count > 0)
@@ -120,7 +87,6 @@ public class DailyRewardItemModel : BindableObject
             }
             return 0;
         }
-
 	}
 
     /// <summary>
@@ -128,47 +94,31 @@ public class DailyRewardItemModel : BindableObject
     /// sign time in the future blocks signing even on a different day.
     /// </summary>
     public bool CanSign
-
     {
-
         get
-
         {
-
             var playerMsg = PlayerCharacter.Instance.PlayerMsg;
-
             var nowTime = Gravity.TimeUtility.Now();
-
             bool noSameDay = !TimeUtility.IsSameDay(playerMsg.LastSignTime, nowTime);
-
             bool lessNow = (playerMsg.LastSignTime < nowTime);
-
             return noSameDay && lessNow;
-
         }
-
     }
 
     /// <summary>
     /// A day at or below SignDays counts as signed: with SignDays 3, days 1 to 3 are signed.
     /// </summary>
     public bool IsSignIn
-
     {
-
         get
         {
             var isSignIn = nestDailyRewardData.Day <= PlayerCharacter.Instance.PlayerMsg.SignDays;
-
             if (NestDailyRewardData.Day == PlayerCharacter.Instance.PlayerMsg.SignDays)
             {
                 SignInEvent.SetTrigger();
             }
-
             return isSignIn;
-
         }
-
     }
 
     /// <summary>
@@ -176,49 +126,35 @@ public class DailyRewardItemModel : BindableObject
     /// count; with SignDays 3, that is day 4.
     /// </summary>
     public bool IsCurrentSign
-
     {
-
         get
         {
             if (this.CanSign == false)
             {
                 return false;
             }
-            var isSign = (nestDailyRewardData.Day - 1 == PlayerCharacter.Instance.PlayerMsg.SignDays);
-            return isSign;
+            return nestDailyRewardData.Day - 1 == PlayerCharacter.Instance.PlayerMsg.SignDays;
         }
-
     }
 
     ICommand signCommand;
 
     public ICommand SignCommand
-
     {
-
         get { return signCommand; }
-
         set { this.SetProperty(ref signCommand, value, "SignCommand"); }
-
     }
 
     bool flyDone = false;
 
     public bool FlyDone
-
     {
-
         get { return flyDone; }
-
         // SetProperty returns true only when the value changes, so the box closes once per change
         // and not when the same value is set again.
         set { if(this.SetProperty(ref flyDone, value, "FlyDone"))
-
             { FlyDoneCloseMessagebox();
-
         } }
-
     }
 
     /// <summary>
@@ -226,26 +162,18 @@ public class DailyRewardItemModel : BindableObject
     /// check.
     /// </summary>
     public DailyRewardItemModel(DailyRewardData data)
-
 	{
         nestDailyRewardData = data;
-
         if(data.Rewards.Count > 0)
         {
             nestRewardItemModel = new RewardItemModel();
-
             SetRewardDataInfo();
         }
-
         if (PlayerCharacter.Instance != null)
         {
-
             PlayerCharacter.Instance.PlayerMsg.PropertyChanged += PlayerMsg_PropertyChanged;
-
             PlayerCharacter.Instance.PlayerMsg.PaymentState.PropertyChanged += PaymentState_PropertyChanged;
-
         }
-
     }
 
 	/// <summary>
@@ -254,11 +182,8 @@ public class DailyRewardItemModel : BindableObject
 	/// shown as listed.
 	/// </summary>
 	void SetRewardDataInfo()
-
 	{
-
 		var reward = nestDailyRewardData.Rewards[0];
-
         if (reward.ItemType == ItemType.SpecialItem)
         {
             var specialItemData = GameDataSet.Instance.GetSpecialItemData(reward.ItemID);
@@ -268,7 +193,6 @@ public class DailyRewardItemModel : BindableObject
                 nestRewardItemModel.SetRewardItemInfo(targetItemMsg.ItemType, targetItemMsg.ItemID, reward.Amount);
                 return;
             }
-
             nestRewardItemModel.SetRewardItemInfo(specialItemData.ItemType, specialItemData.ItemID, reward.Amount);
         }
         else
@@ -281,57 +205,34 @@ public class DailyRewardItemModel : BindableObject
 	/// receiving player updates.
 	/// </summary>
 	public void Clear()
-
     {
-
         if (PlayerCharacter.Instance != null)
-
         {
-
             PlayerCharacter.Instance.PlayerMsg.PropertyChanged -= PlayerMsg_PropertyChanged;
-
             PlayerCharacter.Instance.PlayerMsg.PaymentState.PropertyChanged -= PaymentState_PropertyChanged;
-
         }
-
     }
 
     /// <summary>
     /// A SignDays change re-raises all four properties that are derived from it.
     /// </summary>
     void PlayerMsg_PropertyChanged(object sender, string propertyName)
-
     {
-
         if (propertyName == "SignDays")
-
         {
-
             NotifyPropertyChanged("CanSign");
-
             NotifyPropertyChanged("IsSignIn");
-
             NotifyPropertyChanged("IsCurrentSign");
-
             NotifyPropertyChanged("AwardValue");
-
         }
-
     }
 
     void PaymentState_PropertyChanged(object sender, string propertyName)
-
     {
-
     }
 
     void FlyDoneCloseMessagebox()
-
     {
-
         MessageBoxManager.Instance.Close("DailyRewardMessagebox", true);
-
     }
-
-
 }
