@@ -230,23 +230,21 @@ public class GameAudioManager : BindableMonoBehaviour
     {
         Dictionary<AudioUsage, List<string>> audioResourceInfo = new Dictionary<AudioUsage, List<string>>();
         string[] formats = new string[] { @"*.mp3",@"*.wav",@"*.ogg" };
-        List<string> filePathName = new List<string>();
+        List<string> commonFilePaths = new List<string>();
         for (int i = 0; i < formats.Length; i++)
         {
-            string[] fileFormatArray = System.IO.Directory.GetFiles(commonPath, formats[i]);
-            filePathName.AddRange(fileFormatArray);
+            commonFilePaths.AddRange(System.IO.Directory.GetFiles(commonPath, formats[i]));
         }
-        filePathName.Sort();
-        audioResourceInfo.Add(AudioUsage.Common, filePathName);
+        commonFilePaths.Sort();
+        audioResourceInfo.Add(AudioUsage.Common, commonFilePaths);
 
-        List<string> filePathName2 = new List<string>();
+        List<string> inGameFilePaths = new List<string>();
         for (int i = 0; i < formats.Length; i++)
         {
-            string[] fileFormatArray = System.IO.Directory.GetFiles(inGamePath, formats[i]);
-            filePathName2.AddRange(fileFormatArray);
+            inGameFilePaths.AddRange(System.IO.Directory.GetFiles(inGamePath, formats[i]));
         }
-        filePathName2.Sort();
-        audioResourceInfo.Add(AudioUsage.InGameAudio, filePathName2);
+        inGameFilePaths.Sort();
+        audioResourceInfo.Add(AudioUsage.InGameAudio, inGameFilePaths);
 
         sb.AppendLine("//Auto-generated code ");
         sb.AppendLine();
@@ -642,39 +640,39 @@ public class GameAudioManager : BindableMonoBehaviour
 
         if (mutipleAudioDictionary.ContainsKey(audioName))
         {
-            List<MultipleAudioUnit> t_utipleAudioList = mutipleAudioDictionary[audioName];
+            List<MultipleAudioUnit> audioUnits = mutipleAudioDictionary[audioName];
 
-            MultipleAudioUnit unUsedAudioSource = null;
-            foreach (MultipleAudioUnit unit in t_utipleAudioList)
+            MultipleAudioUnit idleUnit = null;
+            foreach (MultipleAudioUnit unit in audioUnits)
             {
                 if (unit.audio.isPlaying == false)
                 {
-                    unUsedAudioSource = unit;
+                    idleUnit = unit;
                 }
             }
-            if (unUsedAudioSource == null)
+            if (idleUnit == null)
             {
-                if (t_utipleAudioList.Count >= maxAudioCount) return;
+                if (audioUnits.Count >= maxAudioCount) return;
                 //没有找到，则整个复制一个
-                MultipleAudioUnit srcAudioUnit = t_utipleAudioList[0];
-                GameObject unit = GameObject.Instantiate(baseAudioPrefab);
+                MultipleAudioUnit srcAudioUnit = audioUnits[0];
+                GameObject audioObject = GameObject.Instantiate(baseAudioPrefab);
                 //设置父对象
-                unit.transform.SetParent(srcAudioUnit.audio.transform, false);
-                unit.name = audioName;
+                audioObject.transform.SetParent(srcAudioUnit.audio.transform, false);
+                audioObject.name = audioName;
 
                 MultipleAudioUnit dstAudioUnit = new MultipleAudioUnit();
                 dstAudioUnit.audioName = audioName;
-                dstAudioUnit.audio = unit.GetComponent<AudioSource>();
+                dstAudioUnit.audio = audioObject.GetComponent<AudioSource>();
 
                 dstAudioUnit.audio.clip = srcAudioUnit.audio.clip;
 
-                unUsedAudioSource = dstAudioUnit;
+                idleUnit = dstAudioUnit;
 
                 mutipleAudioDictionary[audioName].Add(dstAudioUnit);
             }
-            unUsedAudioSource.owner = owner;
-            unUsedAudioSource.audio.pitch = 1f;
-            unUsedAudioSource.audio.Play();
+            idleUnit.owner = owner;
+            idleUnit.audio.pitch = 1f;
+            idleUnit.audio.Play();
         }
     }
 

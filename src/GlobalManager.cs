@@ -372,24 +372,22 @@ public class GameDataSourceModel : Gravity.DataBinding.BindableObject
     /// </summary>
     private static void OutputTypeField()
     {
-        var characterData = typeof(GameDataSourceModel);
+        var modelType = typeof(GameDataSourceModel);
         StringBuilder sb    = new StringBuilder();
-        var           files = characterData.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
+        var           fields = modelType.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
 
-        var headValue = 1;
         sb.AppendLine("[IgnoreEnumValidation]");
         sb.AppendLine("public enum ModifyDataType");
         sb.AppendLine("{");
         // None is emitted first so it takes the enum's zero value; the generated switches have no
         // case for it and fall through to default.
         sb.AppendLine("\tNone,");
-        foreach (var f in files)
+        foreach (var f in fields)
         {
             if (f.FieldType == typeof(float))
             {
                 var name = char.ToUpper(f.Name[0]) + f.Name.Substring(1);
                 sb.AppendLine($"\t{name},");
-                headValue++;
             }
         }
 
@@ -400,7 +398,7 @@ public class GameDataSourceModel : Gravity.DataBinding.BindableObject
         sb.AppendLine("\t{");
         sb.AppendLine("\t\tswitch (type)");
         sb.AppendLine("\t\t{");
-        foreach (var f in files)
+        foreach (var f in fields)
         {
             if (f.FieldType == typeof(float))
             {
@@ -423,7 +421,7 @@ public class GameDataSourceModel : Gravity.DataBinding.BindableObject
         sb.AppendLine("\t{");
         sb.AppendLine("\t\tswitch (type)");
         sb.AppendLine("\t\t{");
-        foreach (var f in files)
+        foreach (var f in fields)
         {
             if (f.FieldType == typeof(float))
             {
@@ -449,7 +447,7 @@ public class GameDataSourceModel : Gravity.DataBinding.BindableObject
         
         sb.AppendLine($"\tpublic void CopyClone(GameDataSourceModel target)");
         sb.AppendLine($"\t{{");
-        foreach (var f in files)
+        foreach (var f in fields)
         {
             if (f.FieldType == typeof(float))
             {
@@ -493,14 +491,12 @@ public class GameDataSourceModel : Gravity.DataBinding.BindableObject
         var          patterns = new string[] {"*.mp3", "*.wav"};
         foreach (var pattern in patterns)
         {
-            var file = Directory.GetFiles(path, pattern);
-            files.AddRange(file);
+            files.AddRange(Directory.GetFiles(path, pattern));
         }
 
         files.Sort();
 
-        var count = files.Count;
-        for (int i = 0, imax = count; i < imax; i++)
+        for (int i = 0, imax = files.Count; i < imax; i++)
         {
             var fileName = Path.GetFileNameWithoutExtension(files[i]);
             sb.AppendLine($"\t{fileName},");
@@ -582,8 +578,7 @@ public class GlobalManager : MonoBehaviour
             instance = FindObjectOfType<GlobalManager>();
             if (instance == null)
             {
-                GameObject go = new GameObject(("GlobalManager"));
-                instance = go.AddComponent<GlobalManager>();
+                instance = new GameObject("GlobalManager").AddComponent<GlobalManager>();
                 instance.Init();
             }
             return instance;
