@@ -217,10 +217,10 @@ public class AchievementMissionItemModel : BindableObject, IMissionItemModel, IC
         // Clamps the level to the reward list, so a level past the end uses the last reward and a
         // negative level uses the first; with 3 rewards, level 5 uses index 2. RewardIDList must
         // hold at least one entry.
-        int unionIndex = UnityEngine.Mathf.Clamp(nestMissionMsg.Level, 0, nestMissionData.RewardIDList.Count - 1);
-        Reward unionReward = nestMissionData.RewardIDList[unionIndex];
+        int rewardIndex = UnityEngine.Mathf.Clamp(nestMissionMsg.Level, 0, nestMissionData.RewardIDList.Count - 1);
+        Reward reward = nestMissionData.RewardIDList[rewardIndex];
         nestRewardItem = new RewardItemModel();
-        nestRewardItem.SetRewardItemInfo(unionReward.ItemType, unionReward.ItemID, unionReward.Amount);
+        nestRewardItem.SetRewardItemInfo(reward.ItemType, reward.ItemID, reward.Amount);
         awardList.Add(nestRewardItem);
         NotifyPropertyChanged("RewardIconName");
         NotifyPropertyChanged("RewardCount");
@@ -235,25 +235,25 @@ public class AchievementMissionItemModel : BindableObject, IMissionItemModel, IC
     {
         try
         {
-            AchievementMissionItemModel _obj = obj as AchievementMissionItemModel;
+            AchievementMissionItemModel other = obj as AchievementMissionItemModel;
 
-            if (IsGetAward == true && _obj.IsGetAward == false)
+            if (IsGetAward == true && other.IsGetAward == false)
                 return 1;
 
-            if (IsGetAward == false && _obj.IsGetAward == true)
+            if (IsGetAward == false && other.IsGetAward == true)
                 return -1;
 
-            if (IsDone == true && _obj.IsDone == false)
+            if (IsDone == true && other.IsDone == false)
                 return -1;
 
-            if (IsDone == false && _obj.IsDone == true)
+            if (IsDone == false && other.IsDone == true)
                 return 1;
 
             return 0;
         }
         catch (Exception wrongType)
         {
-            // An obj that is not an AchievementMissionItemModel leaves _obj null, and the
+            // An obj that is not an AchievementMissionItemModel leaves other null, and the
             // resulting exception is rethrown as a plain Exception that keeps only the message.
             throw (new Exception(wrongType.Message));
         }

@@ -139,8 +139,7 @@ public class AdvertisementItemModel : BindableObject
     /// </summary>
     private void InitRewardItemModel() {
         if (nestData.RewardItems.Count > 0) {
-            Reward reward = nestData.RewardItems.FirstOrDefault();
-            rewardItemModel = new RewardItemModel(reward);
+            rewardItemModel = new RewardItemModel(nestData.RewardItems.FirstOrDefault());
         }
     }
 

@@ -91,16 +91,13 @@ public class AdvertisementViewModel : BindableMonoBehaviour
 
     private void OnReplyGetViewAdCountDownEvent()
     {
-        TimeSpan timeSpan = TimeSpan.Zero;
-
         foreach (var item in gsm.AdItemModelDic.Values)
         {
             if (item.NestData.EnableCountdown && item.IsCountDown)
             {
-                timeSpan = GameDataSet.Instance.GetAdvertisementItemData(item.Category).CountDown - (TimeUtility.Now() - item.NestState.StartTime);
+                TimeSpan timeSpan = GameDataSet.Instance.GetAdvertisementItemData(item.Category).CountDown - (TimeUtility.Now() - item.NestState.StartTime);
 
-                StringBuilder sb = new StringBuilder();
-                item.CountDownFormat = sb.AppendFormat("{0:D2}:{1:D2}:{2:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds).ToString();
+                item.CountDownFormat = new StringBuilder().AppendFormat("{0:D2}:{1:D2}:{2:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds).ToString();
             }
         }
     }

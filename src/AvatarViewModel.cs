@@ -188,14 +188,14 @@ public class AvatarViewModel : BindableMonoBehaviour
         {
             for (int i = 0; i < gradeItemList.Count; i++)
             {
-                var item = gradeItemList[i];
+                var gradeItem = gradeItemList[i];
 
                 var count = 0;
-                foreach (var iitem in item.AvatarItemList)
+                foreach (var avatarItem in gradeItem.AvatarItemList)
                 {
-                    if (iitem.IsOwn) count++;
+                    if (avatarItem.IsOwn) count++;
                 }
-                item.CollectAmount = string.Format("{0}/{1}", count, item.AvatarItemList.Count);
+                gradeItem.CollectAmount = string.Format("{0}/{1}", count, gradeItem.AvatarItemList.Count);
             }
         }
     }

@@ -177,14 +177,14 @@ public class BagManager
         inventoryMsg.TailItems.CollectionChanged += OnTailItemsCollectionChanged;
         inventoryMsg.RoadItems.CollectionChanged += OnRoadItemsCollectionChanged;
 
-        inventoryMsg.CollectItems.CollectionChanged += OnCollectionChanged;
+        inventoryMsg.CollectItems.CollectionChanged += OnCollectItemsCollectionChanged;
 
 
 
         if (ClientService.Instance != null)
         {
             ClientService clientService = ClientService.Instance;
-            clientService.PushInventoryDataEvent += clientService_PushInventoryInfoEvent;
+            clientService.PushInventoryDataEvent += clientService_PushInventoryDataEvent;
             clientService.ReplyBuyShopItemEvent += OnReplyBuyShopItemEvent;
             clientService.ReplyBuyItemEvent += OnReplyBuyItemEvent;
             clientService.ReplyUnlockPopEvent += OnReplyUnlockPopEvent;
@@ -213,20 +213,20 @@ public class BagManager
             inventoryMsg.CharacterItems.CollectionChanged -= OnCharacterItemsCollectionChanged;
             inventoryMsg.TailItems.CollectionChanged -= OnTailItemsCollectionChanged;
             inventoryMsg.RoadItems.CollectionChanged -= OnRoadItemsCollectionChanged;
-            inventoryMsg.CollectItems.CollectionChanged -= OnCollectionChanged;
+            inventoryMsg.CollectItems.CollectionChanged -= OnCollectItemsCollectionChanged;
         }
 
         if (ClientService.Instance != null)
         {
             ClientService clientService = ClientService.Instance;
-            clientService.PushInventoryDataEvent -= clientService_PushInventoryInfoEvent;
+            clientService.PushInventoryDataEvent -= clientService_PushInventoryDataEvent;
             clientService.ReplyBuyShopItemEvent -= OnReplyBuyShopItemEvent;
             clientService.ReplyBuyItemEvent -= OnReplyBuyItemEvent;
             clientService.ReplyUnlockPopEvent -= OnReplyUnlockPopEvent;
         }
     }
 
-    private void clientService_PushInventoryInfoEvent(NetBuffer buffer)
+    private void clientService_PushInventoryDataEvent(NetBuffer buffer)
     {
         inventoryMsg.Deserialize(buffer);
     }
@@ -309,7 +309,7 @@ public class BagManager
         }
     }
 
-    private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
+    private void OnCollectItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
     {
         switch (args.Action)
         {

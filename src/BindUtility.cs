@@ -8,14 +8,14 @@ public class BindUtility
         {
             return;
         }
-        var aw = BindingManager.Instance;
-        if (aw != null)
+        var bindingManager = BindingManager.Instance;
+        if (bindingManager != null)
         {
-            if (aw.GetSource(name) != null)
+            if (bindingManager.GetSource(name) != null)
             {
                 return;
             }
-            aw.AddSource(source, name);
+            bindingManager.AddSource(source, name);
         }
     }
 
@@ -25,10 +25,10 @@ public class BindUtility
         {
             return;
         }
-        var aw = BindingManager.Instance;
-        if (aw != null)
+        var bindingManager = BindingManager.Instance;
+        if (bindingManager != null)
         {
-            aw.RemoveSource(source);
+            bindingManager.RemoveSource(source);
         }
     }
 }

@@ -7,7 +7,6 @@ public class CameraController : MonoBehaviour
 
     void Start()
     {
-        float screenH = UnityEngine.Screen.height;
         float verticalSize = gameObject.GetComponent<Camera>().orthographicSize;
         float aspect = UnityEngine.Screen.width * 1f / UnityEngine.Screen.height;
 

@@ -23,9 +23,7 @@ public class DailyMissionViewModel : BindableMonoBehaviour
         CloseCommand = new RelayCommand(() => MessageBoxManager.Instance.Close("DailyMissionMessagebox", true));
 
         dailyMissionsItemList = new ObservableList<DailyMissionsItemModel>();
-        var gsm = GameStateManager.Instance;
-
-        dailyMissionsItemList.AddRange(gsm.DailyMissionsItemModelList);
+        dailyMissionsItemList.AddRange(GameStateManager.Instance.DailyMissionsItemModelList);
         BindUtility.AddSource(this, BindingName);
 
         ClientService.Instance.ReplyClaimDailyMissionEvent += OnReplyClaimDailyMissionEvent;

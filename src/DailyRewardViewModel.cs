@@ -15,7 +15,7 @@ public class DailyRewardViewModel : BindableMonoBehaviour
     private PlayerMessage playerMsg;
 
     private ObservableList<DailyRewardItemModel> signInItemList;
-    private DailyRewardItemModel seventhDayItem;
+    private DailyRewardItemModel sixthDayItem;
 
     public DailyRewardItemModel LastDayItem
     {
@@ -100,26 +100,23 @@ public class DailyRewardViewModel : BindableMonoBehaviour
 
     private void LoadData()
     {
-        DailyRewardItemModel item = null;
-
         var gameDataSet = GameDataSet.Instance;
 
         int index = 0;
 
         foreach (var kv in gameDataSet.dailyRewardDataDictionary)
         {
-            item = new DailyRewardItemModel(kv.Value);
+            var item = new DailyRewardItemModel(kv.Value);
             signInItemList.Add(item);
             index++;
             if (index >= 6)
             {
-                seventhDayItem = item;
+                sixthDayItem = item;
                 break;
             }
         }
 
-        var lastData = gameDataSet.dailyRewardDataDictionary[7];
-        lastDayItem = new DailyRewardItemModel(lastData);
+        lastDayItem = new DailyRewardItemModel(gameDataSet.dailyRewardDataDictionary[7]);
 
         foreach (var sitem in signInItemList)
         {
@@ -176,8 +173,7 @@ public class DailyRewardViewModel : BindableMonoBehaviour
         }
         else if (result == DailyRewardResult.AlreadyClaimed)
         {
-			string text = Localization.Instance.Get(28);
-			ToastController.Instance.Show(text);
+			ToastController.Instance.Show(Localization.Instance.Get(28));
 		}
 	}
 

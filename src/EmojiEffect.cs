@@ -186,7 +186,7 @@ public class EmojiEffect : BaseMeshEffect
         foreach (Match match in TagRegex.Matches(text))
         {
             int charIndex = match.Index + TagOffset;
-            if (charIndex * 6 < maxCount)
+            if (charIndex * IndexNumberPerChar < maxCount)
             {
                 Group capture;
 
@@ -216,7 +216,7 @@ public class EmojiEffect : BaseMeshEffect
 
         foreach (var tag in tagList)
         {
-            int vertexIndex = tag.charIndex * 6;
+            int vertexIndex = tag.charIndex * IndexNumberPerChar;
             float width = Vector3.Distance(vboList[vertexIndex].position, vboList[vertexIndex + 1].position);
             float height = Vector3.Distance(vboList[vertexIndex].position, vboList[vertexIndex + 4].position);
             tag.size = new Vector2(width, height);

@@ -70,23 +70,23 @@ public class GameInput : MonoBehaviour
 		lastButtonState = currentButtonState;
 		currentButtonState = VirtualButton.None;
 
-		foreach (InputConfig agentInput in inputConfigs)
+		foreach (InputConfig inputConfig in inputConfigs)
 		{
-			if (agentInput.axisInput == AxisInput.Negative || agentInput.axisInput == AxisInput.Positive)
+			if (inputConfig.axisInput == AxisInput.Negative || inputConfig.axisInput == AxisInput.Positive)
 			{
-				float value = Input.GetAxisRaw(agentInput.axisName);
-				if ((agentInput.axisInput == AxisInput.Negative && value < 0) ||
-					(agentInput.axisInput == AxisInput.Positive && value > 0))
+				float value = Input.GetAxisRaw(inputConfig.axisName);
+				if ((inputConfig.axisInput == AxisInput.Negative && value < 0) ||
+					(inputConfig.axisInput == AxisInput.Positive && value > 0))
 				{
-					SetButton(agentInput.input, true, ref currentButtonState);
+					SetButton(inputConfig.input, true, ref currentButtonState);
 				}
 			}
 
-			if (agentInput.axisInput == AxisInput.Button)
+			if (inputConfig.axisInput == AxisInput.Button)
 			{
-				if (Input.GetButton(agentInput.axisName))
+				if (Input.GetButton(inputConfig.axisName))
 				{
-					SetButton(agentInput.input, true, ref currentButtonState);
+					SetButton(inputConfig.input, true, ref currentButtonState);
 				}
 			}
 		}

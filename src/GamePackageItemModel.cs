@@ -31,8 +31,7 @@ public class GamePackageItemModel : ShopItemModel
 
     public override string ItemName {
         get {
-            string textNameKey = nestPackageItemData.Name;
-            return Localization.Instance.Get(textNameKey);
+            return Localization.Instance.Get(nestPackageItemData.Name);
         }
     }
 

@@ -17,8 +17,7 @@ public class GameStateManager
         adItemModelDic = new Dictionary<string, AdvertisementItemModel>();
         foreach (var item in gameDataSet.advertisementItemCategoryDictionary.Values)
         {
-            AdvertisementItemModel model = new AdvertisementItemModel(item.ItemID);
-            adItemModelDic.Add(item.ItemID, model);
+            adItemModelDic.Add(item.ItemID, new AdvertisementItemModel(item.ItemID));
         }
     }
 
@@ -54,8 +53,7 @@ public class GameStateManager
     public AdvertisementItemModel GetAdvertisementItemModel(AdCategory catetory)
     {
         AdvertisementItemModel model = null;
-        AdvertisementItem data = GameDataSet.Instance.GetAdvertisementItemData(catetory);
-        AdItemModelDic.TryGetValue(data.ItemID, out model);
+        AdItemModelDic.TryGetValue(GameDataSet.Instance.GetAdvertisementItemData(catetory).ItemID, out model);
         return model;
     }
     #endregion Advertisement
@@ -88,10 +86,10 @@ public class GameStateManager
     public void CreateInstance()
     {
         stateMsg = new StateMessage();
-        stateMsg.PropertyChanged += new System.Action<object, string>(StateMsg_PropertyChanged);
+        stateMsg.PropertyChanged += StateMsg_PropertyChanged;
         stateMsg.LevelStates.CollectionChanged += OnLevelStatesCollectionChanged;
         stateMsg.LevelChapterStates.CollectionChanged += OnLevelChapterStatesCollectionChanged;
-        stateMsg.AdItemStates.CollectionChanged += new System.Action<object, NotifyCollectionChangedEventArgs>(OnAdItemStatesCollectionChanged);
+        stateMsg.AdItemStates.CollectionChanged += OnAdItemStatesCollectionChanged;
 
         if (ClientService.Instance != null)
         {
@@ -374,9 +372,8 @@ public class GameStateManager
         {
             case NotifyCollectionChangedAction.Add:
                 DailyMissionsItemModel dailyMItem = null;
-                foreach (object item in args.NewItems)
+                foreach (KeyValuePair<int, MissionMessage> keyValuePair in args.NewItems)
                 {
-                    KeyValuePair<int, MissionMessage> keyValuePair = (KeyValuePair<int, MissionMessage>)item;
                     dailyMItem = new DailyMissionsItemModel(keyValuePair.Value);
                     dailyMissionsItemModelList.Add(dailyMItem);
                     dailyMissionsItemModelDic.Add(keyValuePair.Key, dailyMItem);
