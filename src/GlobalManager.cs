@@ -373,7 +373,7 @@ public class GameDataSourceModel : Gravity.DataBinding.BindableObject
     private static void OutputTypeField()
     {
         var modelType = typeof(GameDataSourceModel);
-        StringBuilder sb    = new StringBuilder();
+        StringBuilder sb     = new StringBuilder();
         var           fields = modelType.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
 
         sb.AppendLine("[IgnoreEnumValidation]");
